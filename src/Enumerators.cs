@@ -63,6 +63,7 @@ namespace Wordinator
         WordAnalyzer_Highlight,
         WordAnalyzer_Select,
         MemoryRestore_Store,
+        MemoryRestore,
         Idle,
         OrderOfMagnitude_1,
         OrderOfMagnitude_10,
@@ -181,6 +182,7 @@ namespace Wordinator
         Backup,
         SearchResult,
         Root,
+        Folder,
         _numNoteType
     };
 
@@ -243,9 +245,11 @@ namespace Wordinator
     public enum enuSearchProgress
     {
         idle,
-        Search,
-        Sort,
+        Clear_Old_Searches_Result_Data,
+        Transferring_Full_Search_Results_To_Normal_List,
+        Sorting_Search_Results,
         Display,
+        Done,
         _num
     }
 
@@ -300,6 +304,10 @@ namespace Wordinator
         guest,
         personal,
         developer,
+        none,
+        viewer,
+        hacker,
+        administrator,
         _num
     }
 

@@ -42,7 +42,7 @@ namespace FileDialog_GUI
 
           // Look for an extension in case they
           // provide one within the name.
-          int nExt = strTmp.IndexOf('.');
+          int nExt = System.IO.Path.GetFileName(strTmp).IndexOf('.');
           if (nExt < 0)
           {
             // No extension found: add it.

@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ObdeRen;
-using classEventController;
+using static Wordinator.classEventController;
 using Math3;
 using StringLibrary;
 
@@ -21,7 +21,7 @@ namespace Wordinator
             set { strDictionaryHeading = value;}
         }
 
-        public static string LoadDateFilename { get { return Directory.GetCurrentDirectory() + @"\" + strLoadDateFilename; } }
+        public static string LoadDateFilename { get { return Path.Combine(Directory.GetCurrentDirectory(), strLoadDateFilename); } }
 
         static void DictionaryHeading_SaveFile()
         {
@@ -410,7 +410,7 @@ namespace Wordinator
 
             szHeadings_Collapsed = lblDictionaryHeadings.Size;
 
-            classEventController.classEventController cEventController = formWordinator.cEventController;
+            classEventController cEventController = formWordinator.cEventController;
             cEventTicket_HideHeadings = new classEventTicket(ref cEventController, "grbDictionaryContentSearch_HideHeadings");
             cEventTicket_HideHeadings.eventHandler = tmrHideHeadings_Tick;
             cEventTicket_HideHeadings.Milliseconds_ConditionTestDelay = 1000;

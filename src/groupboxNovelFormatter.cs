@@ -10,7 +10,6 @@ using System.ComponentModel;
 using PdfSharp.Pdf;
 using PdfSharp.Drawing;
 using ObdeRen;
-using IxnoBex;
 
 namespace Wordinator
 {
@@ -481,7 +480,7 @@ namespace Wordinator
                 //reopen it inside 
                 {
                     DateTime dt = DateTime.Now;
-                    classNotesInfo cNote = new classNotesInfo(cNoteParent.Heading + " - Novel Format (" + dt.ToShortDateString() + "-" + dt.ToShortTimeString());
+                    classNotesInfo cNote = new classNotesInfo(cNoteParent.Heading + " - Novel Format (" + dt.ToShortDateString() + "-" + dt.ToShortTimeString() + ")");
                     classNotesInfo cParent = cNoteParent.cParent;
                     if (cParent != null)
                     {

@@ -6,7 +6,6 @@ using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using static Wordinator.classBT_Dictionaries;
-using static Wordinator.classRoot;
 using ObdeRen;
 using System.Diagnostics;
 using System.Media;
@@ -43,7 +42,7 @@ namespace Wordinator
         private static FileStream fs_Building_WordList = null;
 
         private static Random rnd = new Random();
-        public static string strDictionaries_SourceDirectory = "c:\\Words_dictionaries\\";
+        public static string strDictionaries_SourceDirectory { get { return classBT_Dictionaries.strDictionaries_SourceDirectory; } set { classBT_Dictionaries.strDictionaries_SourceDirectory = value; } }
         public static string strListFilesLeftFileName = "List_FilesLeft.fil";
         public static string strDefinitionTracker_Bin_FileName = "DefinitionTracker_";   /// name of file containing existing words.
                                                                                          /// 
@@ -60,7 +59,7 @@ namespace Wordinator
             {
                 if (_lngFileListRecordSize < 0)
                 {
-                    string strTempFileName = Directory.GetCurrentDirectory() + "\\" + "tempBin.bin";
+                    string strTempFileName = Path.Combine(Directory.GetCurrentDirectory(), "tempBin.bin");
                     if (File.Exists(strTempFileName))
                     {
                         File.Delete(strTempFileName);
@@ -485,7 +484,7 @@ namespace Wordinator
 
         private static string DefinitionTrackerCompleted_Filename(ref classDictionary cDictionary)
         {
-            string strCompleted = cDictionary.strSourceDirectory + "DefinitionTrackerComplete.txt";
+            string strCompleted = cDictionary.strSourceDirectory + str_complete;
             return strCompleted;
         }
 
@@ -1495,7 +1494,7 @@ namespace Wordinator
             {
                 if (lngBinRec_Size < 0)
                 {
-                    string strTempFileName = Directory.GetCurrentDirectory() + "\\" + "tempFileName.flx";
+                    string strTempFileName = Path.Combine(Directory.GetCurrentDirectory(), "tempFileName.flx");
                     if (File.Exists(strTempFileName)) File.Delete(strTempFileName);
 
                     FileStream fs = null;

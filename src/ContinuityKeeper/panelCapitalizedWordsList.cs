@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using Word = Microsoft.Office.Interop.Word;
 
 namespace Wordinator {
   public class panelCapitalizedWordsList : Panel {
@@ -39,6 +38,8 @@ namespace Wordinator {
 
     public static groupboxWordListManager grbList_CapWords = new groupboxWordListManager("Cap Words");
     public static groupboxWordListManager grbList_Titles = new groupboxWordListManager("Titles");
+    // explicit static constructor: the lists (they take event tickets) are built on first use, not when a method naming them is compiled
+    static panelCapitalizedWordsList() { }
 
     public static bool WordIs_Title(string strWord)    {
       return grbList_Titles.lst.Contains(strWord.ToUpper());

@@ -36,7 +36,7 @@ namespace ObdeRen
         {
             get
             {
-                return Convert.ToInt32(txt.Text);
+                return txt.Value;
             }
             set
             {

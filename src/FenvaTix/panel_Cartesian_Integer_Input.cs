@@ -141,8 +141,8 @@ namespace ObdeRen
         {
             TextBox txt = (TextBox)sender;
             if (txt.Text.Length == 0) txt.Text = "0";
-            if (txt.Name.Contains('Y'))Y = Convert.ToInt32(txt.Text);
-                else X = Convert.ToInt32(txt.Text);
+            if (txt.Name.Contains('Y'))Y = ((textBox_NumericInput_Integer)txt).Value;
+                else X = ((textBox_NumericInput_Integer)txt).Value;
         }
         private void placeObjects()
         {

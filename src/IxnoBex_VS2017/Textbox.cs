@@ -712,7 +712,7 @@ namespace IxnoBex
                 {
                 get
                     {
-                    return strWorkingDirectory + @"\" + SPFontFile;
+                    return Path.Combine(strWorkingDirectory, SPFontFile);
                     }
                 }
 
@@ -721,7 +721,7 @@ namespace IxnoBex
                 {
                 get
                     {
-                    return strWorkingDirectory + @"\" + SPFontIndex;
+                    return Path.Combine(strWorkingDirectory, SPFontIndex);
                     }
                 }
 

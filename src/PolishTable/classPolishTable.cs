@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using WordLibrary;
 
 namespace Wordinator
 {
@@ -228,10 +227,10 @@ namespace Wordinator
         {
             get
             {
-                string strReturn = cProject.RootDirectory + "\\PolishTable\\";
+                string strReturn = Path.Combine(cProject.RootDirectory, "PolishTable") + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(strReturn))
                 {
-                    string strDir_Old = cProject.RootDirectory + "\\VerseExpand\\";
+                    string strDir_Old = Path.Combine(cProject.RootDirectory, "VerseExpand") + Path.DirectorySeparatorChar;
                     if (Directory.Exists(strDir_Old))
                     {
                         try
@@ -255,7 +254,7 @@ namespace Wordinator
         {
             get
             {
-                return DirectoryPolishTableFiles + @"Backup\";
+                return DirectoryPolishTableFiles + "Backup" + Path.DirectorySeparatorChar;
             }
         }
         public static string Version
@@ -590,6 +589,12 @@ namespace Wordinator
                     groupboxPolishTable.DisplayHeading();
                     return true;
                 }
+                // no file of its own: start an empty table for this note
+                xDoc_Loaded.RemoveAll();
+                xDoc_Loaded.AppendChild(xDoc_Loaded.CreateElement("PolishTable"));
+                lstEntries.Clear();
+                KeepText = "";
+                strDocLoaded = Filename;
             }
             else
                 return true;
@@ -870,6 +875,7 @@ namespace Wordinator
             xDoc_Save();
 
             string strBackupFilename = DirectoryPolishTableecall_BackupFiles + strBackupFileName;
+            Directory.CreateDirectory(DirectoryPolishTableecall_BackupFiles);
             string[] arrFiles = Directory.GetFiles(DirectoryPolishTableecall_BackupFiles, strBackupFileName + "*.Expand");
             int intNumFiles = arrFiles.Length;
             int intMaxFiles = formWordinator.grbOptions.Integer_Backup_Files_Total_Number;

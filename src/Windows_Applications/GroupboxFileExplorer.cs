@@ -1154,7 +1154,7 @@ namespace Wordinator
                                 strFileNameNoExt = strFileNameNoExt.Replace(strExt, "");
                                 strFilePath = System.IO.Path.GetFullPath(strFileName).Replace(strFileNameNoExt, "").Replace(strExt, "").ToUpper();
                                 string s0 = strFileName;
-                                string s1 = cProject.RootDirectory + "\\" + System.IO.Path.GetFileName(strFileName);
+                                string s1 = System.IO.Path.Combine(cProject.RootDirectory, System.IO.Path.GetFileName(strFileName));
                                 if (System.IO.File.Exists(s1)) System.IO.File.Delete(s1);
                                 System.IO.File.Copy(s0, s1);
                                 strFilePath = "\\";
@@ -1172,8 +1172,8 @@ namespace Wordinator
                         strExt = System.IO.Path.GetExtension(strFile);
                         strFileNameNoExt = System.IO.Path.GetFileName(strFile);
                         strFileNameNoExt = strFileNameNoExt.Replace(strExt, "");
-                        strFilePath = System.IO.Path.GetFullPath(strFile).Replace(strFileNameNoExt, "").Replace(strExt, "").ToUpper();
-                        if (strFilePath.IndexOf(cProject.RootDirectory.ToUpper()) == 0)
+                        strFilePath = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(strFile)) + System.IO.Path.DirectorySeparatorChar;
+                        if (strFilePath.ToUpper().IndexOf(cProject.RootDirectory.ToUpper()) == 0)
                             strFilePath = strFilePath.Substring(cProject.RootDirectory.Length);
 
                         classNotesInfo cNew = new classNotesInfo(strFileNameNoExt);
@@ -1291,7 +1291,7 @@ namespace Wordinator
                                     if (NoteEdit.File_Toggle)
                                     {
                                         NoteEdit.Edit_Start();
-                                        NoteEdit.pnlEditor.rtx.Text = NoteEdit.Title;
+                                        if (!System.IO.File.Exists(NoteEdit.Filename)) NoteEdit.pnlEditor.rtx.Text = NoteEdit.Title;
                                     }
                                     else NoteEdit.Edit_Quit();
 
@@ -1400,7 +1400,7 @@ namespace Wordinator
                 switch (_eMouseRegion)
                 {
                     case enuMouseRegion.collapse:
-                        formWordinator.eCursor = (bolCollapsed) ? enuCursors.VerticalSplit : enuCursors.horizontalSplit;
+                        formWordinator.eCursor = (bolCollapsed) ? enuCursors.VSplit : enuCursors.HSplit;
                         break;
                     case enuMouseRegion.idle:
                         formWordinator.eCursor = enuCursors.Idle;

@@ -26,11 +26,12 @@ namespace Wordinator
         {
             get
             {
-                string s = Path.GetFileName(formWordinator.instance.PathAndFilename);
+                string strPathAndFilename = Path.Combine(classProject.Directory_ProjectFile, Path.GetFileName(formWordinator.instance.PathAndFilename));
+                string s = Path.GetFileName(strPathAndFilename);
                 if (s.Length > 0)
                 {
-                    int i = formWordinator.instance.PathAndFilename.LastIndexOf(s);
-                    string path = formWordinator.instance.PathAndFilename.Substring(0,i);
+                    int i = strPathAndFilename.LastIndexOf(s);
+                    string path = strPathAndFilename.Substring(0,i);
 
                     return path;
                 }
@@ -166,12 +167,12 @@ namespace Wordinator
                     listOFiles.Add(new classFileCreateInfo(listFiles[j], File.GetLastWriteTime(listFiles[j])));
                 var sorted = listOFiles.OrderBy(fileInfo => fileInfo.dt);
                 listOFiles = sorted.ToList();
-                while (listOFiles.Count > total-1)
+                while (listOFiles.Count > total-1 && listOFiles.Count > 0)
+                {
                     if (File.Exists(listOFiles[0].Path))
-                    {
                         File.Delete(listOFiles[0].Path);
-                        listOFiles.RemoveAt(0);
-                    }
+                    listOFiles.RemoveAt(0);
+                }
                 i = 0;
                 if (listOFiles.Count > 0)
                 {
@@ -223,7 +224,7 @@ namespace Wordinator
                 bolNeedsRefresh = true;
                 if (panelFileExplorer.panelSPFileExplorer.cParent == cNote)
                 {
-
+                    panelFileExplorer.panelSPFileExplorer.instance.Buttons_Rebuild();
                 }
             }
             cEventTicket_Backup.Reschedule();

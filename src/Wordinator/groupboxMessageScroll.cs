@@ -119,6 +119,7 @@ namespace Wordinator
                 
                 switch (cMsg.eMessageType)
                 {
+                    case classMessage.enuMessageTypeNew.FlickerRed:
                     case classMessage.enuMessageTypeNew.rtx:
                         {
                             TimeSpan tsSpan = DateTime.Now.Subtract(dtMessageLastScrolled);
@@ -153,6 +154,7 @@ namespace Wordinator
 
                         break;
 
+                    case classMessage.enuMessageTypeNew.AlwaysRed:
                     case classMessage.enuMessageTypeNew.normal:
                         cMsgExecutedLast = cMsg;
                         break;
@@ -300,7 +302,7 @@ namespace Wordinator
         public class classMessage
         {
             public DateTime dt { get { return _dt; } }
-            public enum enuMessageTypeNew { normal, rtx, Form, RtxAndForm };
+            public enum enuMessageTypeNew { normal, rtx, Form, RtxAndForm, AlwaysRed, FlickerRed };
             private DateTime _dt = DateTime.Now;
             enuMessageTypeNew _eMessageType = enuMessageTypeNew.rtx;
             public enuMessageTypeNew eMessageType { get { return _eMessageType; } set { _eMessageType = value; } }

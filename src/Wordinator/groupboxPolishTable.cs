@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml;
-using classLibrary_MV;
-using CrossThread;
 
 namespace Wordinator
 {
@@ -488,7 +486,7 @@ namespace Wordinator
                 return;
             }
 
-            XmlNode xNodeLines = xNode.FirstChild.NextSibling.NextSibling.NextSibling.NextSibling.NextSibling;
+            XmlNode xNodeLines = xNode.FirstChild.NextSibling.NextSibling.NextSibling;
 
             // overwrite to clear the list:
             cEntryLoaded.lstPolishTable_Lines.Clear();
@@ -549,6 +547,7 @@ namespace Wordinator
                     }
                     FindSelStart_Expand_Forced = true;
                     Display(ref cItem);
+                    instance.cEventTicket_FindSelStart.Reschedule();
 
                     DisplayHeading();
 
@@ -634,7 +633,7 @@ namespace Wordinator
         }
         public static void tmrFindSelStart(object sender, EventArgs e)
         {
-            if (pnlEditor.ToolBar.btnPolishTable_Toggled.Toggled)
+            if (Toggled || pnlEditor.ToolBar.btnPolishTable_Toggled.Toggled)
                 FindSelStart_Expand(pnlFocused.SelectionStart);
         }
         public static bool DisplayLoadColorNeedsRefreshing

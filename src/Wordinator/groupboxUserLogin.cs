@@ -25,7 +25,7 @@ namespace Wordinator
 
         public static string strFilename
         {
-            get { return System.IO.Directory.GetCurrentDirectory() + "\\" + _strFilename; }
+            get { return Path.Combine(System.IO.Directory.GetCurrentDirectory(), _strFilename); }
         }
 
         public const string strTestValue = "This is a valid Administrator Password";

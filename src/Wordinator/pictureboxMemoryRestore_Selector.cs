@@ -77,7 +77,7 @@ namespace Wordinator
                     bolShowHeadings = value;
                     setSize();
                     formWordinator.eCursor = (bolShowHeadings && pnlEditor_Focused != null && pnlEditor_Focused.rtx.SelectionLength > 0)
-                                                ? enuCursors.MemoryStore
+                                                ? enuCursors.MemoryRestore_Store
                                                 : enuCursors.MemoryRestore;
                 }
             }

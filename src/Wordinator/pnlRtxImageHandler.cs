@@ -1,5 +1,4 @@
 using ObdeRen;
-using MyString2;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,16 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using ConverterRoutines;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
-using ProgramPanelObjects;
 using System.ComponentModel;
 using System.Windows.Forms;
 using StringLibrary;
 using System.Linq;
-using Message = global::Message;
-using classTools;
 namespace Wordinator
 {
 	public class classBT_EditRecall
@@ -124,7 +120,8 @@ namespace Wordinator
 					_cNoteLoaded = value;
 
 					string strFilename = (NoteFilename(ref _cNoteLoaded));
-					if (File.Exists(strFilename))
+					if (_cNoteLoaded == null) _fs = null;
+					else if (File.Exists(strFilename))
 					{
 						_fs = new FileStream(strFilename, FileMode.Open);
 					}
@@ -259,7 +256,6 @@ namespace Wordinator
 						BinTree_Insert(strEntry, intEntryIndex);
 				}
 
-				NumEntriesInserted = NumEntriesInserted + 1;// Keep track of tree build or search so that when there is a restart, we know where we left off.
 
 				groupboxEditRecall.EditRecall_BinTree_Worker_Update = NumEntriesInserted.ToString();
 			}
@@ -331,7 +327,7 @@ namespace Wordinator
 			{
 				if (_lngRootAddr < 0)
 				{
-					string strFilename = Directory.GetCurrentDirectory() + "\\tempbin.fs";
+					string strFilename = Path.Combine(Directory.GetCurrentDirectory(), "tempbin.fs");
 					if (File.Exists(strFilename)) File.Delete(strFilename);
 
 					FileStream tempfs = new FileStream(strFilename, FileMode.Create);

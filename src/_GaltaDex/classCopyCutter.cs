@@ -1,14 +1,9 @@
-using ConverterRoutines;
-using GarteNor;
-using DalveTia;
 using ObdeRen;
-using IxleVia;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ProgramPanelObjects;
 
-using static ProgramPanelObjects.panelEditor;
+using static Wordinator.panelEditor;
 
 namespace Wordinator {
 	public class classCopyCutter {

@@ -10,7 +10,6 @@ using ObdeRen;
 using Math3;
 using PdfSharp.Pdf.Filters;
 using static StringLibrary.classStringLibrary;
-using static Wordinator.classEditorList;
 using static Wordinator.classMemoryCell;
 using static Wordinator.formWordinator;
 
@@ -465,7 +464,7 @@ namespace Wordinator
             vScrBar.Minimum = 0;
             vScrBar.Maximum = (cMemCellSelected != null) ? (cMemCellSelected.Count - 1) : 0;
             vScrBar.LargeChange = vScrBar.SmallChange = 1;
-            if (vScrBar.Value != vScrBar.Minimum) vScrBar.Value = vScrBar.Minimum;
+            if (vScrBar.Value != vScrBar.Maximum) vScrBar.Value = vScrBar.Maximum;
             else VScrBar_ValueChanged(vScrBar, new EventArgs());
             Index = picSelector.Index;
 
@@ -620,7 +619,7 @@ namespace Wordinator
         public static classProject cProject { get { return formWordinator.cProject; } }
         private string NextAvailableFilename()
         {
-            string strFilename = cProject.RootDirectory + "\\";
+            string strFilename = cProject.RootDirectory + Path.DirectorySeparatorChar;
             string strXmlName = cProject.Name;
 
             string[] strXmlFilenames = Directory.GetFiles(cProject.RootDirectory,
@@ -629,7 +628,7 @@ namespace Wordinator
             if (strXmlFilenames.Length == 0)
             {
 
-                strFilename = cProject.RootDirectory + "\\" + strXmlName + FileExtension;
+                strFilename = cProject.RootDirectory + Path.DirectorySeparatorChar + strXmlName + FileExtension;
             }
             else
             {
@@ -637,11 +636,11 @@ namespace Wordinator
                 strXmlFilenames_List.Sort();
                 for (int i = 0; i < strXmlFilenames_List.Count; i++) strXmlFilenames_List[i] = strXmlFilenames_List[i].ToUpper();
                 int intFilenameSuffix = 0;
-                strFilename = cProject.RootDirectory + "\\" + cProject.Name + intFilenameSuffix.ToString("00") + FileExtension;
+                strFilename = cProject.RootDirectory + Path.DirectorySeparatorChar + cProject.Name + intFilenameSuffix.ToString("00") + FileExtension;
 
                 while (strXmlFilenames_List.Contains(strFilename.ToUpper()))
                 {
-                    strFilename = cProject.RootDirectory + "\\" + cProject.Name + (++intFilenameSuffix).ToString("00") + FileExtension;
+                    strFilename = cProject.RootDirectory + Path.DirectorySeparatorChar + cProject.Name + (++intFilenameSuffix).ToString("00") + FileExtension;
 
                 }
             }
@@ -848,7 +847,7 @@ namespace Wordinator
                             XmlNode xnCanBeEdited = xnNx_Entry.ChildNodes[3];
 
                             var strMessageMemoryCellEntry = xnMessage.InnerText;
-                            if (strMessageMemoryCellEntry.Contains(conEntryStartTag))
+                            if (strMessageMemoryCellEntry.StartsWith(conEntryStartTag))
                             {
                                 strMessageMemoryCellEntry = strMessageMemoryCellEntry.Length > conEntryStartTag.Length ? strMessageMemoryCellEntry.Substring(conEntryStartTag.Length) : strMessageMemoryCellEntry;
                             }

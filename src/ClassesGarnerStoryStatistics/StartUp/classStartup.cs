@@ -24,6 +24,7 @@ namespace Wordinator
             formsLoad_CopyCutter();
             formsLoad_FileExplorer();
             formsLoad_panelEditorHighlighterColors();
+            formsLoad_DictionariesRoot();
             formsLoad_DefaultDictionary();
 
             formsLoad_DefPorts();
@@ -62,6 +63,7 @@ namespace Wordinator
             FormsSave_CopyCutter();
             FormsSave_FileExplorer();
             FormsSave_panelEditorHighlighterColors();
+            FormsSave_DictionariesRoot();
             FormsSave_DefaultDictionary();
 
             FormsSave_DefPorts();
@@ -155,7 +157,7 @@ namespace Wordinator
 
         #region NewFile/OpenFile
         public static formWordinator frmWordinator { get { return formWordinator.instance; } }
-        string FormSaveFilename_Dir => Directory.GetCurrentDirectory() + "\\" + "formSave_";
+        string FormSaveFilename_Dir => Path.Combine(Directory.GetCurrentDirectory(), "formSave_");
         public string Forms_Filename => frmWordinator.Forms_Filename;
 
         #endregion
@@ -287,7 +289,7 @@ namespace Wordinator
             }
             else
             {
-                frmWordinator.PathAndFilename = Directory.GetCurrentDirectory() + "\\" + "Short Stories.WordinatorProject";
+                frmWordinator.PathAndFilename = Path.Combine(Directory.GetCurrentDirectory(), "Short Stories.WordinatorProject");
             }
         }
         #endregion
@@ -511,6 +513,25 @@ namespace Wordinator
             catch (Exception)
             {
             }
+        }
+        #endregion
+
+        #region DictionariesRoot
+        string FormsSave_DictionariesRootFilename => FormSaveFilename_Dir + "DictionariesRoot.txt";
+        /// <summary>
+        /// DataFile:
+        /// User Variable(s)	-> String
+        /// So    Variable(s)	-> classBT_Dictionaries.strDictionaries_SourceDirectory
+        /// Purpose` folder holding one sub-folder per dictionary
+        /// </summary>
+        void FormsSave_DictionariesRoot()
+        {
+            File.WriteAllText(FormsSave_DictionariesRootFilename, classBT_Dictionaries.strDictionaries_SourceDirectory);
+        }
+        void formsLoad_DictionariesRoot()
+        {
+            if (File.Exists(FormsSave_DictionariesRootFilename))
+                classBT_Dictionaries.strDictionaries_SourceDirectory = File.ReadAllText(FormsSave_DictionariesRootFilename);
         }
         #endregion
 

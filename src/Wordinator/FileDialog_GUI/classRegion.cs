@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using ObdeRen;
 
 namespace FileDialog_GUI
 {
@@ -228,6 +229,7 @@ namespace FileDialog_GUI
             classSweepAndPrune.classElement cElement = new classSweepAndPrune.classElement();
             cElement.obj = cBtn;
             cElement.rec = recArea;
+            cSweepAndPrune.Add(ref cElement);
             return cBtn;
         }
         /// <summary>
@@ -916,7 +918,7 @@ namespace FileDialog_GUI
                     if (bmp == null)
                         _bmp = new Bitmap(rec.Width, rec.Height);
                     //Based on size of bitmap
-                    bool bolWillBeVisible = _bmp.Height > rec.Height - ((ScrollBarH_Shown && (cScrollBarH.Step_Large < 1))
+                    bool bolWillBeVisible = szBmp.Height > rec.Height - ((ScrollBarH_Shown && (szBmp.Width > rec.Width))
                         ? ScrollBarWidth : 0);
                     if (bolScrollBar_V != bolWillBeVisible)
                     {
@@ -962,7 +964,7 @@ namespace FileDialog_GUI
                         _bmp = new Bitmap(rec.Width, rec.Height);
                     }
                     //Based on size of bitmap
-                    bool bolWillBeVisible = _bmp.Width > rec.Width - ((ScrollBarV_Shown && (cScrollBarV.Step_Large < 1)) ?
+                    bool bolWillBeVisible = szBmp.Width > rec.Width - ((ScrollBarV_Shown && (szBmp.Height > rec.Height)) ?
                         ScrollBarWidth : 0);
                     if (bolScrollBar_H != bolWillBeVisible)
                     {

@@ -291,7 +291,7 @@ namespace Wordinator
         {
             get
             {
-                return Directory.GetCurrentDirectory() + @"\grbSearch_NumDefPorts.txt";
+                return Path.Combine(Directory.GetCurrentDirectory(), "grbSearch_NumDefPorts.txt");
             }
         }
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading;
 using System.Windows.Forms;
-using static Wordinator.panelChapterEditor;
 using static Wordinator.panelDefinitionPort;
 
 namespace Wordinator {

@@ -254,6 +254,7 @@ namespace Wordinator
             {
                 using (RichTextBox rtxCopy = new RichTextBox())
                 {
+                    rtxCopy.CreateControl(); // Mono lays out text (char index <-> position) only once a handle exists
                     if (pnlFocused.cNoteLoaded != cNoteLoaded)
                     {
                         cNoteLoaded = pnlFocused.cNoteLoaded;
@@ -353,7 +354,7 @@ namespace Wordinator
 
             if (intIdxStart >= 0 && intIdxStart < rtx.Text.Length)
             {
-                if (intIdxEnd > intIdxStart && intIdxEnd < rtx.Text.Length)
+                if (intIdxEnd > intIdxStart && intIdxEnd <= rtx.Text.Length)
                 {
                     int intLength = intIdxEnd - intIdxStart;
                     rtx.Select(intIdxStart, intLength);

@@ -57,6 +57,7 @@ namespace Wordinator
 
             try
             {
+                xDoc_Save();
                 string strOldName = Filename_Base(strOldTitle);
 
                 string strSearchPattern = strOldTitle + "*" + ".EditRecall";
@@ -68,8 +69,8 @@ namespace Wordinator
                     string strFilenameOld = astrFilenames_Local[ctr];
                     if (System.IO.File.Exists(strFilenameOld))
                     {
-                        string strReplaceIt = strFilenameOld.
-                            ToUpper().Replace(strOldTitle.ToUpper(), cNoteEdit.Title);
+                        string strReplaceIt = DirectoryEditRecallFiles + cNoteEdit.Title.Trim() +
+                            System.IO.Path.GetFileName(strFilenameOld).Substring(strOldTitle.Trim().Length);
                         if (System.IO.File.Exists(strReplaceIt)) System.IO.File.Delete(strReplaceIt);
 
                         System.IO.File.Copy(strFilenameOld, strReplaceIt);
@@ -79,6 +80,7 @@ namespace Wordinator
                         }
                     }
                 }
+                NoteLoad_FileNames();
             }
             catch (Exception)
             {
@@ -89,7 +91,7 @@ namespace Wordinator
         {
             get
             {
-                string strDirectory = cProject.RootDirectory + "\\" + "EditRecallFiles" + "\\";
+                string strDirectory = System.IO.Path.Combine(cProject.RootDirectory, "EditRecallFiles") + System.IO.Path.DirectorySeparatorChar;
                 if (System.IO.Directory.Exists(strDirectory) == false)
                 {
                     System.IO.Directory.CreateDirectory(strDirectory);
@@ -210,7 +212,7 @@ namespace Wordinator
                 string strNoteTitle = cNoteLoaded.Title.Trim();
                 string strExtension = EditRecallExtension;
 
-                List<string> lstFilenames2 = System.IO.Directory.GetFiles(DirectoryEditRecallFiles.ToLower(), strNoteTitle + "*" + strExtension).ToList();
+                List<string> lstFilenames2 = System.IO.Directory.GetFiles(DirectoryEditRecallFiles, strNoteTitle + "*" + strExtension).ToList();
 
 
                 lstFilenames2.RemoveAll(item => item == null);
@@ -270,6 +272,7 @@ namespace Wordinator
                 if (_cNoteLoaded != value)
                 {
                     _cNoteLoaded = value;
+                    classBT_EditRecall.cNoteLoaded = value;
                     NoteLoad_FileNames();
                     if (_cNoteLoaded != null) grbEditRecall.loadNote(ref _cNoteLoaded);
 
@@ -277,7 +280,7 @@ namespace Wordinator
                     {
                         if (cNoteLoaded != null && cNoteLoaded.IAmInProjectNoteRecallList == true)
                         {
-                            groupboxMessages.Message.Send("Edit Recall is recording \"" + cNoteLoaded.Title + "\"", groupboxMessages.classMessage.enuMessageTypeNew.rtx, System.Drawing.Color.Red, System.Drawing.Color.Blue);
+                            Message.Send("Edit Recall is recording \"" + cNoteLoaded.Title + "\"", groupboxMessages.classMessage.enuMessageTypeNew.rtx, System.Drawing.Color.Red, System.Drawing.Color.Blue);
                         }
                         else
                         {
@@ -401,7 +404,7 @@ namespace Wordinator
 
 
                 }
-                groupboxMessages.Message.Send("------------------classEditRecall_FileSystem.Entry_ByIndex(): " + bolMessageDelivered.ToString());
+                Message.Send("------------------classEditRecall_FileSystem.Entry_ByIndex(): " + bolMessageDelivered.ToString());
             }
             return null;
 
@@ -422,48 +425,19 @@ namespace Wordinator
             //
             // Ok, let's do this with a binary search...
             //
-            int int_TotalEntries = NumEntries;
-            int intHalfMax = 0;
-            int intHalfMax_Temp = int_TotalEntries;
-            int int_Compare = 1;
-            int intComparisonLimit = 0;
-            int intHalfTrue = 0;
-
-            classEditRecall_Capture.classEditRecall_Entry cEntry = null;
-            string strDateTimestamp_Entry = "";
-            do
+            // (the first entry stamped at or after strDateTimeStamp, NumEntries when there is none)
+            int intLow = 0;
+            int intHigh = NumEntries;
+            while (intLow < intHigh)
             {
-                intHalfMax_Temp /= 2;// Initial setting sets it to half-length...
-                if (!(intHalfMax_Temp > 1))
-                {
-                    intHalfMax_Temp = 1;
-                    intHalfTrue = intHalfMax;
-                    if (intComparisonLimit == 0) intComparisonLimit = int_Compare;
-                }
-                intHalfMax = intHalfMax + int_Compare * intHalfMax_Temp;// Add if "True", subtract if "False".
-
-                cEntry = Entry_ByIndex(intHalfMax);
-
-                if (cEntry != null)
-                {
-                    strDateTimestamp_Entry = cEntry.DateTimeStamp_Storage;
-                    int_Compare = String.Compare(strDateTimeStamp, strDateTimestamp_Entry);
-                    if (int_Compare == 0)
-                    {
-                        intHalfTrue = intHalfMax;
-                        return intHalfTrue;
-                    }
-                    else if (intHalfMax_Temp == 1 && int_Compare != intComparisonLimit)
-                    {
-                        return intHalfTrue;
-                    }
-                }
-
-
-
-            } while (intHalfMax >= 0 && intHalfMax <= int_TotalEntries);
-            if (intHalfMax < 0) return 0;
-            else return int_TotalEntries;
+                int intHalf = (intLow + intHigh) / 2;
+                classEditRecall_Capture.classEditRecall_Entry cEntry = Entry_ByIndex(intHalf);
+                if (cEntry != null && String.CompareOrdinal(cEntry.DateTimeStamp_Storage, strDateTimeStamp) < 0)
+                    intLow = intHalf + 1;
+                else
+                    intHigh = intHalf;
+            }
+            return intLow;
 
         }
 
@@ -473,7 +447,7 @@ namespace Wordinator
             string strCount = "000000";
 
             string strFilename = Filename_Base() + (intEntry / intNumEntriesPerFile).ToString(strCount);
-            strFilename = strFilename.Trim().ToLower() + EditRecallExtension;
+            strFilename = strFilename.Trim() + EditRecallExtension;
             return strFilename;
         }
 
@@ -651,13 +625,13 @@ namespace Wordinator
             }
         }
 
-        private static string strDocLoaded { get => _strDocLoaded; set => _strDocLoaded = value.ToLower(); }
+        private static string strDocLoaded { get => _strDocLoaded; set => _strDocLoaded = value; }
 
         private static bool bolXDocNotSaved { get => _bolXDocNotSaved; set => _bolXDocNotSaved = value; }
 
         private static bool xDoc_Load(string strFilename)
         {
-            strFilename = strFilename.ToLower().Trim();
+            strFilename = strFilename.Trim();
             if (string.Compare(strFilename, strDocLoaded) != 0)
             {
                 if (bolXDocNotSaved)

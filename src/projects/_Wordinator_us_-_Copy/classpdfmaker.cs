@@ -101,7 +101,7 @@ namespace Wordinator
         {
             proBar.Hide();
             document.Save(strPdfFilename);
-            Process.Start(strPdfFilename);
+            try { Process.Start(strPdfFilename); } catch (Exception) { }
         }
         bool bolPdf_Quit = false;
         private bool bolQuit

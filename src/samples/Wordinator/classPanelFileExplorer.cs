@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using Wordinator;
-using PdfSharp.Pdf.Advanced;
 using StringLibrary; 
 
 
@@ -834,6 +833,7 @@ namespace Wordinator
                                 classNotesInfo cSearch = classNoteSearch.NoteInfo;
                                 if (!classNotesInfo.cRoot.lstChildNotes.Contains(cSearch))
                                     _cParent.ChildNodes_Add(ref cSearch);
+                                instance.Buttons_Rebuild();
                             }
 
 

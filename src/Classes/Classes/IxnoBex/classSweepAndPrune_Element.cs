@@ -1,4 +1,3 @@
-using DrawEngine;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -412,7 +411,7 @@ namespace IxnoBex
                         PictureBox pb = (PictureBox)obj;
                         if ( pb != null)
                         {
-                            return pb.MyImage;
+                            return (Bitmap)pb.Image;
                         }
                         break;
                     case enuSweepPrune_ObjectType.Panel:
@@ -498,7 +497,7 @@ namespace IxnoBex
                         TrackBar tkb = (TrackBar)obj;
                         if ( tkb != null)
                         {
-                            return tkb.MyImage;
+                            { Bitmap bmpTkb = new Bitmap(tkb.Width, tkb.Height); tkb.DrawToBitmap(bmpTkb, new Rectangle(0, 0, tkb.Width, tkb.Height)); return bmpTkb; }
                         }
                         break;
 

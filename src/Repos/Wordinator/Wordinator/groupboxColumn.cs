@@ -4,8 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using static Math3.classMath3;
 using static Wordinator.classTabPageManager;
-using static Wordinator.classGlobalVars;
-using static Wordinator.classSecretaryTime;
 using System.Drawing;
 using System;
 

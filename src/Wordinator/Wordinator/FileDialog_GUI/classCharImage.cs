@@ -17,7 +17,9 @@ namespace FileDialog_GUI
             if (cCI == null)
             {
                 int MeasureTextForCharLength = 64;
-                Size sizText = TextRenderer.MeasureText("".PadRight(MeasureTextForCharLength, chrSearch), font);
+                // between two bars, so that trailing spaces are measured too (Mono drops them)
+                Size sizText = TextRenderer.MeasureText("|" + "".PadRight(MeasureTextForCharLength, chrSearch) + "|", font);
+                sizText.Width -= TextRenderer.MeasureText("||", font).Width;
                 Size sizRec = new Size(sizText.Width / MeasureTextForCharLength + 1, sizText.Height); 
                    
                 cCI = new classCharImage();

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.IO;
 using System.Windows.Forms;
+using ObdeRen;
 
 namespace FileDialog_GUI
 {
@@ -126,7 +127,7 @@ namespace FileDialog_GUI
                     List<String> lstPatterns = cRegContent.fd_Parent.SearchPattern;
 
                     List<string> lstAll = new List<string>();
-                    lstAll.AddRange(Directory.GetDirectories(cRegContent.fd_Parent.CurrentDirectory));
+                    lstAll.AddRange(Directory.GetDirectories(cRegContent.fd_Parent.CurrentDirectory).OrderBy(s => s, StringComparer.OrdinalIgnoreCase));
                     for (int patternCount = 0; patternCount < lstPatterns.Count; patternCount++)
                     {
                         if (!((string)lstPatterns[patternCount]).Equals(""))
@@ -134,7 +135,7 @@ namespace FileDialog_GUI
                             try
                             {
                                 lstAll.AddRange(Directory.GetFiles(strDirOfInterest, lstPatterns[patternCount], SearchOption.TopDirectoryOnly)
-    .ToList());
+    .OrderBy(s => s, StringComparer.OrdinalIgnoreCase).ToList());
                             }
                             catch(Exception) { }
                         }

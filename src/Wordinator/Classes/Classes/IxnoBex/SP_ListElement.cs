@@ -1,4 +1,3 @@
-using EventHandlerHelpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -25,7 +25,7 @@ namespace IxnoBex
         {
             this.SPContainer = SPContainer;
             this.cEle.obj = this;
-            this.cEle.eSP_ObjectType = this.eSP_ObjectType = enuSweepPrune_ObjectType.Combo_Box;
+            this.cEle.eSP_ObjectType = this.eSP_ObjectType = enuSweepPrune_ObjectType.ComboBox;
             this.cEle.Name = "ComboBox";
             
             this.Backcolor_Change = new EventHandler(this.pnlBackcolorChanged);

@@ -309,7 +309,7 @@ namespace Wordinator
         }
         private void lblSearch_Write()
         {
-            panelEditor.grbSearchResults.Text = "(" + vbarSearch.Value.ToString() + "/" + vbarSearch.Maximum.ToString() + ")";
+            grbUI_Search.Text = "(" + vbarSearch.Value.ToString() + "/" + vbarSearch.Maximum.ToString() + ")";
             placeObjects_Search();
         }
         private string mbpDrawButtons_LineText(int intEditRecallIndex)
@@ -621,7 +621,7 @@ namespace Wordinator
             protected override void OnMouseWheel(MouseEventArgs e)
             {
                 if (e.Delta > 0) groupboxEditRecall.instance.ScrollUp(); else groupboxEditRecall.instance.ScrollDown();
-                ((HandledMouseEventArgs)e).Handled = true;
+                if (e is HandledMouseEventArgs h) h.Handled = true;
             }
         }
         #endregion
@@ -847,7 +847,7 @@ namespace Wordinator
             panelEditor._RichTextBox rtx = null;
             classGrammar_Wrapper.classGrammarClause cClause = null;
             panelEditor cEd = null;
-            if (groupboxPolishTable.instance != null)
+            if (groupboxPolishTable.PolishTable_RetainsFocus)
             {
                 cEd = pnlPolishTableEditor;
                 rtx = pnlPolishTableEditor.rtx;

@@ -1,0 +1,28 @@
+using System.Drawing;
+
+namespace Math3
+{
+    public static class classMath3
+    {
+        #region PointIsInsideARectangle
+        /// <summary>
+        /// true when the point lies in the rectangle (left/top edges included, right/bottom edges excluded)
+        /// </summary>
+        public static bool PointIsInsideARectangle(Point pt, Rectangle rec)
+        {
+            return pt.X >= rec.Left
+                && pt.X < rec.Right
+                && pt.Y >= rec.Top
+                && pt.Y < rec.Bottom;
+        }
+
+        public static bool PointIsInsideARectangle(Point pt, RectangleF rec)
+        {
+            return pt.X >= rec.Left
+                && pt.X < rec.Right
+                && pt.Y >= rec.Top
+                && pt.Y < rec.Bottom;
+        }
+        #endregion
+    }
+}
