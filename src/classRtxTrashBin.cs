@@ -28,9 +28,9 @@ namespace Wordinator
                 String strResult = "";
                 if (cProject != null)
                 {
-                    strResult = cProject.RootDirectory + "\\" + strFilename;
+                    strResult = Path.Combine(cProject.RootDirectory, strFilename);
                 }
-                else strResult = Directory.GetCurrentDirectory() + "\\" + strFilename;
+                else strResult = Path.Combine(Directory.GetCurrentDirectory(), strFilename);
                 return strResult;
             }
         }

@@ -203,13 +203,11 @@ namespace ObdeRen
         {
             public enum enuBackgroundStyle { normal }
 
-            classMultiButtonPic mbpOwner = null;
-
             public classButton(ref classMultiButtonPic mbp)
             {
-                mbpOwner = mbp;
                 cEle.obj = this;
                 if (mbp != null) Font = mbp.fntStandard;
+                Size = new Size(mbp != null && mbp.Width > 0 ? mbp.Width : 100, Font.Height + 4);
             }
 
             /// <summary>

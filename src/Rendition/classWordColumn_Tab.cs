@@ -203,6 +203,7 @@ namespace Wordinator
             int x = 0;
             try
             {
+                if (!rtxStaticSpaces.IsHandleCreated) rtxStaticSpaces.CreateControl(); // Mono lays text out only once a handle exists
                 rtxStaticSpaces.Font = rtx.SelectionFont;
                 rtxStaticSpaces.ZoomFactor = 1;
                 rtxStaticSpaces.Text = "".PadRight(4096, ' ');
@@ -225,6 +226,7 @@ namespace Wordinator
             {
                 if (ptMouse.X >= 0)
                 {
+                    if (!rtxStaticSpaces.IsHandleCreated) rtxStaticSpaces.CreateControl(); // Mono lays text out only once a handle exists
                     rtxStaticSpaces.Font = rtx.SelectionFont;
                     rtxStaticSpaces.ZoomFactor = 1;
                     rtxStaticSpaces.Text = "".PadRight(4096, ' ');
@@ -249,6 +251,7 @@ namespace Wordinator
             int intLength = 1024;
             List<int> lstPositions = new List<int>();
 
+            if (!rtxWorker.IsHandleCreated) rtxWorker.CreateControl(); // Mono lays text out only once a handle exists
             rtxWorker.Text = "".PadLeft(intLength, ' ');
             rtxWorker.SelectAll();
             rtxWorker.SelectionFont = fnt;
@@ -297,6 +300,7 @@ namespace Wordinator
                 using (RichTextBox rtxSource = new RichTextBox())
                 {
 
+                    int intTrailingNL = rtx.TextLength - rtx.Text.TrimEnd('\n').Length;
                     rtxSource.Rtf = rtx.Rtf;
                     for (int index = lstLines.Count - 1; index >= 0; index--)
                     {
@@ -314,6 +318,8 @@ namespace Wordinator
                     rtxSource.SelectAll();
                     rtx.SelectAll();
                     rtx.SelectedRtf = rtxSource.SelectedRtf;
+                    int intExcessNL = (rtx.TextLength - rtx.Text.TrimEnd('\n').Length) - intTrailingNL; // Mono's Rtf adds paragraph ends
+                    if (intExcessNL > 0) { rtx.Select(rtx.TextLength - intExcessNL, intExcessNL); rtx.SelectedText = ""; }
                     int intIndexTest = rtx.GetCharIndexFromPosition(new Point());
                     if (intIndexTest != intIndexPrev)
                     {
@@ -979,6 +985,7 @@ namespace Wordinator
         }
         public classCapture Capture(int intIndexStart, int intIndexEnd, int intWidth)
         {
+            if (intIndexEnd > rtx.Text.Length) intIndexEnd = rtx.Text.Length; // Mono's selection may reach one past the text
             classCapture cCapture = new classCapture(intIndexStart, intIndexEnd, intWidth);
             if (intIndexStart < 0 || intIndexStart > intIndexEnd || intIndexEnd > rtx.Text.Length) return null;
 

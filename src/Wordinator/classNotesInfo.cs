@@ -694,6 +694,7 @@ namespace Wordinator
             _strWords_Count_Key = null;
 
             classTabPageManager.solbeZo tbPg = _tbPage;
+            if (formWordinator.pnlEditor_Focused == _pnlEditor) formWordinator.pnlEditor_Focused = null;
             _pnlEditor = null;
             _tbPage = null;
             if (tbPg != null)

@@ -393,11 +393,12 @@ namespace Wordinator
             if (cResult == null) return;
             _cSearchResult = cResult;
             if (cResult.cDictionary == null) cResult.cDictionary = cDictionary;
+            else _cDictionary = cResult.cDictionary;      // the port's dictionary is the one of the entry shown
             classDictionary cResultDictionary = cResult.cDictionary;
 
-            string strPath = cResult.strFileName;
-            if (!File.Exists(strPath) && cResultDictionary != null)
-                strPath = classFileContent.getFileNameAndDirectory(cResultDictionary.strSourceDirectory, cResult.strFileName) + "." + cResultDictionary.eFileExtension.ToString();
+            string strPath = (cResult.strFileName ?? "").Trim();
+            if (Path.GetFileName(strPath) == strPath && cResultDictionary != null)      // an entry name, not a path
+                strPath = classFileContent.getFileNameAndDirectory(cResultDictionary.strSourceDirectory, strPath) + "." + cResultDictionary.eFileExtension.ToString();
 
             try
             {

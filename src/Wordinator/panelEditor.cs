@@ -253,12 +253,12 @@ namespace Wordinator
             rtx.MouseMove += Rtx_MouseMove;
             rtx.MouseUp += Rtx_MouseUp;
             rtx.MouseClick += Rtx_MouseClick;
-            rtx.MouseWheel += rtx._MouseWheel;
             rtx.VScroll += Rtx_VScroll;
+            rtx.HandleCreated += Rtx_HandleCreated;
 
             classEventController cEvents = formWordinator.cEventController;
-            cEventTicket_WordMap = cEvents.Ticket(Name + "_WordMap", 400, tmrWordMap_Tick);
-            cEventTicket_WordMap.quit();
+            rtx.cEventTicket_RtxSelectionStart_Changed = cEvents.Ticket(Name + "_RtxSelectionStart_Changed", 400, tmrSelectionStart_Changed_Tick);
+            rtx.cEventTicket_RtxSelectionStart_Changed.quit();
             cEventTicket_Flash = cEvents.Ticket(Name + "_Flash", 300, tmrFlash_Tick);
             cEventTicket_Flash.quit();
 
@@ -409,6 +409,7 @@ namespace Wordinator
         classNotesInfo _cNoteLoaded = null;
         /// <summary>
         /// the note shown : setting another note saves the changed text of this one and loads the new one
+        /// (a note's own editor stays tied to its note : the other note then shows in its own editor tab)
         /// </summary>
         public classNotesInfo cNoteLoaded
         {
@@ -417,6 +418,12 @@ namespace Wordinator
             {
                 if (value == null || value == _cNoteLoaded) return;
                 if (_cNoteLoaded != null && rtx.TextHasChangedSinceLoad && _cNoteLoaded.File_Toggle) Note_Save();
+                if ((_cNoteLoaded != null && _cNoteLoaded.pnlEditor == this) || (value.pnlEditor != null && !value.pnlEditor.IsDisposed))
+                {
+                    value.Edit_Start();
+                    if (value.pnlEditor != null && !value.pnlEditor.IsDisposed) value.pnlEditor.rtx.Focus();
+                    return;
+                }
                 _cNoteLoaded = value;
                 Note_Load();
                 if (IAmProjectRecallEditor && (rtx.Focused || this == formWordinator.pnlEditor_Focused))
@@ -430,9 +437,12 @@ namespace Wordinator
         /// <summary>
         /// loads the note's text : its .rtf file, else the text the note keeps
         /// </summary>
+        bool bolNote_Loading = false;
+
         public void Note_Load()
         {
             if (_cNoteLoaded == null) return;
+            bolNote_Loading = true;
             rtx.bolTextChange_Ignore = true;
             try
             {
@@ -469,13 +479,60 @@ namespace Wordinator
             {
                 Message.Send("note load failed : " + e.Message);
             }
+            // Mono's RTF reader turns the closing paragraph mark of the file into one more line
+            if (bolMono && rtx.TextLength > 0 && rtx.Text.EndsWith("\n"))
+            {
+                rtx.Select(rtx.TextLength - 1, 1);
+                rtx.SelectedText = "";
+            }
             rtx.bolTextChange_Ignore = false;
+            bolNote_Loading = false;
             rtx.Select(0, 0);
             rtx.TextHasChangedSinceLoad = false;
+            strRtf_LoadedWithoutHandle = (rtx.IsHandleCreated || rtx.TextLength == 0) ? null : rtx.Rtf;
+            intLength_LoadedWithoutHandle = rtx.TextLength;
             lblHeading.Text = _cNoteLoaded.Title;
             if (tbPage != null) tbPage.Text = _cNoteLoaded.Title;
             vScrBarWordMap.DrawWordMap();
             picUI.NeedsRefreshing = true;
+        }
+
+        /// <summary>
+        /// text loaded before the text box had a window : Mono's RichTextBox loses the formatting of such a
+        /// text when its window is made, so it is put in again then (unless the text was changed meanwhile)
+        /// </summary>
+        string strRtf_LoadedWithoutHandle = null;
+        int intLength_LoadedWithoutHandle = 0;
+
+        private void Rtx_HandleCreated(object sender, EventArgs e)
+        {
+            if (strRtf_LoadedWithoutHandle != null) rtx.BeginInvoke(new MethodInvoker(Rtf_LoadedWithoutHandle_PutBack));
+        }
+
+        void Rtf_LoadedWithoutHandle_PutBack()
+        {
+            string strRtf = strRtf_LoadedWithoutHandle;
+            strRtf_LoadedWithoutHandle = null;
+            if (strRtf == null || rtx.TextHasChangedSinceLoad) return;
+            int intLength = intLength_LoadedWithoutHandle;
+            bolNote_Loading = true;
+            rtx.bolTextChange_Ignore = true;
+            try
+            {
+                rtx.Rtf = strRtf;
+                if (rtx.TextLength > intLength)
+                {
+                    rtx.Select(intLength, rtx.TextLength - intLength);
+                    rtx.SelectedText = "";
+                }
+                rtx.Select(0, 0);
+            }
+            catch (Exception)
+            {
+            }
+            rtx.bolTextChange_Ignore = false;
+            bolNote_Loading = false;
+            rtx.TextHasChangedSinceLoad = false;
         }
 
         /// <summary>
@@ -557,11 +614,8 @@ namespace Wordinator
                     Graphics_Refresh();
                     break;
                 case classToolBar.enuToolBar_Buttons.WordsNeverSearchedList:
-                    if (ToolBar.bolClicking && groupboxWordsNeverSearched.instance != null)
-                    {
-                        groupboxWordsNeverSearched.instance.Visible = bolToggled;
-                        if (bolToggled) groupboxWordsNeverSearched.instance.BringToFront();
-                    }
+                    if (ToolBar.bolClicking && bolToggled && classTabPageManager.solbeZo.tbPg_Words_Never_Searched != null)
+                        classTabPageManager.solbeZo.tbPg_Words_Never_Searched.BringToFront();
                     break;
                 case classToolBar.enuToolBar_Buttons.PolishTable_Toggled:
                     if (IAmNoteEditor && groupboxPolishTable.Toggled != bolToggled) groupboxPolishTable.Toggled = bolToggled;
@@ -856,10 +910,14 @@ namespace Wordinator
                     strSignature += "S" + rtx.GetPositionFromCharIndex(cItem.intIndexStart).ToString();
             }
 
-            RichTextBox rtxImages = rtx;
-            int intFirst = rtx.GetCharIndexFromPosition(new Point(0, 0));
-            int intLast = rtx.GetCharIndexFromPosition(new Point(rtx.Width, rtx.Height));
-            _RichTextBox.classImageEntry.ImagesFromRtx(ref lstImageEntries, ref rtxImages, intFirst, intLast);
+            if (bolImages_InText)
+            {
+                RichTextBox rtxImages = rtx;
+                int intFirst = rtx.GetCharIndexFromPosition(new Point(0, 0));
+                int intLast = rtx.GetCharIndexFromPosition(new Point(rtx.Width, rtx.Height));
+                _RichTextBox.classImageEntry.ImagesFromRtx(ref lstImageEntries, ref rtxImages, intFirst, intLast);
+            }
+            else lstImageEntries.Clear();
             if (lstImageEntries.Count > 0)
             {
                 object objImages = lstImageEntries;
@@ -952,14 +1010,7 @@ namespace Wordinator
         bool DrawGraphics_EncapText(ref Graphics g, ref object obj)
         {
             List<List<Point>> lstPolygons = (List<List<Point>>)obj;
-            Color clr = Color.SteelBlue;
-            classGrammar_Wrapper.classGrammarClause cClause = cGrammar.cClauseSelected;
-            if (cClause != null)
-            {
-                int intRank = cClause.Rank;
-                if (intRank > 0 && intRank < lstHighlighterItems.Count) clr = lstHighlighterItems[intRank].clrFore;
-            }
-            using (Pen p = new Pen(clr, 1.5f))
+            using (Pen p = new Pen(Color.SteelBlue, 1.5f))
             {
                 foreach (List<Point> lstPts in lstPolygons)
                     if (lstPts.Count > 1) g.DrawPolygon(p, lstPts.ToArray());
@@ -1037,6 +1088,7 @@ namespace Wordinator
                 Rectangle rec = new Rectangle(pt, p.size);
                 if (p.ToggleDraw)
                 {
+                    g.FillRectangle(Brushes.White, Rectangle_Text(p.intIndexStart, p.intIndexStop - p.intIndexStart));   // the tag's text
                     p.recSource = new Rectangle(0, 0, p.bmp.Width, p.bmp.Height);
                     p.recDest = rec;
                     g.FillRectangle(Brushes.White, rec);
@@ -1598,33 +1650,48 @@ namespace Wordinator
         #endregion
 
         #region text events
-        classEventController.classEventTicket cEventTicket_WordMap = null;
+
+        /// <summary>
+        /// the text holds an image tag
+        /// </summary>
+        bool bolImages_InText = false;
 
         private void Rtx_TextChanged(object sender, EventArgs e)
         {
+            bolImages_InText = rtx.Text.Contains(_RichTextBox.classImageEntry.strTag_Start);
+            if (!bolNote_Loading) strRtf_LoadedWithoutHandle = null;     // the loaded text is no more
             if (rtx.bolTextChange_Ignore) return;
             if (IAmPopUp) return;
             rtx.TextHasChangedSinceLoad = true;
             if (rtx.Focused && (IAmNoteEditor || IAmPolishTable)) classEditRecall_Capture.UserIsTyping(true);
-            cEventTicket_WordMap.Reschedule();
+            SelectionStart_Changed_Reschedule();
             NeedsRefresh = true;
         }
 
         private void Rtx_SelectionChanged(object sender, EventArgs e)
         {
-            cEventTicket_WordMap.Reschedule();
-            if (rtx.cEventTicket_RtxSelectionStart_Changed != null) rtx.cEventTicket_RtxSelectionStart_Changed.Reschedule();
+            SelectionStart_Changed_Reschedule();
             picUI.NeedsRefreshing = true;
         }
 
         /// <summary>
-        /// the word map marks the word at the caret
+        /// the caret moved : the update waits until it rests (a pending update is not put off)
         /// </summary>
-        void tmrWordMap_Tick(object sender, EventArgs e)
+        void SelectionStart_Changed_Reschedule()
+        {
+            classEventController.classEventTicket cTicket = rtx.cEventTicket_RtxSelectionStart_Changed;
+            if (!cTicket.Valid || cTicket.Quit) cTicket.Reschedule();
+        }
+
+        /// <summary>
+        /// the word map marks the word at the caret, the UI strip shows the caret's state
+        /// </summary>
+        void tmrSelectionStart_Changed_Tick(object sender, EventArgs e)
         {
             if (IsDisposed || IAmPopUp) return;
             string strWord = WordUnderCursor();
             if (strWord.Length > 1) vScrBarWordMap.Word = strWord;
+            picUI.NeedsRefreshing = true;
         }
 
         private void Rtx_VScroll(object sender, EventArgs e)
@@ -1846,10 +1913,13 @@ namespace Wordinator
                     ToolBar.btnEncapText_Toggle.Toggled = !ToolBar.btnEncapText_Toggle.Toggled;
                     return true;
                 case Keys.F5:
+                    // defined words : the definition tracker shows the word at the caret
                     if (groupboxDefinitionTracker.instance != null)
                     {
-                        groupboxDefinitionTracker.instance.Visible = !groupboxDefinitionTracker.instance.Visible;
-                        if (groupboxDefinitionTracker.instance.Visible) groupboxDefinitionTracker.instance.BringToFront();
+                        if (classTabPageManager.solbeZo.tbPg_Definition_Tracker != null) classTabPageManager.solbeZo.tbPg_Definition_Tracker.BringToFront();
+                        string strWord = WordUnderCursor();
+                        if (strWord.Length > 0) groupboxDefinitionTracker.instance.JumpTo(strWord);
+                        rtx.Focus();
                     }
                     return true;
                 case Keys.F6:
@@ -2328,6 +2398,7 @@ namespace Wordinator
                 picVeneer.SizeMode = PictureBoxSizeMode.Normal;
                 _cTextGrabber = new classTextGrabber(this);
                 TextChanged += _RichTextBox_TextChanged;
+                MouseWheel += _RichTextBox_MouseWheel;
             }
 
             private void _RichTextBox_TextChanged(object sender, EventArgs e)
@@ -2587,10 +2658,10 @@ namespace Wordinator
             {
                 string strText = Text;
                 if (intIndex < 0 || intIndex >= strText.Length) return false;
-                int intTagStart = strText.LastIndexOf(classImageEntry.strTag_Start, intIndex, StringComparison.Ordinal);
+                int intTagStart = strText.LastIndexOf(classImageEntry.strTag_Start, Math.Min(intIndex + classImageEntry.strTag_Start.Length - 1, strText.Length - 1), StringComparison.Ordinal);
                 if (intTagStart < 0) return false;
                 int intTagEnd = strText.IndexOf(classImageEntry.strTag_End, intTagStart, StringComparison.Ordinal);
-                return intTagEnd < 0 || intIndex < intTagEnd + classImageEntry.strTag_End.Length;
+                return intTagEnd >= 0 && intIndex < intTagEnd + classImageEntry.strTag_End.Length;
             }
 
             public bool CursorIsInsideImageData()
@@ -2727,7 +2798,7 @@ namespace Wordinator
                     List<classImageEntry> lstNew = new List<classImageEntry>();
 
                     int intSearch = fromIndex;
-                    int intBefore = fromIndex < strText.Length ? strText.LastIndexOf(strTag_Start, fromIndex, StringComparison.Ordinal) : -1;
+                    int intBefore = strText.Length > 0 ? strText.LastIndexOf(strTag_Start, Math.Min(fromIndex + strTag_Start.Length - 1, strText.Length - 1), StringComparison.Ordinal) : -1;
                     if (intBefore >= 0) intSearch = intBefore;
                     int intTagStart = intSearch < strText.Length ? strText.IndexOf(strTag_Start, intSearch, StringComparison.Ordinal) : -1;
                     while (intTagStart >= 0 && intTagStart <= toIndex)
@@ -2760,31 +2831,47 @@ namespace Wordinator
             public void _MouseWheel(object sender, MouseEventArgs e)
             {
                 bool bolUp = e.Delta > 0;
-                enuMouseClickAction eAction = pnlEditor != null ? pnlEditor.eMouseClickAction : enuMouseClickAction.Idle;
-                switch (eAction)
-                {
-                    case enuMouseClickAction.MoveLine_LeftRight:
-                        if (bolUp) LeadingSpaceChars_Remove(); else LeadingSpaceChars_Add();
-                        return;
-                    case enuMouseClickAction.MoveCursor_UpDown:
-                        if (bolUp) Cursor_MoveUp(); else Cursor_MoveDown();
-                        return;
-                    case enuMouseClickAction.MoveLine_UpDown:
-                        if (bolUp) WordUnderCursor_MoveUp(); else WordUnderCursor_MoveDown();
-                        return;
-                    case enuMouseClickAction.MoveWord_LeftRight:
-                        if (bolUp) WordUnderCursor_MoveLeft(); else WordUnderCursor_MoveRight();
-                        return;
-                    case enuMouseClickAction.ScrollHighlightClause:
-                        if (pnlEditor != null && pnlEditor.cGrammar != null) pnlEditor.Highlight_Scroll(pnlEditor.cGrammar.eType, bolUp);
-                        return;
-                }
-                if (sender == this) return;     // the text box scrolls itself
+                if (MouseWheel_Action(bolUp)) return;
                 int intLines = (int)Math.Round(Math.Abs(e.Delta) / 120f * SystemInformation.MouseWheelScrollLines);
                 if (intLines < 1) intLines = 1;
                 int intMin, intValue, intMax;
                 GetVerticalScrollBarInfo(this, out intMin, out intValue, out intMax);
                 SetVerticalScrollBarValue(this, intValue + (bolUp ? -1 : 1) * intLines * Font.Height);
+            }
+
+            /// <summary>
+            /// the wheel over the text box itself : the click action, if any (the box scrolls by itself)
+            /// </summary>
+            void _RichTextBox_MouseWheel(object sender, MouseEventArgs e)
+            {
+                MouseWheel_Action(e.Delta > 0);
+            }
+
+            /// <summary>
+            /// what the wheel does for the editor's click action; false when it should just scroll
+            /// </summary>
+            bool MouseWheel_Action(bool bolUp)
+            {
+                enuMouseClickAction eAction = pnlEditor != null ? pnlEditor.eMouseClickAction : enuMouseClickAction.Idle;
+                switch (eAction)
+                {
+                    case enuMouseClickAction.MoveLine_LeftRight:
+                        if (bolUp) LeadingSpaceChars_Remove(); else LeadingSpaceChars_Add();
+                        return true;
+                    case enuMouseClickAction.MoveCursor_UpDown:
+                        if (bolUp) Cursor_MoveUp(); else Cursor_MoveDown();
+                        return true;
+                    case enuMouseClickAction.MoveLine_UpDown:
+                        if (bolUp) WordUnderCursor_MoveUp(); else WordUnderCursor_MoveDown();
+                        return true;
+                    case enuMouseClickAction.MoveWord_LeftRight:
+                        if (bolUp) WordUnderCursor_MoveLeft(); else WordUnderCursor_MoveRight();
+                        return true;
+                    case enuMouseClickAction.ScrollHighlightClause:
+                        if (pnlEditor != null && pnlEditor.cGrammar != null) pnlEditor.Highlight_Scroll(pnlEditor.cGrammar.eType, bolUp);
+                        return true;
+                }
+                return false;
             }
 
             /// <summary>

@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace Wordinator.Tests
+{
+    /// <summary>
+    /// starts the program as its Main does, in a folder of its own, on a message-loop thread, and hands the tests' actions to that thread.
+    /// Each program start runs in a fresh AppDomain (App.Run), so that the program's statics start clean, as in a new process.
+    /// </summary>
+    public static class UI
+    {
+        static Thread threadProgram = null;
+
+        public static string NewFolder()
+        {
+            string strFolder = Path.Combine(Path.GetTempPath(), "wordinator_tests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(strFolder);
+            return strFolder;
+        }
+
+        /// <summary>
+        /// runs Program.Main with the folder as the current folder, and waits until the main window is up
+        /// </summary>
+        public static formWordinator Start(string strFolder)
+        {
+            Directory.SetCurrentDirectory(strFolder);
+            MethodInfo miMain = typeof(formWordinator).Assembly.GetType("Wordinator.Program").GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+            threadProgram = new Thread(() => miMain.Invoke(null, null));
+            threadProgram.SetApartmentState(ApartmentState.STA);
+            threadProgram.IsBackground = true;
+            threadProgram.Start();
+            DateTime dtEnd = DateTime.Now.AddSeconds(60);
+            while (!(formWordinator.instance != null && formWordinator.instance.IsHandleCreated && formWordinator.bolInit))
+            {
+                if (DateTime.Now > dtEnd || !threadProgram.IsAlive) throw new Exception("the main window did not open");
+                Thread.Sleep(50);
+            }
+            Wait(300);
+            return formWordinator.instance;
+        }
+
+        /// <summary>
+        /// closes the main window as the user does, and waits for the program to end
+        /// </summary>
+        public static void Close()
+        {
+            Do(() => formWordinator.instance.Close());
+            threadProgram.Join(30000);
+        }
+
+        public static void Do(Action act)
+        {
+            formWordinator.instance.Invoke(act);
+        }
+
+        public static T Do<T>(Func<T> fn)
+        {
+            return (T)formWordinator.instance.Invoke(fn);
+        }
+
+        /// <summary>
+        /// lets the message loop (timers, event tickets) run until the condition holds or the time is out
+        /// </summary>
+        public static bool WaitFor(Func<bool> fnCondition, int msMax = 5000)
+        {
+            DateTime dtEnd = DateTime.Now.AddMilliseconds(msMax);
+            while (DateTime.Now < dtEnd)
+            {
+                if (Do(fnCondition)) return true;
+                Thread.Sleep(50);
+            }
+            return Do(fnCondition);
+        }
+
+        public static void Wait(int ms)
+        {
+            Thread.Sleep(ms);
+            Do(() => { });
+        }
+    }
+
+    /// <summary>
+    /// runs a static test body in a fresh AppDomain (the program keeps its state in statics, as a process does)
+    /// </summary>
+    public static class App
+    {
+        public static string Run(Func<string, string> fnBody, string strArg = null)
+        {
+            if (fnBody.Target != null) throw new ArgumentException("the body must be a static method");
+            AppDomain domain = AppDomain.CreateDomain("Wordinator run", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                Runner cRunner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+                string[] strResult = cRunner.Run(fnBody.Method.DeclaringType.AssemblyQualifiedName, fnBody.Method.Name, strArg);
+                if (strResult[1] != null) throw new Exception(strResult[1]);
+                return strResult[0];
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        public class Runner : MarshalByRefObject
+        {
+            public string[] Run(string strType, string strMethod, string strArg)
+            {
+                MethodInfo mi = Type.GetType(strType).GetMethod(strMethod, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+                try
+                {
+                    return new string[] { (string)mi.Invoke(null, new object[] { strArg }), null };
+                }
+                catch (TargetInvocationException ex)
+                {
+                    return new string[] { null, ex.InnerException.ToString() };
+                }
+            }
+        }
+    }
+}
