@@ -397,7 +397,7 @@ WrapUp:
                 for (int intControl_Zero = 0; intControl_Zero < lstControls.Count; intControl_Zero++)
                 {
                     ck_TabControl tbCtrl = lstControls[intControl_Zero];
-                    if (tbCtrl != tbIgnore && tbCtrl != tbMover)
+                    if (tbCtrl != tbIgnore && tbCtrl != tbMover && tbCtrl.Visible)
                     {
                         Rectangle rec = new Rectangle(tbCtrl.PointToScreen(ptZero), tbCtrl.Size);
 
@@ -511,6 +511,7 @@ WrapUp:
                         {
                             if (tbPage_Zoom.Parent != null) tbPage_Zoom.cTbCtrl_Default = tbPage_Zoom.Parent as ck_TabControl;
                             tbZoom.Controls.Add(tbPage_Zoom);
+                            if (tbPage_Zoom.cTbCtrl_Default?.SelectedTab != null) tbPage_Zoom.cTbCtrl_Default.SelectedTab.Show(); // Mono leaves the page that takes its place hidden
                         }
 
                         tbZoom.Visible = tbPage_Zoom != null;
@@ -650,6 +651,7 @@ WrapUp:
                     tbMover.Size = tbCtrl.Size;
                     tbMover.Location = new Point(ptZero.X - frmWordinator.Left, ptZero.Y - frmWordinator.Top);
                     tbMover.Controls.Add(tbPg_Hold);
+                    if (tbCtrl.SelectedTab != null) tbCtrl.SelectedTab.Show(); // Mono leaves the page that takes its place hidden
 
                     tbMover.Show();
                     tbMover.BringToFront();
@@ -763,7 +765,7 @@ WrapUp:
                     {
                         int intColumn = blColumnGrabNew ? -1 : lstColumns.IndexOf(gbCol_Edge);
 
-                        groupboxColumn colPopOut = new groupboxColumn((int)(lstColumns[0].Height / 2));
+                        groupboxColumn colPopOut = new groupboxColumn(0.5f);
                         lstColumns.Remove(colPopOut);
 
                         groupboxColumn colSource = lstColumns[intColumn >= 0 ? intColumn : 0];

@@ -1113,9 +1113,9 @@ namespace Wordinator
                     pnlDefPort.eSearchType = enuSearchType.Content;
                     pnlDefPort.lstSearchWords = classDictionarySearchEngine.lstSearchParameters[0].lstWords;
                     int intNumResults = lstSearchResults.Count;
-                    if ((instance != null) && (pnlDefPort != null) && (pnlDefPort.cDictionary != null))
+                    if ((instance != null) && (instance.cDictionary != null))
                     {
-                        instance.Text = pnlDefPort.cDictionary.Heading.Trim() + " - " + intNumResults.ToString() + " result" + (intNumResults > 1 ? "s" : "") + " found.";
+                        instance.Text = instance.cDictionary.Heading.Trim() + " - " + intNumResults.ToString() + " result" + (intNumResults > 1 ? "s" : "") + " found.";
                         instance.pnlSearch.SendToBack( );
                     }
                 }

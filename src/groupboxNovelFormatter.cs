@@ -233,7 +233,7 @@ namespace Wordinator
             btnWrite_Rtf_Novel.Click += btnWrite_Rtf_Novel_Click;
             lstButtons.Add(btnWrite_Rtf_Novel);
             
-            if (formWordinator.eUserType == enuUserType.developer)
+            // the Pdf button shows for the developer user (VisibleChanged) : the login comes after this constructor
             {
                 btnWrite_Pdf_Novel.Text = "Pdf";
                 btnWrite_Pdf_Novel.AutoSize = true;
@@ -944,7 +944,7 @@ namespace Wordinator
         {
             if (this.Visible)
             {
-                btnWrite_Pdf_Novel.Show();
+                btnWrite_Pdf_Novel.Visible = formWordinator.eUserType == enuUserType.developer;
                 Load();
                 placeObjects();
             }

@@ -288,14 +288,14 @@ namespace Wordinator
             int intAddRange0 = intNumReturn / 2;
             int intAddRange1 = intNumReturn - intAddRange0 - 1;
 
-            for (int i = 1; ((index - i) >= 0 && i < intAddRange0); i++)
+            for (int i = 1; i < intAddRange0; i++)     // before the start of the list : empty records, so that the heading found sits in the same row
             {
                 classDefinitionTracker.classDefinitionTracker_Record cRec1 = record_Load(index - i);
                 lst.Insert(0, cRec1);
 
             }
 
-            for (int i = 0; (i <= intAddRange1 || lst.Count < intNumReturn) && (index + i) < cDictionary.cDefinitionTrackerInfo.NumEntries; i++)
+            for (int i = 0; i <= intAddRange1 || lst.Count < intNumReturn; i++)     // past its end : empty records
             {
                 classDefinitionTracker.classDefinitionTracker_Record cRec1 = record_Load(index + i);
                 lst.Add(cRec1);
@@ -391,8 +391,9 @@ namespace Wordinator
             cBck_BuildDefinitionTracker_CurrentDictionary.cDefinitionTrackerInfo.bolDefinitionTracker_AlphaOrder_Completed = true;
             cBck_BuildDefinitionTracker_CurrentDictionary.cDefinitionTrackerInfo.bolDefinitionTracker_ReverseAlphaOrder_Completed = true;
 
+            groupboxDefinitionTracker.instance.pnlDefPort.rtx.Clear();     // the build's progress is no longer shown
+            eOrderStyle = groupboxDefinitionTracker.enuOrderStyle.Alphabetical;     // A-Z again before the list is drawn, so that the word selected is looked up as it is shown
             groupboxDefinitionTracker.instance.Reset();
-            eOrderStyle = groupboxDefinitionTracker.enuOrderStyle.Alphabetical;
 
             bolQuit = false;
             semBuild.Release();
@@ -605,6 +606,8 @@ namespace Wordinator
 
             _fs_Building_TempHeadingTree_AlphaOrder = null;
             _fs_Building_TempHeadingTree_ReverseOrder = null;
+            if (fs_Building_WordList != null) fs_Building_WordList.Close();
+            fs_Building_WordList = null;    // the next build (another dictionary) lists its own files
         }
 
         private void BuildDefinitionTracker_TraverseTempTree_InOrder()
@@ -1106,6 +1109,7 @@ namespace Wordinator
                 string strWord = cFileContent.Heading.Trim().Replace("*", "");
 
                 if (validWord(strWord)) break;
+                else if (Environment.OSVersion.Platform != PlatformID.Win32NT) return;     // the repair below (a sound, the entry opened in WordPad) needs Windows : elsewhere the entry is left out of the tracker
                 else
                 {
                     string strFullpathfilename = classFileContent.getFileNameAndDirectory(cDictionary.strSourceDirectory, strFileName);

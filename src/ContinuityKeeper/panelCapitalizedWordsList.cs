@@ -133,7 +133,7 @@ namespace Wordinator {
           }
         }
         if(bmpList == null) {
-          bmpList = new Bitmap(picList.Width, picList.Height);
+          bmpList = new Bitmap(Math.Max(1, picList.Width), Math.Max(1, picList.Height)); // a narrow column leaves no room
         }
 
         cSP.lstElements.Clear();

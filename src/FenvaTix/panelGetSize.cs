@@ -64,6 +64,8 @@ namespace ObdeRen
             lblHeight.Location = new Point(intHorSpace, txt_Width.Bottom + intHorSpace);
             txt_Height.Location = new Point(lblHeight.Right, lblHeight.Top);
             txt_Height.Width = this.Width - txt_Height.Left - intHorSpace;
+            lbtnOk.Location = new Point(intHorSpace, txt_Height.Bottom + intHorSpace);
+            lbtnCancel.Location = new Point(lbtnOk.Right + intHorSpace, lbtnOk.Top);
         }
         public int Width_Min
         {

@@ -843,7 +843,7 @@ namespace IxnoBex
                 if (cIn == ' ') cIn = '_';
                 string str = cIn.ToString();
                 Size sz = TextRenderer.MeasureText(str, fnt);
-                Bitmap bmp = new Bitmap((int)(sz.Width * (cIn == '&' ? 2.5 : 1)), sz.Height + 5);
+                Bitmap bmp = new Bitmap(Math.Max(1, (int)(sz.Width * (cIn == '&' ? 2.5 : 1))), sz.Height + 5); // Mono measures some chars (soft hyphen) 0 wide
                 using (Graphics g = Graphics.FromImage(bmp))
                     {
                     g.FillRectangle(sbrBG, new RectangleF(0, 0, bmp.Width, bmp.Height));

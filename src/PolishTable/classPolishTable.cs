@@ -444,6 +444,9 @@ namespace Wordinator
         {
             if (bolForce || string.Compare(Filename, strDocLoaded) != 0)
             {
+                // the keep text shown is the table left's : Display shows the loaded table's own
+                int intKeepIndex = pnlPolishTableEditor.rtx.KeepTextIndex;
+                if (intKeepIndex > 0) pnlPolishTableEditor.rtx.Text = pnlPolishTableEditor.rtx.Text.Substring(0, intKeepIndex);
                 if (File.Exists(Filename))
                 {
                     xDoc_Loaded.Load(Filename);
@@ -915,7 +918,7 @@ namespace Wordinator
             string fmt = "00";
             try
             {
-                strBackupFilename = strBackupFilename + intNumFiles.ToString(fmt) + "_" + cNoteFocused.Title + "(" + xDoc_Loaded.FirstChild.FirstChild.ChildNodes.Count + ")" + ".Expand";
+                strBackupFilename = strBackupFilename + intNumFiles.ToString(fmt) + "_" + cNoteFocused.Title + "(" + NumEntries + ")" + ".Expand";
                 xDoc_Loaded.Save(strBackupFilename);
             }
             catch (Exception)

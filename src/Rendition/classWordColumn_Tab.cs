@@ -944,7 +944,8 @@ namespace Wordinator
             private void szSingleSpace_SetToFont()
             {
                 int intMaxLength = 1024;
-                Size sz = TextRenderer.MeasureText("".PadLeft(intMaxLength, ' '), Font);
+                Size sz = TextRenderer.MeasureText("x" + "".PadLeft(intMaxLength, ' ') + "x", Font);     // Mono measures no spaces at the ends
+                sz.Width -= TextRenderer.MeasureText("xx", Font).Width;
                 szSingleSpace = new Size((int)(sz.Width / (float)(intMaxLength)), (int)(sz.Height));
             }
             public void Set_NumSpaceToIntendedWidth()
@@ -995,7 +996,7 @@ namespace Wordinator
             #region intStart
             Point pt = rtx.GetPositionFromCharIndex(intIndex);
             Point pt2 = pt;
-            while (pt.Y >= pt2.Y && intIndex > 1)
+            while (pt.Y >= pt2.Y && intIndex > 0)
             {
                 pt = rtx.GetPositionFromCharIndex(--intIndex - 1);
             }

@@ -690,9 +690,9 @@ namespace IxnoBex
 					cEle.rec = new Rectangle(cEle.rec.Location, value);
 					if (Sizechanged != null)
 						Sizechanged(this, new EventArgs());
-					cEle.NeedsToBeRedrawn = true;
-
 					_MyImage = null;
+
+					cEle.NeedsToBeRedrawn = true;
 
 					cEle.SPContainer.Reset();
 				}

@@ -82,7 +82,7 @@ namespace IxnoBex
 				if (_bmpArrow_Down == null)
 				{
 					_bmpArrow_Down = new Bitmap(bmpArrow_Base);
-					_bmpArrow_Down.RotateFlip(RotateFlipType.Rotate180FlipX);
+					_bmpArrow_Down.RotateFlip(RotateFlipType.Rotate180FlipNone); // libgdiplus leaves Rotate180FlipX undone
 				}
 
 				return (_bmpArrow_Down);

@@ -1064,7 +1064,7 @@ namespace Wordinator
                                 if (cTreeItem != null)
                                 {
                                     FileDialog_GUI.classTreeItem cTreeItemParent = cTreeItem.Parent;
-                                    cTreeItemParent.Expanded = true;
+                                    if (cTreeItemParent != null) cTreeItemParent.Expanded = true;
                                 }
 
                                 if (fdGUI.ShowDialog() == DialogResult.OK)
@@ -1079,7 +1079,7 @@ namespace Wordinator
                                     }
                                     else
                                     {
-                                        string strSubPath = strDirectory.Substring(cProject.RootDirectory.Length) + "\\";
+                                        string strSubPath = strDirectory.Substring(cProject.RootDirectory.Length) + System.IO.Path.DirectorySeparatorChar;
                                         NoteEdit.SubPath = lblPath.Text = strSubPath;
                                     }
                                 }
@@ -1229,8 +1229,9 @@ namespace Wordinator
                     NoteEdit = cNew;
                     pnlFileExplorer.ScrollToCaret();
                     classTabPageManager.solbeZo.tbPg_File_Explorer.BringToFront();
-                    groupboxFileExplorer.eBtnEdited = enuNotesButtons.Title;
                     Collapsed = false;
+                    groupboxFileExplorer.btnNoteDateTree_Edited = cNew.lstButtons[(int)enuNotesButtons.Title];
+                    groupboxFileExplorer.eBtnEdited = enuNotesButtons.Title;
                 }
             }
             public void mnuNoteDelete_Click(object sender, EventArgs e)

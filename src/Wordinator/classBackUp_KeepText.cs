@@ -152,6 +152,7 @@ namespace Wordinator
         {
             if (pnlEditor_PolishTable != null)
             {
+                classPolishTable.BackUp();
                 bolNeedsRefresh = true;
                 string name = strBackupDirectory + strBackupFileName;
                 string[] strFile;

@@ -442,6 +442,7 @@ public class classDictionarySearchEngine
             }
             for (int i3 = 0; i3 < lstEnuFileDataTypes.Count; i3++)
             {
+                lstCommonSearchResults.Clear();     // heading and content are searched apart: both add their entries
                 if (bckSearch.CancellationPending)
                 {
                     lstSearchResults.Clear();

@@ -51,7 +51,6 @@ namespace Wordinator
 
         #region instance data
         public Panel pnlContainer = new Panel();
-        public groupboxUserLogin grbLogin = null;
         public string PathAndFilename { get; set; } = "";
         public string Forms_Filename => PathAndFilename;
         public Point loc { get; set; } = new Point(0, 0);
@@ -75,7 +74,7 @@ namespace Wordinator
 
             Controls.Add(picturebox_TrashBin.instance);
 
-            grbLogin = new groupboxUserLogin();
+            groupboxUserLogin grbLogin = new groupboxUserLogin();
             Controls.Add(grbLogin);
             grbLogin.Hide();
 
@@ -88,7 +87,6 @@ namespace Wordinator
             new groupboxFileExplorer();
             new groupboxWordsNeverSearched();
             new groupboxDefinitionPortsList();
-            new groupboxDefinitionContentSearch();
             new groupboxDefinitionTracker();
             new panelDefPort_PopUp();
             new panelFindReplace();
@@ -109,6 +107,7 @@ namespace Wordinator
             cProject = classProject.Load(PathAndFilename);
 
             // these read values Forms_Load has set in their constructors
+            new groupboxDefinitionContentSearch();
             new groupboxPolishTable();
             new classBackUp_KeepText();
 
@@ -131,6 +130,10 @@ namespace Wordinator
             groupboxDefinitionPortsList.LoadInitDictionaries();
             groupboxDefinitionTracker.instance.Init();
             groupboxDefinitionTracker.instance.DictionarySelection_Init();
+            if (classDictionary.lstDictionaries.Exists(d => d.bolCompleted))
+                groupboxDefinitionTracker.instance.cDictionary = classDictionary.lstDictionaries[Math.Max(0, Math.Min(groupboxDefinitionTracker.DefaultDictionaryIndex, classDictionary.lstDictionaries.Count - 1))];
+            groupboxMemoryRestore.FileLoaded = System.IO.Path.Combine(cProject.RootDirectory, cProject.Name + groupboxMemoryRestore.FileExtension);
+            if (groupboxMemoryRestore.lstMemoryCells.Count == 0) { System.Xml.XmlNode xnNone = null; groupboxMemoryRestore.xml_Load(ref xnNone); } // no file yet : the 10 default cells
             groupboxMemoryRestore.Init();
             groupboxMemoryRestore.instance.LoadStartUp();
             #endregion
@@ -163,6 +166,8 @@ namespace Wordinator
         {
             bolClosing = true;
             cProject.Save();
+            groupboxMemoryRestore.FileSave();
+            classEditRecall_FileSystem.xDoc_Save();
             classStartUp.instance.Forms_Save();
         }
 

@@ -192,13 +192,14 @@ namespace Wordinator
                     _eOrderStyle = value;
                     try
                     {
-                        if (instance != null && strWord != null)
+                        if (instance != null && strWord != null && !System.Threading.Thread.CurrentThread.IsThreadPoolThread)     // the tracker's build sets it from its worker thread : no display then
                         {
                             instance.btnOrderStyler.Text
                                                            = eOrderStyle == enuOrderStyle.Alphabetical ? ">"
                                                                                                         : "<";
                             instance.strJumpTo_LastWord = "";
                             instance.Search(strWord);
+                            if (strWord.Trim().Length == 0) instance.VScrBar_ValueChanged(instance, EventArgs.Empty);     // no word selected : the list is read again in the new order
                             instance.mbpWordList.Buttons_Rebuild();
                             instance.mbpWordList.Refresh();
                         }
@@ -826,7 +827,7 @@ namespace Wordinator
 
         private void ShowDefinition()
         {
-            if (cSelected == null)
+            if (cSelected == null || cSelected.Filename.Trim().Length == 0)     // an empty row (before the first or after the last heading)
             {
                 return;
             }
@@ -1019,6 +1020,7 @@ namespace Wordinator
                             {
                                 fsRecords_AlphaOrder = new FileStream(strFname_AlphaHeadingOrder, FileMode.Create);
                                 fsRecords_ReverseAlphaOrder = new FileStream(strFname_ReverseAlphaHeadingOrder, FileMode.Create);
+                                DefaultDictionaryIndex = classDictionary.lstDictionaries.IndexOf(pnlDefPort.cDictionary);
                                 classDefinitionTracker.instance.Build(ref cDictionary_Temp);
                             }
                             if (fsRecords_AltSpellingsLists != null) fsRecords_AltSpellingsLists.Close();

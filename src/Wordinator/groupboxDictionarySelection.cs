@@ -33,6 +33,7 @@ namespace Wordinator
             pnlContainer.AutoScroll = true;
             Controls.Add(pnlContainer);
             SizeChanged += (s, e) => placeObjects();
+            VisibleChanged += (s, e) => { if (Visible && lstDictionaries_Built != classDictionary.lstDictionaries) Selectors_Build(); };
         }
 
         /// <summary>

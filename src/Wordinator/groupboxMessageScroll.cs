@@ -197,7 +197,7 @@ namespace Wordinator
             }
 
             else
-                this.Text = formWordinator.instance.Title;
+                formWordinator.instance.Text = formWordinator.instance.Title;
 
             DisplayList();
         }

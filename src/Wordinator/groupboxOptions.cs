@@ -25,7 +25,7 @@ namespace Wordinator
             Text = "Options (F1)";
             Font = new Font("Arial", 9);
             BackColor = Color.LightSteelBlue;
-            Size = new Size(420, 330);
+            Size = new Size(420, 480);
 
             lblBackup_Files_Total_Number.Text = "backup files kept";
             nudBackup_Files_Total_Number.Minimum = 2;
@@ -51,6 +51,7 @@ namespace Wordinator
             Controls.Add(chkWord_Suggestion);
             Controls.Add(btnLogin);
             Controls.Add(grbFeatures);
+            Controls.Add(groupboxDictionarySelection.instance);     // the dictionaries each Ctrl+Shift+letter looks up, and how
 
             Hide();
             placeObjects();
@@ -116,7 +117,8 @@ namespace Wordinator
             nudBackup_Time_Periods.SetBounds(intLeft + 150, intTop + intRow, 50, 22);
             chkWord_Suggestion.SetBounds(intLeft, intTop + 2 * intRow, 200, 22);
             btnLogin.SetBounds(intLeft, intTop + 3 * intRow + 4, 80, 26);
-            grbFeatures.SetBounds(intLeft + 210, intTop - 8, Width - intLeft - 218, Height - intTop);
+            grbFeatures.SetBounds(intLeft + 210, intTop - 8, Width - intLeft - 218, 330 - intTop);
+            groupboxDictionarySelection.instance.SetBounds(intLeft, 330, Width - 2 * intLeft, Height - 330 - 6);
         }
     }
 }

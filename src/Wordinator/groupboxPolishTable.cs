@@ -160,7 +160,7 @@ namespace Wordinator
                 {
                     try
                     {
-                        if (_cEntryLoaded != null)
+                        if (_cEntryLoaded != null && classPolishTable.lstEntries.Contains(_cEntryLoaded))
                         {
                             classGrammar_Wrapper.classGrammarClause cClause = pnlEditor.cGrammar.cClauseByType(enuClause_Types.Verse);
 
@@ -838,7 +838,7 @@ namespace Wordinator
                     {
                         for (int i = 0; i < lstStringView.Count; i++)
                         {
-                            str += "\r\n" + lstStringView[i];
+                            str += "\n" + lstStringView[i];     // "\n" : Mono's RichTextBox keeps a "\r" in its Text
                         }
                     }
                     rtxPolishTable.Font = new Font("arial", 10f);
@@ -857,7 +857,7 @@ namespace Wordinator
                     }
                     rtxPolishTable.Clear();
 
-                    rtxPolishTable.Text = str + "\r\n\n ";
+                    rtxPolishTable.Text = str + "\n\n ";
                     rtxPolishTable.Select(rtxPolishTable.Text.Length, 0);
 
                     rtxPolishTable.SelectedRtf = strKeepText;

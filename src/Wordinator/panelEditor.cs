@@ -241,6 +241,7 @@ namespace Wordinator
             _vScrBarWordMap = new vScrBarWordMap(ref me);
             Controls.Add(_vScrBarWordMap);
             _cWordTab = new classWordColumn_Tab(ref me);
+            _cWordTab.eventToggle_Changed = (sender, e) => ToolBar.btnWordColumn_Toggle.Toggled = cWordTab.Toggle;     // Esc ends it too
             _cCopyCutter = new classCopyCutter(ref me);
 
             rtx.TextChanged += Rtx_TextChanged;
@@ -488,6 +489,7 @@ namespace Wordinator
             rtx.bolTextChange_Ignore = false;
             bolNote_Loading = false;
             rtx.Select(0, 0);
+            rtx.ClearUndo();    // the load is not a step the user can undo
             rtx.TextHasChangedSinceLoad = false;
             strRtf_LoadedWithoutHandle = (rtx.IsHandleCreated || rtx.TextLength == 0) ? null : rtx.Rtf;
             intLength_LoadedWithoutHandle = rtx.TextLength;
@@ -526,6 +528,7 @@ namespace Wordinator
                     rtx.SelectedText = "";
                 }
                 rtx.Select(0, 0);
+                rtx.ClearUndo();
             }
             catch (Exception)
             {
@@ -1466,6 +1469,24 @@ namespace Wordinator
         }
 
         /// <summary>
+        /// "Toggle Word Capitalizations" : the word at the caret gets or loses its capital; in the Polish table
+        /// its entry keeps that as a forced capital, which the collapse follows
+        /// </summary>
+        public void WordCapitalization_Toggle()
+        {
+            int intStart, intEnd;
+            if (rtx.ReadOnly || !Word_Bounds(rtx.SelectionStart, out intStart, out intEnd)) return;
+            string strWord = rtx.Text.Substring(intStart, intEnd - intStart);
+            bool bolCapital = !char.IsUpper(strWord[0]);
+            strWord = (bolCapital ? char.ToUpper(strWord[0]) : char.ToLower(strWord[0])) + strWord.Substring(1);
+            int intCaret = rtx.SelectionStart;
+            rtx.Select(intStart, 1);
+            rtx.SelectedText = strWord.Substring(0, 1);
+            rtx.Select(intCaret, 0);
+            if (IAmPolishTable && groupboxPolishTable.cEntryLoaded != null) groupboxPolishTable.cEntryLoaded.ForceCap_Set(strWord, bolCapital);
+        }
+
+        /// <summary>
         /// deletes the word at the caret (and one space beside it) and puts it into the text trash bin
         /// </summary>
         public void WordUnderCursor_Delete()
@@ -1523,29 +1544,6 @@ namespace Wordinator
         }
 
         /// <summary>
-        /// Tab : completes the word left of the caret with the first suggested word it begins
-        /// </summary>
-        bool WordSuggestion_Complete()
-        {
-            if (lstWordSuggestions.Count == 0 || rtx.SelectionLength > 0) return false;
-            int intCaret = rtx.SelectionStart;
-            int intStart = intCaret;
-            string strText = rtx.Text;
-            while (intStart > 0 && CharValid(strText[intStart - 1])) intStart--;
-            if (intCaret - intStart < 2) return false;
-            string strPart = strText.Substring(intStart, intCaret - intStart).ToLower();
-            foreach (string strWord in lstWordSuggestions)
-            {
-                if (strWord.Length > strPart.Length && strWord.StartsWith(strPart))
-                {
-                    rtx.SelectedText = strWord.Substring(strPart.Length);
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        /// <summary>
         /// Polish table "save" : its verse, collapsed back into a sentence, takes the place of the sentence in
         /// the project editor
         /// </summary>
@@ -1561,6 +1559,11 @@ namespace Wordinator
             else
                 strSentence = string.Join(" ", lstLines_Get(strVerse).Select(s => s.Trim()).ToArray());
             if (strSentence.Length == 0) return;
+            // the entry's forced capitals : kept or lowered wherever the word stands after the sentence's first
+            if (IAmPolishTable && groupboxPolishTable.cEntryLoaded != null)
+                foreach (classPolishTableItem.classForcedCapitalized cCap in groupboxPolishTable.cEntryLoaded.lstForcedCapitalized)
+                    strSentence = System.Text.RegularExpressions.Regex.Replace(strSentence, @"(?<=\W)" + System.Text.RegularExpressions.Regex.Escape(cCap.Word) + @"\b",
+                        m => (cCap.Force ? char.ToUpper(m.Value[0]) : char.ToLower(m.Value[0])) + m.Value.Substring(1), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
             panelEditor pnlTarget = IAmPolishTable ? (pnlEd_ProjectRecall ?? pnlEditor_Focused) : this;
             if (pnlTarget == null || pnlTarget == this) return;
@@ -1568,9 +1571,12 @@ namespace Wordinator
             if (cSentence == null || !cSentence.Valid) return;
             int intLength = cSentence.End - cSentence.Start;
             string strOld = pnlTarget.rtx.Text.Substring(cSentence.Start, intLength);
+            string strLeading = strOld.Substring(0, strOld.Length - strOld.TrimStart().Length);
             string strTrailing = strOld.Substring(strOld.TrimEnd().Length);
+            // the sentence clause stops before its full stop : the manuscript's own stop stays
+            if (cSentence.End < pnlTarget.rtx.TextLength && ".!?".IndexOf(pnlTarget.rtx.Text[cSentence.End]) >= 0) strSentence = strSentence.TrimEnd('.');
             pnlTarget.rtx.Select(cSentence.Start, intLength);
-            pnlTarget.rtx.SelectedText = strSentence + strTrailing;
+            pnlTarget.rtx.SelectedText = strLeading + strSentence + strTrailing;
             ToolBar.btnPolishTable_Save.Toggled = false;
             classEditRecall_Capture.CaptureImage();
         }
@@ -1643,6 +1649,11 @@ namespace Wordinator
             {
                 _pnlEd_ProjectRecall = this;
                 if (classEditRecall_Capture.cNoteLoaded != _cNoteLoaded) classEditRecall_Capture.cNoteLoaded = _cNoteLoaded;
+                if (classPolishTable.cNoteLoaded != _cNoteLoaded)
+                {
+                    classPolishTable.cNoteLoaded = _cNoteLoaded;
+                    cGrammar.Reset(rtx.SelectionStart);     // the Polish table shows this note's entry of the sentence
+                }
             }
             vScrBarWordMap.bolDrawNoteSelected = false;
             picUI.NeedsRefreshing = true;
@@ -1671,6 +1682,8 @@ namespace Wordinator
         private void Rtx_SelectionChanged(object sender, EventArgs e)
         {
             SelectionStart_Changed_Reschedule();
+            if (IAmNoteEditor && panelDebugger.instance != null) panelDebugger.RtfTracker_Reset();
+            groupboxDefinitionTracker.tmrDefinitionTracker_Reset();
             picUI.NeedsRefreshing = true;
         }
 
@@ -1692,6 +1705,8 @@ namespace Wordinator
             string strWord = WordUnderCursor();
             if (strWord.Length > 1) vScrBarWordMap.Word = strWord;
             picUI.NeedsRefreshing = true;
+            // F11 : the Polish table's caret follows this one within the sentence
+            if (IAmProjectRecallEditor && groupboxPolishTable.Toggled) groupboxPolishTable.FindSelStart_Expand(rtx.SelectionStart);
         }
 
         private void Rtx_VScroll(object sender, EventArgs e)
@@ -1865,7 +1880,7 @@ namespace Wordinator
         {
             if (bolCtrl && bolShift && bolAlt) return Keys_CtrlShiftAlt(key);
             if (bolCtrl && bolShift) return Keys_CtrlShift(key);
-            if (bolCtrl && bolAlt) return false;
+            if (bolCtrl && bolAlt) return Keys_CtrlAlt(key);
             if (bolShift && bolAlt) return Keys_ShiftAlt(key);
             if (bolCtrl) return Keys_Ctrl(key);
             if (bolAlt) return Keys_Alt(key);
@@ -1895,8 +1910,6 @@ namespace Wordinator
 
             switch (key)
             {
-                case Keys.Tab:
-                    return WordSuggestion_Complete();
                 case Keys.F2:
                     {
                         // find word : the next place of the word at the caret
@@ -1965,23 +1978,10 @@ namespace Wordinator
                 case Keys.Q:
                     if (tbPage != null) tbPage.FindMouse();
                     return true;
-                case Keys.D1: LineSpacing(1f); return true;
-                case Keys.D2: LineSpacing(2f); return true;
-                case Keys.D5: LineSpacing(1.5f); return true;
                 case Keys.Oemplus: rtx.SelectionCharOffset = rtx.SelectionCharOffset < 0 ? 0 : -4; return true;
                 case Keys.OemMinus: Zoom(false); return true;
                 case Keys.Delete: WordUnderCursor_Delete(); return true;
-                case Keys.Return:
-                    {
-                        // new line with as many leading spaces as the current line
-                        int intLineStart = rtx.GetFirstCharIndexOfCurrentLine();
-                        int intSpaces = 0;
-                        while (intLineStart + intSpaces < rtx.TextLength && rtx.Text[intLineStart + intSpaces] == ' ') intSpaces++;
-                        rtx.SelectedText = "\n" + "".PadLeft(intSpaces, ' ');
-                        return true;
-                    }
-                case Keys.Up: Paragraph_Move(false); return true;
-                case Keys.Down: Paragraph_Move(true); return true;
+                case Keys.F1: classNoteSearch.Search(getFirstWords(Word_OrSelection())); return true;
             }
             return false;
         }
@@ -1998,6 +1998,7 @@ namespace Wordinator
             {
                 case Keys.Oemplus: rtx.SelectionCharOffset = rtx.SelectionCharOffset > 0 ? 0 : 4; return true;
                 case Keys.OemMinus: Zoom(true); return true;
+                case Keys.F1: classNotesInfo.Search(Word_OrSelection()); return true;
                 case Keys.Q:
                     groupboxDefinitionPortsList.eMultiPanelSearchType = groupboxDefinitionPortsList.enuMultPanelSearchTypes.SequentialWords;
                     return true;
@@ -2064,10 +2065,8 @@ namespace Wordinator
                     return true;
                 case Keys.X: rtx.LeadingSpaceChars_Add(); return true;
                 case Keys.Z: rtx.LeadingSpaceChars_Remove(); return true;
-                case Keys.A: Alphabetize_Selection(); return true;
                 case Keys.End: Clause_Jump(true); return true;
                 case Keys.Home: Clause_Jump(false); return true;
-                case Keys.Insert: Selection_RemoveDoubleSpaces(); return true;
             }
             return false;
         }
@@ -2077,6 +2076,7 @@ namespace Wordinator
             switch (key)
             {
                 case Keys.D: rtx.WordHighlightScroll_Exact(true); return true;
+                case Keys.Q: if (panelFindReplace.instance != null) panelFindReplace.instance.FindNext(); return true;
                 case Keys.C: rtx.WordHighlightScroll_Exact(false); return true;
                 case Keys.F: rtx.WordHighlightScroll_NotExact(true); return true;
                 case Keys.V: rtx.WordHighlightScroll_NotExact(false); return true;
@@ -2089,6 +2089,36 @@ namespace Wordinator
                 case Keys.Up: rtx.WordUnderCursor_MoveUp(); return true;
                 case Keys.Down: rtx.WordUnderCursor_MoveDown(); return true;
                 case Keys.E: FontStyle_Toggle(FontStyle.Underline); return true;
+                case Keys.Return:
+                    if (groupboxWordAnalyzer.cWordSelected != null) rtx.Word_Insert(classStringLibrary.clean_nonAlpha_Ends(groupboxWordAnalyzer.cWordSelected.Word).ToLower());
+                    return true;
+                case Keys.Home:
+                case Keys.D2: WordCapitalization_Toggle(); return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// the definition tracker's keys
+        /// </summary>
+        bool Keys_CtrlAlt(Keys key)
+        {
+            groupboxDefinitionTracker grb = groupboxDefinitionTracker.instance;
+            if (grb == null) return false;
+            switch (key)
+            {
+                case Keys.Q:
+                case Keys.Return:
+                case Keys.X:
+                    if (grb.cSelected != null) rtx.Word_Insert(classStringLibrary.clean_nonAlpha_Ends(grb.cSelected.strHeading));
+                    return true;
+                case Keys.D:
+                    groupboxDefinitionTracker.eOrderStyle = groupboxDefinitionTracker.eOrderStyle == groupboxDefinitionTracker.enuOrderStyle.Alphabetical
+                        ? groupboxDefinitionTracker.enuOrderStyle.ReverseAlphabetical
+                        : groupboxDefinitionTracker.enuOrderStyle.Alphabetical;
+                    return true;
+                case Keys.A: grb.Scroll_Up(); return true;
+                case Keys.Z: grb.Scroll_Down(); return true;
             }
             return false;
         }
@@ -2151,30 +2181,12 @@ namespace Wordinator
             picUI.NeedsRefreshing = true;
         }
 
-        static bool bolMono { get { return Type.GetType("Mono.Runtime") != null; } }
-
-        /// <summary>
-        /// line spacing of the selected paragraphs (an RTF paragraph setting : Mono's RichTextBox does not keep it)
-        /// </summary>
-        void LineSpacing(float fltLines)
+        string Word_OrSelection()
         {
-            if (bolMono)
-            {
-                Message.Send("line spacing : not supported by this text box");
-                return;
-            }
-            if (rtx.SelectionLength == 0)
-            {
-                int intStart = rtx.GetFirstCharIndexOfCurrentLine();
-                int intEnd = rtx.Text.IndexOf('\n', rtx.SelectionStart);
-                if (intEnd < 0) intEnd = rtx.TextLength;
-                rtx.Select(intStart, intEnd - intStart);
-            }
-            string strSpacing = "\\sl" + ((int)(240 * fltLines)).ToString() + "\\slmult1";
-            string strRtf = System.Text.RegularExpressions.Regex.Replace(rtx.SelectedRtf, @"\\sl-?\d+\\slmult\d", "");
-            strRtf = strRtf.Replace("\\pard", "\\pard" + strSpacing);
-            rtx.SelectedRtf = strRtf;
+            return rtx.SelectionLength > 0 ? rtx.SelectedText : WordUnderCursor();
         }
+
+        static bool bolMono { get { return Type.GetType("Mono.Runtime") != null; } }
 
         /// <summary>
         /// Ctrl+F : the next place of the selected text (or word at the caret); Ctrl+H : find and replace it
@@ -2185,61 +2197,6 @@ namespace Wordinator
             string strFind = rtx.SelectionLength > 0 ? rtx.SelectedText : WordUnderCursor();
             if (bolReplace) panelFindReplace.instance.Replace(strFind);
             else if (strFind.Length > 0) panelFindReplace.instance.FindNext(strFind);
-        }
-
-        /// <summary>
-        /// caret to the start of the previous/next paragraph
-        /// </summary>
-        void Paragraph_Move(bool bolDown)
-        {
-            string strText = rtx.Text;
-            int intIndex = rtx.SelectionStart;
-            if (bolDown)
-            {
-                int intNext = strText.IndexOf('\n', intIndex);
-                rtx.Select(intNext < 0 ? strText.Length : intNext + 1, 0);
-            }
-            else
-            {
-                int intPrev = intIndex > 1 ? strText.LastIndexOf('\n', intIndex - 2) : -1;
-                rtx.Select(intPrev < 0 ? 0 : intPrev + 1, 0);
-            }
-            rtx.ScrollToCaret();
-        }
-
-        /// <summary>
-        /// sorts the selected lines (or the selected words of one line) alphabetically
-        /// </summary>
-        void Alphabetize_Selection()
-        {
-            if (rtx.SelectionLength == 0 || rtx.ReadOnly) return;
-            string strSelected = rtx.SelectedText;
-            string strResult;
-            if (strSelected.Contains("\n"))
-            {
-                List<string> lstLines = strSelected.Split('\n').Select(s => s.TrimEnd('\r')).Where(s => s.Length > 0).ToList();
-                lstLines.Sort(StringComparer.OrdinalIgnoreCase);
-                strResult = string.Join("\n", lstLines.ToArray()) + (strSelected.EndsWith("\n") ? "\n" : "");
-            }
-            else
-            {
-                List<string> lstWords = strSelected.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries).ToList();
-                lstWords.Sort(StringComparer.OrdinalIgnoreCase);
-                strResult = string.Join(" ", lstWords.ToArray());
-            }
-            int intStart = rtx.SelectionStart;
-            rtx.SelectedText = strResult;
-            rtx.Select(intStart, strResult.Length);
-        }
-
-        void Selection_RemoveDoubleSpaces()
-        {
-            if (rtx.SelectionLength == 0 || rtx.ReadOnly) return;
-            string strText = rtx.SelectedText;
-            while (strText.Contains("  ")) strText = strText.Replace("  ", " ");
-            int intStart = rtx.SelectionStart;
-            rtx.SelectedText = strText;
-            rtx.Select(intStart, strText.Length);
         }
 
         /// <summary>
@@ -2404,6 +2361,63 @@ namespace Wordinator
             private void _RichTextBox_TextChanged(object sender, EventArgs e)
             {
                 dtTextChanged_MostRecent = DateTime.Now;
+            }
+
+            /// <summary>
+            /// the selection's length in chars (Mono's text box counts each line break in it twice)
+            /// </summary>
+            public new int SelectionLength
+            {
+                get { return SelectedText.Length; }
+                set { base.SelectionLength = value; }
+            }
+
+            /// <summary>
+            /// as in .NET, a negative index has no position (Mono's text box throws)
+            /// </summary>
+            public new Point GetPositionFromCharIndex(int index)
+            {
+                return index < 0 ? Point.Empty : base.GetPositionFromCharIndex(index);
+            }
+
+            /// <summary>
+            /// as in .NET, any point gives the char there, also outside the visible text (Mono's text box answers
+            /// only within it) : the char found by the chars' positions
+            /// </summary>
+            public new int GetCharIndexFromPosition(Point pt)
+            {
+                if (ClientRectangle.Contains(pt) || TextLength == 0) return base.GetCharIndexFromPosition(pt);
+                int intLo = 0, intHi = TextLength - 1;
+                while (intLo < intHi)
+                {
+                    int intMid = (intLo + intHi + 1) / 2;
+                    if (GetPositionFromCharIndex(intMid).Y <= pt.Y) intLo = intMid; else intHi = intMid - 1;
+                }
+                int intLineY = GetPositionFromCharIndex(intLo).Y;
+                int intIndex = intLo;
+                while (intIndex > 0 && GetPositionFromCharIndex(intIndex - 1).Y == intLineY && GetPositionFromCharIndex(intIndex).X > pt.X) intIndex--;
+                return intIndex;
+            }
+
+            /// <summary>
+            /// Mono gives the wheel to the focused text box : over the UI strip or the word map it is theirs
+            /// </summary>
+            protected override void WndProc(ref System.Windows.Forms.Message m)
+            {
+                const int WM_MOUSEWHEEL = 0x020A;
+                if (m.Msg == WM_MOUSEWHEEL && pnlEditor != null)
+                {
+                    foreach (Control ctl in new Control[] { pnlEditor.picUI, pnlEditor.vScrBarWordMap })
+                    {
+                        Point pt = ctl.PointToClient(MousePosition);
+                        if (!ctl.Visible || !ctl.ClientRectangle.Contains(pt)) continue;
+                        MouseEventArgs e = new MouseEventArgs(MouseButtons.None, 0, pt.X, pt.Y, (short)((long)m.WParam >> 16));
+                        if (ctl == pnlEditor.picUI) pnlEditor.picUI.pictureboxEditor_UI_MouseWheel(ctl, e);
+                        else pnlEditor.vScrBarWordMap.vScrBar_MouseWheel(ctl, e);
+                        return;
+                    }
+                }
+                base.WndProc(ref m);
             }
 
             #region veneer

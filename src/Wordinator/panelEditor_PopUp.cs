@@ -385,7 +385,7 @@ namespace Wordinator
             rtx.ScrollToCaret();
             Point ptPixAtLastVisible = rtx.GetPositionFromCharIndex(panelEditor_PopUp.classPopUpText_Data.Index_Focus);
             Point ptLastVisible = new Point(rtx.Width, ptPixAtLastVisible.Y);
-            int iLastVisible = rtx.GetCharFromPosition(ptLastVisible);
+            int iLastVisible = rtx.GetCharIndexFromPosition(ptLastVisible);
             Select(iLastVisible, 0);
 
 

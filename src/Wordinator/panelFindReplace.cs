@@ -219,7 +219,6 @@ namespace Wordinator
                     int intNext = intFind + strReplace.Length;
                     intFind = intNext <= rtxSelected.Text.Length ? rtxSelected.Text.IndexOf(strOriginal, intNext) : -1;
                 }
-                rtxSelected.Rtf = rtxSelected.Rtf;
                 if (rtxSelected.Text.Length > 0)
                 {
                     if (!(intFindStart < 0))

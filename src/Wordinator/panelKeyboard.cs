@@ -1307,7 +1307,7 @@ namespace Wordinator
                     break;
             }
             if (Visible)
-                Display();
+                Display(true);
         }
         private classEventController.classEventTicket cEventTicket_Display = null;
         public static classTabPageManager.solbeZo tbPgKeyboard => classTabPageManager.solbeZo.tbPgKeyboard;
@@ -1922,7 +1922,7 @@ namespace Wordinator
 
             private void pictureboxModKeySelector_VisibleChanged(object sender, EventArgs e)
             {
-                if (Visible)
+                if (Visible && !Collapsed)
                 {
                     Redraw();
                 }

@@ -515,7 +515,7 @@ namespace Wordinator
         {
             get
             {
-                return new Point(recDrawMap_RTX.Location.X, recDrawMap_RTX.Location.Y - szArrowEnds.Height);
+                return new Point(recDrawMap_RTX.Location.X, recDrawMap_RTX.Location.Y);    // the map bitmap starts below the arrow by itself
             }
         }
         private Point ptDrawMap_LastChar

@@ -5,8 +5,6 @@ using ObdeRen;
 using Wordinator;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Wordinator.Tests
 {
     public class InputDialogTests

@@ -1,8 +1,11 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static Wordinator.classTabPageManager;
 
 namespace Wordinator.Tests
 {
@@ -35,6 +38,327 @@ namespace Wordinator.Tests
             Assert.True(File.Exists(Path.Combine(strFolder, "formSave_SzLoc.txt")));
 
             Assert.Equal(strFirst, App.Run(StartAndClose, strFolder));
+        }
+
+        #region acting as the user : mouse button, pointer, events, F1
+        static void Raise(Control c, string strOn, EventArgs e)
+        {
+            typeof(Control).GetMethod(strOn, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+        }
+
+        /// <summary>
+        /// the left mouse button as Mono's X11 driver sees it (Control.MouseButtons)
+        /// </summary>
+        static void LeftButton(bool bolDown)
+        {
+            typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("MouseState", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, bolDown ? MouseButtons.Left : MouseButtons.None);
+        }
+
+        /// <summary>
+        /// drags a tab page by its header and lets go at a point on the screen
+        /// </summary>
+        static void Drag(solbeZo tbPg, Func<Point> fnScreenTo)
+        {
+            UI.Do(() =>
+            {
+                tbPg.BringToFront();
+                LeftButton(true);
+                Raise(tbPg.Parent, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 20, 8, 0));
+                Assert.True(((ck_TabControl)tbPg.Parent).IAmMover);
+                Cursor.Position = fnScreenTo();
+                LeftButton(false);
+            });
+            Assert.True(UI.WaitFor(() => !(tbPg.Parent is ck_TabControl tbCtrl && tbCtrl.IAmMover)));
+        }
+
+        static void F1()
+        {
+            typeof(formWordinator).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(formWordinator.instance, new object[] { new System.Windows.Forms.Message(), Keys.F1 });
+        }
+
+        static Point Screen(Control c, int intX, int intY)
+        {
+            return c.PointToScreen(new Point(intX, intY));
+        }
+
+        static bool Logged(string strMessage)
+        {
+            return UI.WaitFor(() => groupboxMessages.instance.Controls.OfType<ListBox>().Any(lbx => lbx.Items.Cast<object>().Any(o => o.ToString().EndsWith(":" + strMessage))));
+        }
+        #endregion
+
+        static string DragBody(string strFolder)
+        {
+            UI.Start(strFolder);
+            solbeZo tbPg = solbeZo.tbPg_Memory_Restore;
+            ck_TabControl tbCtrl_Source = UI.Do(() => (ck_TabControl)tbPg.Parent);
+            ck_TabControl tbCtrl_Target = UI.Do(() => formWordinator.lstColumns[1].tbCtrl_Panel2);
+
+            Drag(tbPg, () => Screen(tbCtrl_Target, tbCtrl_Target.Width - 10, 8));
+            UI.Do(() =>
+            {
+                Assert.Same(tbCtrl_Target, tbPg.Parent);
+                Assert.True(tbCtrl_Source.SelectedTab.Visible);     // the page left in front is shown
+            });
+
+            int intWidth = UI.Do(() => formWordinator.lstColumns[0].Width);
+            Drag(tbPg, () => Screen(formWordinator.instance, 2, 300));
+            UI.Do(() =>
+            {
+                Assert.Equal(4, formWordinator.lstColumns.Count);
+                Assert.Same(tbPg, formWordinator.lstColumns[0].tbCtrl_Panel1.TabPages[0]);
+                Assert.Equal(intWidth / 2, formWordinator.lstColumns[0].Width);
+                Assert.Equal(intWidth / 2, formWordinator.lstColumns[1].Width);
+            });
+            string strLayout = Layout();
+            UI.Close();
+            return strLayout;
+        }
+
+        [Fact]
+        public void Workspace_DraggingATab_ToAnotherColumn_AndToTheLeftEdge_MakesANewColumn_KeptAtTheNextStart()
+        {
+            string strFolder = UI.NewFolder();
+            string strLayout = App.Run(DragBody, strFolder);
+            Assert.Equal(strLayout, App.Run(StartAndClose, strFolder));
+        }
+
+        static string TrashBinBody(string strFolder)
+        {
+            UI.Start(strFolder);
+            solbeZo tbPg = solbeZo.tbPg_Rhymish;
+            ck_TabControl tbCtrl = UI.Do(() => (ck_TabControl)tbPg.Parent);
+
+            Drag(tbPg, () => Screen(picturebox_TrashBin.instance, 5, 5));
+            UI.Do(() =>
+            {
+                Assert.Null(tbPg.Parent);
+                Assert.False(groupboxOptions_Features.chxTbPg.GetItemChecked((int)enuTabPages.rhymish));
+            });
+            Assert.True(Logged("bring back the rhymish feature using F1 - Options - Features "));
+
+            UI.Do(() =>
+            {
+                F1();
+                Assert.True(formWordinator.grbOptions.Visible);
+                groupboxOptions_Features.chxTbPg.SetItemChecked((int)enuTabPages.rhymish, true);
+                Assert.Same(tbCtrl, tbPg.Parent);
+                Assert.Same(tbPg, tbCtrl.SelectedTab);
+            });
+            UI.Close();
+            return null;
+        }
+
+        [Fact]
+        public void Workspace_ATabDroppedOnTheTrashBin_Leaves_AndOptionsFeaturesBringsItBack()
+        {
+            App.Run(TrashBinBody, UI.NewFolder());
+        }
+
+        static string ZoomBody(string strFolder)
+        {
+            UI.Start(strFolder);
+            solbeZo tbPg = solbeZo.tbPgKeyboard;
+            UI.Do(() =>
+            {
+                ck_TabControl tbCtrl = (ck_TabControl)tbPg.Parent;
+                tbPg.BringToFront();
+                Raise(tbCtrl, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 20, 8, 0));
+
+                Control tbZoom = tbPg.Parent;
+                Assert.NotSame(tbCtrl, tbZoom);
+                Assert.True(tbZoom.Visible && tbPg.Visible);
+                Assert.Equal(formWordinator.instance.ClientSize, tbZoom.Size);
+
+                Raise(tbZoom, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 20, 8, 0));
+                Assert.Same(tbCtrl, tbPg.Parent);
+                Assert.False(tbZoom.Visible);
+                Assert.True(tbCtrl.SelectedTab.Visible);    // the page left in front is shown
+            });
+
+            // after a zoom, a page let go where no tab control is goes to the first one, not into the hidden zoom
+            solbeZo tbPg_Map = solbeZo.tbPg_Map;
+            Drag(tbPg_Map, () => Screen(formWordinator.lstColumns[1].spl, 100, (int)(formWordinator.lstColumns[1].spl.Height * 0.5f)));
+            UI.Do(() => Assert.Same(ck_TabControl.lstControls[0], tbPg_Map.Parent));
+            UI.Close();
+            return null;
+        }
+
+        [Fact]
+        public void Workspace_DoubleClickingATab_ZoomsItToTheWholeWindow_AndBack()
+        {
+            App.Run(ZoomBody, UI.NewFolder());
+        }
+
+        static string ResizeBody(string strFolder)
+        {
+            bool bolRestart = File.Exists(Path.Combine(strFolder, "tabLoadInfo.xml"));
+            UI.Start(strFolder);
+            if (bolRestart)
+            {
+                string strRestored = UI.Do(() => formWordinator.lstColumns[0].Width + "," + formWordinator.lstColumns[1].Width + "," + formWordinator.lstColumns[0].spl.SplitterDistance);
+                UI.Close();
+                return strRestored;
+            }
+
+            groupboxColumn col0 = UI.Do(() => formWordinator.lstColumns[0]), col1 = UI.Do(() => formWordinator.lstColumns[1]);
+            int intWidths = UI.Do(() => col0.Width + col1.Width);
+            UI.Do(() =>
+            {
+                Raise(col0.Controls.OfType<Label>().First(), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 2, 100, 0));
+                Cursor.Position = Screen(col0, 300, 100);
+            });
+            Assert.True(UI.WaitFor(() => col0.Width == 300 && col1.Width == intWidths - 300));
+            UI.Do(() => Cursor.Position = Screen(col0, intWidths + 200, 100));
+            Assert.True(UI.WaitFor(() => col1.Width == groupboxColumn.intWidth_Min && col0.Width == intWidths - groupboxColumn.intWidth_Min));
+            UI.Do(() =>
+            {
+                Raise(col0.Controls.OfType<Label>().First(), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 2, 100, 0));
+                Cursor.Position = Screen(col0, 200, 100);
+            });
+            UI.Wait(500);
+            Assert.Equal(intWidths - groupboxColumn.intWidth_Min, UI.Do(() => col0.Width));
+
+            panelVSplitter spl = col0.spl;
+            UI.Do(() =>
+            {
+                Raise(spl.Controls.OfType<Label>().First(), "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 50, 4, 0));
+                Cursor.Position = Screen(spl, 50, spl.Height / 4);
+            });
+            Assert.True(UI.WaitFor(() => Math.Abs(spl.SplitterDistance - 0.25f) < 0.01f && spl.panel1.Height < spl.panel2.Height / 2));
+            UI.Do(() => Cursor.Position = Screen(spl, 50, -100));
+            Assert.True(UI.WaitFor(() => spl.SplitterDistance == 0f));
+            UI.Do(() =>
+            {
+                Raise(spl.Controls.OfType<Label>().First(), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 50, 4, 0));
+                Cursor.Position = Screen(spl, 50, spl.Height / 3);
+            });
+            UI.Wait(400);
+            string strLayout = UI.Do(() => col0.Width + "," + col1.Width + "," + spl.SplitterDistance);
+            UI.Close();
+            return strLayout;
+        }
+
+        [Fact]
+        public void Workspace_TheGrabBarAndTheSplitter_Resize_WithinTheirLimits_KeptAtTheNextStart()
+        {
+            string strFolder = UI.NewFolder();
+            string strLayout = App.Run(ResizeBody, strFolder);
+            Assert.EndsWith("," + groupboxColumn.intWidth_Min + ",0", strLayout);
+            Assert.Equal(strLayout, App.Run(ResizeBody, strFolder));
+        }
+
+        static string MessagesBody(string strFolder)
+        {
+            UI.Start(strFolder);
+            UI.Do(() => global::Message.Send("a note to the log"));
+            Assert.True(Logged("a note to the log"));
+
+            UI.Do(() => global::Message.Send("a note to the caption", groupboxMessages.classMessage.enuMessageTypeNew.Form));
+            Assert.True(Logged("a note to the caption"));
+            Assert.True(UI.WaitFor(() => formWordinator.instance.Text == "a note to the caption", 5000));
+            Assert.True(UI.WaitFor(() => formWordinator.instance.Text == formWordinator.instance.Title, 5000));
+            Assert.Equal("Message Scroll", UI.Do(() => groupboxMessages.instance.Text));
+            UI.Close();
+            return null;
+        }
+
+        [Fact]
+        public void Messages_AreListedInTheMessageScroll_AndTheFormType_PassesThroughTheCaption()
+        {
+            App.Run(MessagesBody, UI.NewFolder());
+        }
+
+        static void TypeIn(Control txt, string strKeys)
+        {
+            foreach (char c in strKeys) Raise(txt, "OnKeyDown", new KeyEventArgs((Keys)c));
+            Raise(txt, "OnKeyDown", new KeyEventArgs(Keys.Return));
+        }
+
+        /// <summary>
+        /// F1, Login, then the password (or, logged in, the new password twice)
+        /// </summary>
+        static void Login(params string[] strPasswords)
+        {
+            UI.Do(() =>
+            {
+                F1();
+                formWordinator.grbOptions.Controls.OfType<Button>().First(btn => btn.Text == "Login").PerformClick();
+                groupboxUserLogin grbLogin = groupboxUserLogin.instance;
+                Assert.True(grbLogin.Visible);
+                if (formWordinator.eUserType == enuUserType.guest) TypeIn(grbLogin.cTxt_EnterPassword, strPasswords[0]);
+                else
+                {
+                    TypeIn(grbLogin.cTxt_ChangePassword_1, strPasswords[0]);
+                    TypeIn(grbLogin.cTxt_ChangePassword_2, strPasswords[1]);
+                }
+                Assert.False(grbLogin.Visible);
+            });
+        }
+
+        static string LoginBody(string strFolder)
+        {
+            bool bolFirstStart = !File.Exists(Path.Combine(strFolder, "PassivePeriphrastic.txt"));
+            UI.Start(strFolder);
+            if (bolFirstStart)
+            {
+                Login("");
+                Assert.Equal(enuUserType.developer, formWordinator.eUserType);
+                Assert.True(Logged("You are logged in as developer"));
+                Login("ABC", "ABC");
+                Assert.True(Logged("password changed"));
+            }
+            else
+            {
+                Login("XYZ");
+                Assert.Equal(enuUserType.guest, formWordinator.eUserType);
+                Assert.True(Logged("invalid password"));
+                Login("ABC");
+                Assert.Equal(enuUserType.developer, formWordinator.eUserType);
+            }
+            UI.Close();
+            return File.ReadAllText(Path.Combine(strFolder, "PassivePeriphrastic.txt"));
+        }
+
+        [Fact]
+        public void Login_FirstWithTheEmptyPassword_ChangeIt_ThenTheNewOneLogsIn_AndAWrongOneLeavesAGuest()
+        {
+            string strFolder = UI.NewFolder();
+            Assert.Equal(classEncryption.Encrypt(groupboxUserLogin.strTestValue, "ABC"), App.Run(LoginBody, strFolder));
+            App.Run(LoginBody, strFolder);
+        }
+
+        static string OptionsBody(string strFolder)
+        {
+            UI.Start(strFolder);
+            UI.Do(() =>
+            {
+                F1();
+                Assert.True(formWordinator.grbOptions.Visible);
+                NumericUpDown[] nud = formWordinator.grbOptions.Controls.OfType<NumericUpDown>().ToArray();
+                nud[0].Value = 3;       // backup files kept
+                nud[1].Value = 7;       // backup every (minutes)
+                F1();
+                Assert.False(formWordinator.grbOptions.Visible);
+
+                classEventController.classEventTicket cTicket = (classEventController.classEventTicket)typeof(classBackUp_KeepText)
+                    .GetField("cEventTicket_Backup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(classBackUp_KeepText.instance);
+                Assert.Equal(7 * 60 * 1000, cTicket.Milliseconds_ConditionTestDelay);
+                Assert.InRange(new TimeSpan(cTicket.Ticks - DateTime.Now.Ticks).TotalMinutes, 6.9, 7);
+
+                groupboxPolishTable.pnlEditor.rtx.Text = "heading\n-a line kept safe";
+                for (int intTick = 0; intTick < 5; intTick++) classBackUp_KeepText.instance.tmrBackUp_KeepText_Tick(null, EventArgs.Empty);
+            });
+            UI.Close();
+            return string.Join("|", Directory.GetFiles(strFolder, "*BackupKeepText_*.rtf").Select(str => File.ReadAllText(str).Contains("a line kept safe")));
+        }
+
+        [Fact]
+        public void Options_F1ShowsThem_AndTheKeepTextBackups_FollowItsBackupSettings()
+        {
+            Assert.Equal("True|True|True", App.Run(OptionsBody, UI.NewFolder()));
         }
     }
 }

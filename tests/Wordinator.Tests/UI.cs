@@ -3,6 +3,9 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Wordinator.Tests
 {
@@ -49,6 +52,14 @@ namespace Wordinator.Tests
         {
             Do(() => formWordinator.instance.Close());
             threadProgram.Join(30000);
+        }
+
+        /// <summary>
+        /// after a failed test body : a program left running would stop its AppDomain from unloading
+        /// </summary>
+        internal static void CloseIfRunning()
+        {
+            if (threadProgram != null && threadProgram.IsAlive) Close();
         }
 
         public static void Do(Action act)
@@ -116,6 +127,10 @@ namespace Wordinator.Tests
                 catch (TargetInvocationException ex)
                 {
                     return new string[] { null, ex.InnerException.ToString() };
+                }
+                finally
+                {
+                    UI.CloseIfRunning();
                 }
             }
         }

@@ -464,7 +464,7 @@ namespace Wordinator
             vScrBar.Minimum = 0;
             vScrBar.Maximum = (cMemCellSelected != null) ? (cMemCellSelected.Count - 1) : 0;
             vScrBar.LargeChange = vScrBar.SmallChange = 1;
-            if (vScrBar.Value != vScrBar.Maximum) vScrBar.Value = vScrBar.Maximum;
+            if (vScrBar.Value != vScrBar.Minimum) vScrBar.Value = vScrBar.Minimum;
             else VScrBar_ValueChanged(vScrBar, new EventArgs());
             Index = picSelector.Index;
 

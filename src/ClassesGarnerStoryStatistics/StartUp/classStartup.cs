@@ -1183,7 +1183,7 @@ namespace Wordinator
             if (content.Length > 0)
             {
                 string[] strSeps = new string[] { strFD_Numeral2 };
-                string[] strSplit = content.Split(strSeps, StringSplitOptions.RemoveEmptyEntries);
+                string[] strSplit = content.Split(strSeps, StringSplitOptions.None);    // an empty Cap Words list keeps the Titles
                 if (strSplit.Length == 2)
                 {
                     panelCapitalizedWordsList.grbList_CapWords.lst.Clear();

@@ -584,6 +584,8 @@ namespace IxnoBex
                         item.recDraw = new Rectangle(pt, new Size(width, ItemHeight));
                         g.FillRectangle(sbrFore, item.recDraw);
                         g.DrawString(strText, Font, sbrBack, pt);
+                        if (i == intIndexUnderMouse)
+                            WordsPaintedUnderMouse = strText;
                         if (i == intIndexUnderMouse || intIndexUnderMouse < 0)
                             strTest += "(" + item.Text + ")";
                     }

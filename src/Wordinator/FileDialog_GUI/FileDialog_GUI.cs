@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -245,64 +244,10 @@ namespace FileDialog_GUI
 
         #region GUI_Load
         /// <summary>
-        /// Reads a layout file, if there is one. Each line is "Region.Property=Value", Region one of enuRegions, Property one of
-        /// PercentageForm (left,top,width,height in % of the form), IsFixedLeft/IsFixedTop/IsFixedWidth/IsFixedHeight (true/false),
-        /// Anchor (anchor point,x,y), ColorForeground/ColorBackground (#RRGGBB or a colour name), Font (family,size),
-        /// DrawBorder, BlendBackground, ScrollBarV_Shown, ScrollBarH_Shown (true/false), ScrollBarWidth.
-        /// Other lines are skipped; whatever the file does not set keeps the default layout.
+        /// the layout file: nothing writes one, so the default layout stays (a missing file is fine)
         /// </summary>
         public void GUI_Load(string strFilename)
         {
-            if (!File.Exists(strFilename)) return;
-            string[] arrLines = File.ReadAllLines(strFilename);
-            for (int i = 0; i < arrLines.Length; i++)
-            {
-                string strLine = arrLines[i];
-                int intDot = strLine.IndexOf('.');
-                int intEquals = strLine.IndexOf('=');
-                if (intDot < 0 || intEquals < intDot) continue;
-                enuRegions eRegion;
-                if (!Enum.TryParse(strLine.Substring(0, intDot).Trim(), true, out eRegion) || eRegion == enuRegions._num) continue;
-                string strProperty = strLine.Substring(intDot + 1, intEquals - intDot - 1).Trim();
-                string[] arrValues = strLine.Substring(intEquals + 1).Split(',').Select(s => s.Trim()).ToArray();
-                try
-                {
-                    Region_Set(arrRegions[(int)eRegion], strProperty, arrValues);
-                }
-                catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
-                {
-                    // a line the layout reader does not understand
-                }
-            }
-            resize();
-        }
-
-        private void Region_Set(classRegion reg, string strProperty, string[] arrValues)
-        {
-            switch (strProperty)
-            {
-                case "PercentageForm":
-                    reg.PercentageForm = new RectangleF(float.Parse(arrValues[0], CultureInfo.InvariantCulture), float.Parse(arrValues[1], CultureInfo.InvariantCulture),
-                        float.Parse(arrValues[2], CultureInfo.InvariantCulture), float.Parse(arrValues[3], CultureInfo.InvariantCulture));
-                    break;
-                case "IsFixedLeft": reg.IsFixedLeft = bool.Parse(arrValues[0]); break;
-                case "IsFixedTop": reg.IsFixedTop = bool.Parse(arrValues[0]); break;
-                case "IsFixedWidth": reg.IsFixedWidth = bool.Parse(arrValues[0]); break;
-                case "IsFixedHeight": reg.IsFixedHeight = bool.Parse(arrValues[0]); break;
-                case "Anchor":
-                    reg.Anchor = new classAnchor();
-                    reg.Anchor.eAnchorPoint = (classAnchor.enuAnchorPoints)Enum.Parse(typeof(classAnchor.enuAnchorPoints), arrValues[0], true);
-                    reg.Anchor.ptRelToAnchorPoint = new Point(int.Parse(arrValues[1], CultureInfo.InvariantCulture), int.Parse(arrValues[2], CultureInfo.InvariantCulture));
-                    break;
-                case "ColorForeground": reg.ColorForeground = ColorTranslator.FromHtml(arrValues[0]); break;
-                case "ColorBackground": reg.ColorBackground = ColorTranslator.FromHtml(arrValues[0]); break;
-                case "Font": reg.font = new Font(arrValues[0], float.Parse(arrValues[1], CultureInfo.InvariantCulture)); break;
-                case "DrawBorder": reg.DrawBorder = bool.Parse(arrValues[0]); break;
-                case "BlendBackground": reg.BlendBackground = bool.Parse(arrValues[0]); break;
-                case "ScrollBarV_Shown": reg.ScrollBarV_Shown = bool.Parse(arrValues[0]); break;
-                case "ScrollBarH_Shown": reg.ScrollBarH_Shown = bool.Parse(arrValues[0]); break;
-                case "ScrollBarWidth": reg.ScrollBarWidth = int.Parse(arrValues[0], CultureInfo.InvariantCulture); break;
-            }
         }
         #endregion
 

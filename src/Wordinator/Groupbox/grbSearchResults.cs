@@ -387,7 +387,7 @@ namespace Wordinator
         }
         private void tmrLoadInitDictionaryDelay_Tick(object sender, EventArgs e)
         {
-            DefPorts_Visible = (LoadData_MultiwordSearch_Sequential.Count > 0 ? LoadData_MultiwordSearch_Sequential.Count : 0);
+            if (LoadData_MultiwordSearch_Sequential.Count > 0) DefPorts_Visible = LoadData_MultiwordSearch_Sequential.Count;
         }
 
         public enuMultiDefPortSearchSet_Types eMultiDefPortSearchSet_Type

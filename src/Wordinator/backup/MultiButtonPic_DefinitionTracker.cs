@@ -17,7 +17,6 @@ namespace Wordinator {
             this.BackColor = Color.Gray;
             this.ForeColor = Color.Black;
             Formation = enuButtonFormation.manual;
-            this.Dock = DockStyle.Fill;
             BorderStyle = BorderStyle.Fixed3D;
             this.SizeChanged += mbpWordList_SizeChanged;
             FontChanged += mbpWordList_FontChanged;
@@ -212,6 +211,7 @@ namespace Wordinator {
                     classDefinitionTracker.classDefinitionTracker_Record rdr = lstRecords[i];
                     classButton but = lstButtons[i];
                     if (rdr != null) {
+                        if (rdr.strHeading == null) rdr.strHeading = "";     // an empty row (before the first or after the last heading) : its button is blank
                         if (rdr.strHeading != null) {
                             but.AutoSize = false;
                             string s = rdr.strHeading.Trim();

@@ -75,6 +75,7 @@ namespace Wordinator
 			picVeneer.MouseEnter += PicVeneer_MouseEnter;
 			picVeneer.MouseLeave += PicVeneer_MouseLeave;
 			picVeneer.GotFocus += PicVeneer_GotFocus;
+			pnlSP.rtxFocus.MouseWheel += RtxFocus_MouseWheel;
 			#endregion
 			picVeneer.BringToFront();
 			#endregion
@@ -169,8 +170,18 @@ namespace Wordinator
             pnlSP.pic_MouseUP(pnlSP, new MouseEventArgs(e.Button, e.Clicks, pt.X, pt.Y, e.Delta));
             picVeneer_SetImage();
         }
+        /// <summary>
+        /// Mono sends the wheel to the focused control : a click on the veneer gives the focus to pnlSP.rtxFocus, which hands its wheel on
+        /// </summary>
+        private void RtxFocus_MouseWheel(object sender, MouseEventArgs e)
+        {
+            Point pt = picVeneer.PointToClient(Control.MousePosition);
+            if (picVeneer.ClientRectangle.Contains(pt))
+                PicVeneer_MouseWheel(picVeneer, new MouseEventArgs(e.Button, e.Clicks, pt.X, pt.Y, e.Delta));
+        }
         private void PicVeneer_MouseDown(object sender, MouseEventArgs e)
         {
+            if (!pnlSP.rtxFocus.Focused) pnlSP.rtxFocus.Focus();
             Point pt1 = new Point(e.X, e.Y);
             Point pt2 = ptTranslate_picVeneer_To_pnlSP(pt1);
             pnlSP.pic_MouseDown(pnlSP, new MouseEventArgs(e.Button, e.Clicks, pt2.X, pt2.Y, e.Delta));
@@ -201,6 +212,7 @@ namespace Wordinator
             picVeneer.BringToFront();
             pnlSP.Top = this.Height;
             pnlSP_ResizeToFit();
+            picVeneer_SetImage();
         }
         #endregion
 
@@ -700,7 +712,7 @@ namespace Wordinator
                             case enuNotesButtons.Time:
                                 try
                                 {
-                                    char[] chSeparator_Dash = { 'h' };
+                                    char[] chSeparator_Dash = { 'h', 'H' };
                                     String[] strValue = rtxEditNote.Text.Split(chSeparator_Dash);
                                     if (strValue.Length == 2)
                                     {
@@ -1451,6 +1463,7 @@ namespace Wordinator
 
                                         if (cBtnUnderMouse != null)
                                         {
+                                            NoteEdit = cBtnUnderMouse.Note;
                                             eBtnEdited = cBtnUnderMouse.eButtonType;
                                             rtxEditNote.Show();
                                             rtxEditNote.BringToFront();
@@ -2004,7 +2017,7 @@ namespace Wordinator
                             if (cEle.recSP.Y < recVisible.Height)
                                 recVisible = new Rectangle(cEle.recSP.X, 0, recVisible.Width, recVisible.Height);
                             else
-                                recVisible = new Rectangle(cEle.recSP.X, cEle.recSP.Y, recVisible.Width, recVisible.Height);
+                                recVisible = new Rectangle(cEle.recSP.X, cEle.recSP.Y - slideRuler.recSP.Height, recVisible.Width, recVisible.Height);
 
                         }
                         NeedsToBeRedrawn = true;

@@ -1012,7 +1012,7 @@ namespace Wordinator
             {
                 cEventTicket_ScrollReplay.quit();
                 vBar.Maximum = classEditRecall_FileSystem.NumEntries;
-                if (vBar.Maximum > 0 && vBar.Value != vBar.Maximum)
+                if (vBar.Maximum > 0 && vBar.Value != vBar.Maximum - 1)
                     vBar.Value = vBar.Maximum - 1;
                 else
                     Display_Entry();
