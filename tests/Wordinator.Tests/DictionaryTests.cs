@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
@@ -61,16 +62,6 @@ namespace Wordinator.Tests
         {
             UI.Do(() => classTabPageManager.solbeZo.getByType(eTabPage).BringToFront());
             UI.Wait(300);
-        }
-
-        static T Field<T>(object obj, string strName)
-        {
-            return (T)obj.GetType().GetField(strName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(obj);
-        }
-
-        static void Raise(Control ctl, string strOn, EventArgs e)
-        {
-            typeof(Control).GetMethod(strOn, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctl, new object[] { e });
         }
 
         static void Search_Wait()

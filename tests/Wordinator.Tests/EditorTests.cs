@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
@@ -42,11 +42,6 @@ namespace Wordinator.Tests
             KeyEventArgs e = new KeyEventArgs(keyData);
             Raise(pnl.rtx, "OnKeyDown", e);
             return e.Handled || e.SuppressKeyPress;
-        }
-
-        static void Raise(Control ctl, string strOn, EventArgs e)
-        {
-            typeof(Control).GetMethod(strOn, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctl, new object[] { e });
         }
 
         static int FirstVisibleLine(panelEditor pnl)

@@ -8,17 +8,13 @@ using ObdeRen;
 using Xunit;
 using FD = FileDialog_GUI;
 using NoteControls = Wordinator.groupboxFileExplorer.panelSPFileExplorer_Controls;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
     public class FileDialogTests
     {
         #region helpers
-        static void Raise(Control c, string strMethod, EventArgs e)
-        {
-            c.GetType().GetMethod(strMethod, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-        }
-
         static void Click(FD.FileDialog_GUI fd, Point pt)
         {
             Raise(fd.Controls[0], "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0));

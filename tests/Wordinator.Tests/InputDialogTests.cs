@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows.Forms;
 using ObdeRen;
 using Wordinator;
@@ -9,12 +8,6 @@ namespace Wordinator.Tests
 {
     public class InputDialogTests
     {
-        static void Key(Control c, Keys k)
-        {
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(c, new object[] { new KeyEventArgs(k) });
-        }
-
         [Fact]
         public void GetInteger_GivesBackTheNumberTyped_AndRefusesOtherCharacters()
         {
@@ -27,7 +20,7 @@ namespace Wordinator.Tests
 
                 txt.Text = "4x2";
                 Assert.Equal("42", txt.Text);
-                Key(txt, Keys.Return);
+                UI.Raise(txt, "OnKeyDown", new KeyEventArgs(Keys.Return));
                 Assert.Equal(1, intCompleted);
                 Assert.Equal(42, frm.Value);
 

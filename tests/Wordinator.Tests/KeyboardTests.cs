@@ -1,9 +1,9 @@
 using System;
 using System.Drawing;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
@@ -12,21 +12,6 @@ namespace Wordinator.Tests
     /// </summary>
     public class KeyboardTests
     {
-        const BindingFlags bfAll = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
-
-        static T Field<T>(object obj, string strName)
-        {
-            return (T)obj.GetType().GetField(strName, bfAll).GetValue(obj);
-        }
-
-        /// <summary>
-        /// raises a control's event as the user's action does (OnMouseMove, OnMouseClick, OnClick...)
-        /// </summary>
-        static void Raise(Control ctrl, string strOn, EventArgs e)
-        {
-            typeof(Control).GetMethod(strOn, bfAll).Invoke(ctrl, new object[] { e });
-        }
-
         /// <summary>
         /// moves the mouse onto the key's middle in the keyboard picture and clicks it
         /// </summary>

@@ -6,17 +6,13 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
     public class NotesTests
     {
         #region helpers
-        static void Raise(Control c, string strOnMethod, EventArgs e)
-        {
-            typeof(Control).GetMethod(strOnMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
-        }
-
         static Point Center(Rectangle rec)
         {
             return new Point(rec.Left + rec.Width / 2, rec.Top + rec.Height / 2);
@@ -59,11 +55,6 @@ namespace Wordinator.Tests
         static panelFileExplorer.panelSPFileExplorer Table { get { return formWordinator.pnlFileExplorer; } }
         static groupboxFileExplorer.panelSPFileExplorer_Controls Strip { get { return groupboxFileExplorer.panelSPFileExplorer_Controls.instance; } }
         static classNotesInfo Parent { get { return panelFileExplorer.panelSPFileExplorer.cParent; } }
-
-        static T Field<T>(object obj, string strName)
-        {
-            return (T)obj.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
-        }
 
         /// <summary>
         /// the mouse on the notes table : the events of its zoom veneer, which hands them to the table

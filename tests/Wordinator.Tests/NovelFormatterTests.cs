@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 using static Wordinator.Tests.RecallTests;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
@@ -96,7 +97,7 @@ namespace Wordinator.Tests
                 return UI.Do(() =>
                 {
                     Novel_Open();
-                    RecallTests.Raise(Field<Control>(grbNF, "btnFormatting"), "OnClick", EventArgs.Empty);
+                    Raise(Field<Control>(grbNF, "btnFormatting"), "OnClick", EventArgs.Empty);
                     IxnoBex.SPContainer pnlGrid = Field<IxnoBex.SPContainer>(grbNF, "pnlSP_FromatDetails");
                     Func<string, string, IxnoBex.Button> fnCell = (strNote, strField) => pnlGrid.lstElements.Select(ele => ele.obj as IxnoBex.Button)
                         .First(btn => btn != null && btn.Tag != null && btn.Tag.ToString() == strField && (strNote == null ? btn.obj == null : (btn.obj as classNotesInfo)?.Title == strNote));
@@ -146,7 +147,7 @@ namespace Wordinator.Tests
                 UI.Do(() =>
                 {
                     Novel_Open();
-                    RecallTests.Raise(Field<Control>(grbNF, "btnUI"), "OnMouseEnter", EventArgs.Empty);    // opens the button panel
+                    Raise(Field<Control>(grbNF, "btnUI"), "OnMouseEnter", EventArgs.Empty);    // opens the button panel
                     Control btnPdf = Field<Control>(grbNF, "btnWrite_Pdf_Novel");
                     Assert.True(btnPdf.Visible && btnPdf.Parent == Field<Panel>(grbNF, "pnlUI"));
                     // "Pdf" after its questions and dialogs (no cover image chosen)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
@@ -87,11 +88,6 @@ namespace Wordinator.Tests
             UI.Do(() => groupboxPolishTable.pnlEditor.rtx.SelectedText = strText);
         }
 
-        static object Field(object obj, string strName)
-        {
-            return obj.GetType().GetField(strName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
-        }
-
         static void Call(object obj, string strName, params object[] args)
         {
             obj.GetType().GetMethod(strName, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(obj, args);
@@ -115,17 +111,21 @@ namespace Wordinator.Tests
             Note_Edit("Chapter One", strChapterOne, 40, strSentence);
             Assert.Contains("\n " + strSentence + "\n", Polish);
 
-            PolishCaret("down,");
-            Type("\n ");
-            PolishCaret("came");
-            Type(" back");
-            Assert.Contains(" He sat down,\n  and the waves came back in\n", Polish);
-
+            for (int i = 0; i < 2; i++)
+            {
+                PolishCaret("down,");
+                Type("\n ");
+                PolishCaret("came");
+                Type(" back");
+                Assert.Contains(" He sat down,\n  and the waves came back in\n", Polish);
+                if (i == 0)
+                {
+                    Key(Keys.F10);
+                    Assert.Contains("\n " + strSentence + "\n", Polish);
+                }
+            }
             Key(Keys.F9);
             Assert.Equal("The old man walked to the sea. He sat down, and the waves came back in.", Ms);
-
-            Key(Keys.F10);
-            Assert.Contains("\n " + strSentence + "\n", Polish);
             UI.Close();
             return null;
         }
@@ -230,14 +230,14 @@ namespace Wordinator.Tests
                 btn.MouseClick(btn, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
                 groupboxPolishTable_Backup grb = groupboxPolishTable_Backup.instance;
                 Assert.True(grb.Visible);
-                ListBox lbxFiles = (ListBox)Field(grb, "lbxFilenames");
+                ListBox lbxFiles = (ListBox)Field<object>(grb, "lbxFilenames");
                 Assert.EndsWith("Backup_00_Chapter One(2)", (string)Assert.Single(lbxFiles.Items));
                 lbxFiles.SelectedIndex = 0;
-                ListBox lbxKeys = (ListBox)Field(grb, "lbxSearchKeysList");
+                ListBox lbxKeys = (ListBox)Field<object>(grb, "lbxSearchKeysList");
                 Assert.Equal(new[] { " " + strSentence, "The old man walked to the sea." }, lbxKeys.Items.Cast<string>());
                 lbxKeys.SelectedIndex = 0;
                 Call(grb, "LbxSearchKeysList_MouseClick", lbxKeys, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0));
-                Assert.Equal("\n " + strSentence, ((RichTextBox)Field(grb, "rtxExpandView")).Text);
+                Assert.Equal("\n " + strSentence, ((RichTextBox)Field<object>(grb, "rtxExpandView")).Text);
                 Call(grb, "BtnRecallEntry_Click", null, EventArgs.Empty);
             });
             Assert.Equal(new[] { " " + strSentence }, Entry.lstPolishTable_Lines);
@@ -280,11 +280,11 @@ namespace Wordinator.Tests
                 Call(grb, "BtnShowForceCapList_MouseEnter", groupboxPolishTable.btnShowForceCapList, EventArgs.Empty);
                 Assert.True(groupboxPolishTable.grbForceCapList.Visible);
                 Control pnlEntry = Assert.Single(groupboxPolishTable.grbForceCapList.Controls.Cast<Control>());
-                Assert.Equal("Mary", ((Label)Field(pnlEntry, "lblWord")).Text);
-                CheckBox chx = (CheckBox)Field(pnlEntry, "chxForced");
+                Assert.Equal("Mary", ((Label)Field<object>(pnlEntry, "lblWord")).Text);
+                CheckBox chx = (CheckBox)Field<object>(pnlEntry, "chxForced");
                 Assert.True(chx.Checked);
                 chx.Checked = false;
-                Assert.Equal("mary", ((Label)Field(pnlEntry, "lblWord")).Text);
+                Assert.Equal("mary", ((Label)Field<object>(pnlEntry, "lblWord")).Text);
             });
             Key(Keys.F9);
             Assert.EndsWith("He sat down, mary came in.", Ms);
@@ -409,10 +409,10 @@ namespace Wordinator.Tests
                 WordList_Add(grbCap, "Bob");
                 WordList_Add(panelCapitalizedWordsList.grbList_Titles, "mr");
                 Assert.Equal(new[] { "BOB", "MARY" }, grbCap.lst);
-                PictureBox pic = (PictureBox)Field(grbCap, "picList");
+                PictureBox pic = (PictureBox)Field<object>(grbCap, "picList");
                 Call(grbCap, "PicList_MouseMove", pic, new MouseEventArgs(MouseButtons.None, 0, 5, 2, 0));
                 Call(grbCap, "PicList_MouseDown", pic, new MouseEventArgs(MouseButtons.Left, 1, 5, 2, 0));
-                ((Button)Field(grbCap, "btnDelete")).PerformClick();
+                ((Button)Field<object>(grbCap, "btnDelete")).PerformClick();
             });
             UI.Close();
             return null;
@@ -451,7 +451,7 @@ namespace Wordinator.Tests
             UI.Do(() =>
             {
                 Assert.Equal("grey:1 man:1 old:1 sea:2 the:3 to:1 walked:1 was:1", string.Join(" ", grb.lstWords.Select(w => w.Word + ":" + w.Count)));
-                MultiButtonPic_WordAnalyzer mbp = (MultiButtonPic_WordAnalyzer)Field(grb, "mbpWords");
+                MultiButtonPic_WordAnalyzer mbp = (MultiButtonPic_WordAnalyzer)Field<object>(grb, "mbpWords");
                 int y = 5 * (TextRenderer.MeasureText("Chibougamou", MultiButtonPic_WordAnalyzer.fntWordAnalyzer).Height + 3) + 5;   // the 6th row
                 Call(mbp, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 10, y, 0));
                 Call(mbp, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 10, y, 0));

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
@@ -42,19 +42,6 @@ namespace Wordinator.Tests
             Note(strTitle).Edit_Start();
             Note(strTitle).pnlEditor.rtx.Focus();
             return Note(strTitle).pnlEditor;
-        }
-
-        internal static T Field<T>(object obj, string strName)
-        {
-            return (T)obj.GetType().GetField(strName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(obj);
-        }
-
-        /// <summary>
-        /// raises a control's event as Windows Forms does (OnClick, OnMouseMove, OnKeyDown ...)
-        /// </summary>
-        internal static void Raise(Control ctl, string strOn, EventArgs e)
-        {
-            typeof(Control).GetMethod(strOn, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ctl, new object[] { e });
         }
 
         static MouseEventArgs Mouse(MouseButtons eButton, int x, int y, int intDelta = 0) => new MouseEventArgs(eButton, 1, x, y, intDelta);

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 using static Wordinator.classTabPageManager;
+using static Wordinator.Tests.UI;
 
 namespace Wordinator.Tests
 {
@@ -41,11 +42,6 @@ namespace Wordinator.Tests
         }
 
         #region acting as the user : mouse button, pointer, events, F1
-        static void Raise(Control c, string strOn, EventArgs e)
-        {
-            typeof(Control).GetMethod(strOn, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-        }
-
         /// <summary>
         /// the left mouse button as Mono's X11 driver sees it (Control.MouseButtons)
         /// </summary>

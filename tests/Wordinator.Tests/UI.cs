@@ -91,6 +91,24 @@ namespace Wordinator.Tests
             Thread.Sleep(ms);
             Do(() => { });
         }
+
+        /// <summary>
+        /// reads a field the program keeps private (a control the user sees, a ticket, a list)
+        /// </summary>
+        public static T Field<T>(object obj, string strName)
+        {
+            return (T)obj.GetType().GetField(strName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static).GetValue(obj);
+        }
+
+        /// <summary>
+        /// raises a control's event as Windows Forms does for the user's action (OnClick, OnMouseMove, OnKeyDown ...)
+        /// </summary>
+        public static void Raise(Control ctl, string strOn, EventArgs e)
+        {
+            MethodInfo mi = ctl.GetType().GetMethod(strOn, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null)
+                         ?? typeof(Control).GetMethod(strOn, BindingFlags.NonPublic | BindingFlags.Instance);
+            mi.Invoke(ctl, new object[] { e });
+        }
     }
 
     /// <summary>
