@@ -486,7 +486,6 @@ namespace ObdeRen
             {
                 get
                 {
-                    if (picUI == null) return enuSPButtons.none;
                     int intEnum = picUI.lstSPElements.IndexOf(this);
 
                     if ((intEnum >= 0) && (intEnum < picUI.lstSPElements.Count))

@@ -9,19 +9,8 @@ namespace ObdeRen
     public class textBox_NumericInput_Integer : TextBox
     {
         #region Min / Max
-        private int _intMin = int.MinValue;
-        public int Min
-        {
-            get { return _intMin; }
-            set { _intMin = value; }
-        }
-
-        private int _intMax = int.MaxValue;
-        public int Max
-        {
-            get { return _intMax; }
-            set { _intMax = value; }
-        }
+        public int Min { get; set; } = int.MinValue;
+        public int Max { get; set; } = int.MaxValue;
         #endregion
 
         #region Value

@@ -20,6 +20,7 @@ namespace IxnoBex
 
         #region Variables
         public List<classSweepAndPrune_Element> lstElements = new List<classSweepAndPrune_Element>();
+        /// set by the elements when one hides; Render draws everything anew each time, so nothing more is needed
         public bool lstElements_Removed = false;
 
         // sweep-and-prune index (classSweepAndPrune_Engine)
@@ -35,7 +36,6 @@ namespace IxnoBex
         bool bolRendering = false;
         bool bolBuildingInProgress = false;
         bool bolNeedsToBeRedrawn = true;
-        bool bolRecVisible_Changed = true;
         bool bolScrolling_Override = false;
         Rectangle _recVisible = new Rectangle();
         Rectangle _recSPArea = new Rectangle();
@@ -52,9 +52,6 @@ namespace IxnoBex
         bool bolToolTip_Enabled = true;
         RichTextBox _rtxFocus = null;
         bool bolRtxFocus_Loading = false;
-
-        List<string> lstLanguages = new List<string>() { "English" };
-        int intLanguageIndex = 0;
         #endregion
 
         #region Event Handlers (assigned by the users of the container)
@@ -164,7 +161,6 @@ namespace IxnoBex
         {
             classSweepAndPrune_Element cEleRemove = cEle;
             lstElements.RemoveAll(cEleX => cEleX == cEleRemove);
-            lstElements_Removed = true;
             Reset();
             NeedsToBeRedrawn = true;
         }
@@ -243,19 +239,10 @@ namespace IxnoBex
             }
         }
 
-        /// paints onto the container's image (used by the elements that draw themselves : cEle.eventDraw)
+        /// paints onto the container's image while it is drawn (used by the elements that draw themselves : cEle.eventDraw)
         public void DrawImage(Image img, Rectangle recDest, Rectangle recSrc)
         {
-            if (gRender != null)
-            {
-                gRender.DrawImage(img, recDest, recSrc, GraphicsUnit.Pixel);
-            }
-            else if (_bmpMyImage != null)
-            {
-                using (Graphics g = Graphics.FromImage(_bmpMyImage))
-                    g.DrawImage(img, recDest, recSrc, GraphicsUnit.Pixel);
-                pic.Invalidate();
-            }
+            gRender.DrawImage(img, recDest, recSrc, GraphicsUnit.Pixel);
         }
 
         /// draws every visible element that overlaps recVisible, then the scroll bars
@@ -320,8 +307,6 @@ namespace IxnoBex
                         ScrollBars_Draw(g);
                         gRender = null;
                     }
-                    lstElements_Removed = false;
-
                     if (!bolNeedsToBeRedrawn)
                         break;
                 }
@@ -349,17 +334,11 @@ namespace IxnoBex
 
         protected override void OnSizeChanged(EventArgs e)
         {
-            if (!bolInitialized)
+            Batch(() =>
             {
+                recVisible = new Rectangle(recVisible.Location, ClientSize);
                 base.OnSizeChanged(e);
-                return;
-            }
-            bool bolInProgress = BuildingInProgress;
-            Building_Start();
-            recVisible = new Rectangle(recVisible.Location, ClientSize);
-            base.OnSizeChanged(e);
-            if (!bolInProgress)
-                Building_Complete();
+            });
         }
 
         protected override void OnBackgroundImageChanged(EventArgs e)
@@ -409,17 +388,7 @@ namespace IxnoBex
         }
 
         /// the scroll bars must be set anew (ranges, place) at the next drawing
-        public bool RecVisible_Changed
-        {
-            get
-            {
-                return bolRecVisible_Changed;
-            }
-            set
-            {
-                bolRecVisible_Changed = value;
-            }
-        }
+        public bool RecVisible_Changed { get; set; } = true;
 
         public enuScrollingStyle ScrollingStyle
         {
@@ -631,6 +600,16 @@ namespace IxnoBex
             return new MouseEventArgs(e.Button, e.Clicks, ptSP.X - recEle.Left, ptSP.Y - recEle.Top, e.Delta);
         }
 
+        /// runs a pointer event as one build batch : the container is drawn once, at its end
+        void Batch(Action act)
+        {
+            bool bolInProgress = BuildingInProgress;
+            Building_Start();
+            act();
+            if (!bolInProgress)
+                Building_Complete();
+        }
+
         void cEleUnderMouse_Set(classSweepAndPrune_Element cEleNew, MouseEventArgs e)
         {
             if (cEleNew == _cEleUnderMouse)
@@ -640,9 +619,14 @@ namespace IxnoBex
             _cEleUnderMouse = cEleNew;
 
             if (cEleOld != null)
-                Element_MouseLeave(cEleOld, e);
+                Element_Raise(cEleOld, e, lbx => lbx.lbxMouseLeave, cbx => cbx.cbx_MouseLeave, obj => obj.MouseLeave, (obj, eLocal) =>
+                {
+                    obj.Highlight = false;
+                    if (obj.eSP_ObjectType == enuSweepPrune_ObjectType.numericUpDown)
+                        ((numericUpDown)obj).Highlight(new Point(obj.Width + 1000, 0));
+                });
             if (cEleNew != null)
-                Element_MouseEnter(cEleNew, e);
+                Element_Raise(cEleNew, e, lbx => lbx.lbx_MouseEnter, cbx => cbx.cbx_MouseEnter, obj => obj.MouseEnter, (obj, eLocal) => obj.Highlight = true);
 
             if (ToolTip_Enabled)
             {
@@ -657,93 +641,102 @@ namespace IxnoBex
 
         public void pic_MouseMove(object sender, MouseEventArgs e)
         {
-            bool bolInProgress = BuildingInProgress;
-            Building_Start();
-
-            if (cScrollBarGrabbed != null)
+            Batch(() =>
             {
-                if (e.Button == MouseButtons.Left)
-                    ScrollBar_Drag(cScrollBarGrabbed, e.Location);
+                if (cScrollBarGrabbed != null)
+                {
+                    if (e.Button == MouseButtons.Left)
+                        ScrollBar_Drag(cScrollBarGrabbed, e.Location);
+                    else
+                        ScrollBar_Release();
+                }
                 else
-                    ScrollBar_Release();
-            }
-            else
-            {
-                if (e.Button == MouseButtons.None)
-                    cEleMouseDown = null;
+                {
+                    if (e.Button == MouseButtons.None)
+                        cEleMouseDown = null;
+                    cEleUnderMouse_Set(ScrollBar_AtPoint(e.Location) == null ? Element_AtPoint(ptSP_FromControl(e.Location)) : null, e);
 
-                classSweepAndPrune_Element cEleNew = ScrollBar_AtPoint(e.Location) == null ? Element_AtPoint(ptSP_FromControl(e.Location)) : null;
-                cEleUnderMouse_Set(cEleNew, e);
+                    // while a button is held the element that got the MouseDown keeps the pointer
+                    classSweepAndPrune_Element cEleTarget = cEleMouseDown != null ? cEleMouseDown : cEleUnderMouse;
+                    if (cEleTarget != null)
+                        Element_Raise(cEleTarget, e, lbx => lbx.lbx_MouseMove, cbx => cbx.cbx_MouseMove, obj => obj.MouseMove, (obj, eLocal) =>
+                        {
+                            if (obj.eSP_ObjectType == enuSweepPrune_ObjectType.numericUpDown)
+                                ((numericUpDown)obj).Highlight(eLocal.Location);
+                            else if (obj.eSP_ObjectType == enuSweepPrune_ObjectType.TextBox && e.Button == MouseButtons.Left && cEleTarget == cEleMouseDown)
+                            {
+                                Textbox txt = (Textbox)obj;
+                                int intIndex = txt.getIndexAtPoint(eLocal.Location);
+                                txt.Select(Math.Min(intIndex, txt.indexMouseDown), Math.Abs(intIndex - txt.indexMouseDown));
+                            }
+                        });
+                }
 
-                // while a button is held the element that got the MouseDown keeps the pointer
-                classSweepAndPrune_Element cEleTarget = cEleMouseDown != null ? cEleMouseDown : cEleUnderMouse;
-                if (cEleTarget != null)
-                    Element_MouseMove(cEleTarget, e);
-            }
-
-            if (MouseMove != null)
-                MouseMove(this, e);
-
-            if (!bolInProgress)
-                Building_Complete();
+                if (MouseMove != null)
+                    MouseMove(this, e);
+            });
         }
 
         public void pic_MouseDown(object sender, MouseEventArgs e)
         {
-            bool bolInProgress = BuildingInProgress;
-            Building_Start();
-
-            // Mono sends the wheel to the focused control : a click on the picture box gives the focus to rtxFocus
-            if (Array.IndexOf(arrPic, sender) >= 0 && !rtxFocus.Focused)
-                rtxFocus.Focus();
-
-            classScrollBar cScrollBar = ScrollBar_AtPoint(e.Location);
-            if (cScrollBar != null)
+            Batch(() =>
             {
-                if (!Scrolling_Disabled && e.Button == MouseButtons.Left)
-                    ScrollBar_MouseDown(cScrollBar, e.Location);
-            }
-            else
-            {
+                // Mono sends the wheel to the focused control : a click on the picture box gives the focus to rtxFocus
+                if (Array.IndexOf(arrPic, sender) >= 0 && !rtxFocus.Focused)
+                    rtxFocus.Focus();
+
+                classScrollBar cScrollBar = ScrollBar_AtPoint(e.Location);
+                if (cScrollBar != null)
+                {
+                    if (!Scrolling_Disabled && e.Button == MouseButtons.Left)
+                        ScrollBar_MouseDown(cScrollBar, e.Location);
+                    return;
+                }
+
                 classSweepAndPrune_Element cEle = Element_AtPoint(ptSP_FromControl(e.Location));
                 cEleUnderMouse_Set(cEle, e);
                 cEleMouseDown = cEle;
                 if (cEle != null)
                 {
                     _cEleFocused = cEle;
-                    Element_MouseDown(cEle, e);
+                    Element_Raise(cEle, e, lbx => lbx.lbx_MouseDown, cbx => cbx.cbx_MouseDown, obj => obj.MouseDown, (obj, eLocal) =>
+                    {
+                        if (obj.eSP_ObjectType == enuSweepPrune_ObjectType.TextBox && e.Button == MouseButtons.Left)
+                        {
+                            Textbox txt = (Textbox)obj;
+                            bolRtxFocus_Loading = true;
+                            rtxFocus.Text = txt.Text;
+                            bolRtxFocus_Loading = false;
+                            rtxFocus.Focus();
+                            txt.indexMouseDown = txt.getIndexAtPoint(eLocal.Location);
+                            txt.Select(txt.indexMouseDown, 0);
+                        }
+                    });
                 }
                 if (MouseDown != null)
                     MouseDown(this, e);
-            }
-
-            if (!bolInProgress)
-                Building_Complete();
+            });
         }
 
         public void pic_MouseUP(object sender, MouseEventArgs e)
         {
-            bool bolInProgress = BuildingInProgress;
-            Building_Start();
+            Batch(() =>
+            {
+                if (cScrollBarGrabbed != null)
+                {
+                    ScrollBar_Release();
+                    return;
+                }
 
-            if (cScrollBarGrabbed != null)
-            {
-                ScrollBar_Release();
-            }
-            else
-            {
                 classSweepAndPrune_Element cEleTarget = cEleMouseDown != null ? cEleMouseDown : Element_AtPoint(ptSP_FromControl(e.Location));
                 cEleMouseDown = null;
                 if (cEleTarget != null)
-                    Element_MouseUp(cEleTarget, e);
+                    Element_Raise(cEleTarget, e, lbx => lbx.lbx_MouseUp, cbx => cbx.cbx_MouseUp, obj => obj.MouseUp);
                 if (ScrollBar_AtPoint(e.Location) == null)
                     cEleUnderMouse_Set(Element_AtPoint(ptSP_FromControl(e.Location)), e);
                 if (MouseUp != null)
                     MouseUp(this, e);
-            }
-
-            if (!bolInProgress)
-                Building_Complete();
+            });
         }
 
         void ScrollBar_Release()
@@ -759,69 +752,55 @@ namespace IxnoBex
             if (ScrollBar_AtPoint(e.Location) != null)
                 return;
 
-            bool bolInProgress = BuildingInProgress;
-            Building_Start();
-
-            classSweepAndPrune_Element cEle = Element_AtPoint(ptSP_FromControl(e.Location));
-            if (cEle != null)
+            Batch(() =>
             {
+                classSweepAndPrune_Element cEle = Element_AtPoint(ptSP_FromControl(e.Location));
+                if (cEle == null)
+                    return;
                 _cEleFocused = cEle;
-                Element_MouseClick(cEle, e);
+                // a ListBox / CheckedListBox passes the click on to its MouseClick itself
+                bool bolPassesItOn = cEle.eSP_ObjectType == enuSweepPrune_ObjectType.ListBox || cEle.eSP_ObjectType == enuSweepPrune_ObjectType.CheckedListBox;
+                Element_Raise(cEle, e, lbx => lbx.lbx_MouseClick, cbx => cbx.cbx_MouseClick, obj => bolPassesItOn ? null : obj.MouseClick, (obj, eLocal) =>
+                {
+                    if (obj.eSP_ObjectType == enuSweepPrune_ObjectType.CheckBox && e.Button == MouseButtons.Left && ((CheckBox)obj).Enabled)
+                        ((CheckBox)obj).Checked = !((CheckBox)obj).Checked;
+                });
                 if (e.Button == MouseButtons.Right && cEle.ContextMenu != null)
                     cEle.ContextMenu.Show(this, PointToClient(Control.MousePosition));
-            }
-
-            if (!bolInProgress)
-                Building_Complete();
+            });
         }
 
         public void pic_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            bool bolInProgress = BuildingInProgress;
-            Building_Start();
+            if (ScrollBar_AtPoint(e.Location) != null)
+                return;
 
-            if (ScrollBar_AtPoint(e.Location) == null)
+            Batch(() =>
             {
                 classSweepAndPrune_Element cEle = Element_AtPoint(ptSP_FromControl(e.Location));
                 if (cEle != null)
-                {
-                    SweepPrune_Object obj = cEle.obj as SweepPrune_Object;
-                    if (obj != null && obj.MouseDoubleClick != null)
-                        obj.MouseDoubleClick(obj, Element_MouseEventArgs(cEle, e));
-                }
+                    Element_Raise(cEle, e, lbx => null, cbx => null, obj => obj.MouseDoubleClick);
                 if (MouseDoubleClick != null)
                     MouseDoubleClick(this, e);
-            }
-
-            if (!bolInProgress)
-                Building_Complete();
+            });
         }
 
         public void pic_MouseWheel(object sender, MouseEventArgs e)
         {
-            bool bolInProgress = BuildingInProgress;
-            Building_Start();
-
-            MouseWheel_AbortAfterParentEventHandler = false;
-            if (MouseWheel != null)
-                MouseWheel(this, e);
-
-            if (!MouseWheel_AbortAfterParentEventHandler)
+            Batch(() =>
             {
-                bool bolHandled = false;
-                if (ScrollBar_AtPoint(e.Location) == null)
-                {
-                    classSweepAndPrune_Element cEle = Element_AtPoint(ptSP_FromControl(e.Location));
-                    if (cEle != null)
-                        bolHandled = Element_MouseWheel(cEle, e);
-                }
-                if (!bolHandled && !Scrolling_Disabled)
-                    Scroll_Wheel(e.Delta);
-            }
-            MouseWheel_AbortAfterParentEventHandler = false;
+                MouseWheel_AbortAfterParentEventHandler = false;
+                if (MouseWheel != null)
+                    MouseWheel(this, e);
 
-            if (!bolInProgress)
-                Building_Complete();
+                if (!MouseWheel_AbortAfterParentEventHandler)
+                {
+                    classSweepAndPrune_Element cEle = ScrollBar_AtPoint(e.Location) == null ? Element_AtPoint(ptSP_FromControl(e.Location)) : null;
+                    if ((cEle == null || !Element_MouseWheel(cEle, e)) && !Scrolling_Disabled)
+                        Scroll_Wheel(e.Delta);
+                }
+                MouseWheel_AbortAfterParentEventHandler = false;
+            });
         }
 
         public void pic_MouseEnter(object sender, EventArgs e)
@@ -832,15 +811,12 @@ namespace IxnoBex
 
         public void pic_MouseLeave(object sender, EventArgs e)
         {
-            bool bolInProgress = BuildingInProgress;
-            Building_Start();
-
-            cEleUnderMouse_Set(null, new MouseEventArgs(MouseButtons.None, 0, -1, -1, 0));
-            if (MouseLeave != null)
-                MouseLeave(this, e);
-
-            if (!bolInProgress)
-                Building_Complete();
+            Batch(() =>
+            {
+                cEleUnderMouse_Set(null, new MouseEventArgs(MouseButtons.None, 0, -1, -1, 0));
+                if (MouseLeave != null)
+                    MouseLeave(this, e);
+            });
         }
 
         public void Pic_GotFocus(object sender, EventArgs e)
@@ -851,186 +827,48 @@ namespace IxnoBex
         #endregion
 
         #region Mouse -> elements
-        // element handlers get element-local coordinates and the element's object as sender.
-        // ListBox / CheckedListBox keep their own logic in lbx_* / cbx_*, numericUpDown and Textbox in their methods.
-        void Element_MouseEnter(classSweepAndPrune_Element cEle, MouseEventArgs e)
+        /// hands a pointer event to an element in its own coordinates, with the element's object as sender : first to the
+        /// library's own handling (actOwn; a ListBox / CheckedListBox keeps it in its lbx_* / cbx_* methods), then to the
+        /// object's delegate (SlideRuler and TextDisplay attach their handling there themselves)
+        void Element_Raise(classSweepAndPrune_Element cEle, MouseEventArgs e, Func<ListBox, MouseEventHandler> fnListBox,
+            Func<CheckedListBox, MouseEventHandler> fnCheckedListBox, Func<SweepPrune_Object, MouseEventHandler> fnDelegate,
+            Action<SweepPrune_Object, MouseEventArgs> actOwn = null)
         {
             SweepPrune_Object obj = cEle.obj as SweepPrune_Object;
             if (obj == null)
                 return;
             MouseEventArgs eLocal = Element_MouseEventArgs(cEle, e);
-            obj.Highlight = true;
-            switch (cEle.eSP_ObjectType)
-            {
-                case enuSweepPrune_ObjectType.ListBox:
-                    ((ListBox)obj).lbx_MouseEnter(obj, eLocal);
-                    break;
-                case enuSweepPrune_ObjectType.CheckedListBox:
-                    ((CheckedListBox)obj).cbx_MouseEnter(obj, eLocal);
-                    break;
-            }
-            if (obj.MouseEnter != null)
-                obj.MouseEnter(obj, eLocal);
-        }
-
-        void Element_MouseLeave(classSweepAndPrune_Element cEle, MouseEventArgs e)
-        {
-            SweepPrune_Object obj = cEle.obj as SweepPrune_Object;
-            if (obj == null)
-                return;
-            MouseEventArgs eLocal = Element_MouseEventArgs(cEle, e);
-            obj.Highlight = false;
-            switch (cEle.eSP_ObjectType)
-            {
-                case enuSweepPrune_ObjectType.ListBox:
-                    ((ListBox)obj).lbxMouseLeave(obj, eLocal);
-                    break;
-                case enuSweepPrune_ObjectType.CheckedListBox:
-                    ((CheckedListBox)obj).cbx_MouseLeave(obj, eLocal);
-                    break;
-                case enuSweepPrune_ObjectType.numericUpDown:
-                    numericUpDown nud = (numericUpDown)obj;
-                    nud.Highlight(new Point(nud.Width + 1000, 0));
-                    break;
-            }
-            if (obj.MouseLeave != null)
-                obj.MouseLeave(obj, eLocal);
-        }
-
-        void Element_MouseMove(classSweepAndPrune_Element cEle, MouseEventArgs e)
-        {
-            SweepPrune_Object obj = cEle.obj as SweepPrune_Object;
-            if (obj == null)
-                return;
-            MouseEventArgs eLocal = Element_MouseEventArgs(cEle, e);
-            switch (cEle.eSP_ObjectType)
-            {
-                case enuSweepPrune_ObjectType.ListBox:
-                    ((ListBox)obj).lbx_MouseMove(obj, eLocal);
-                    break;
-                case enuSweepPrune_ObjectType.CheckedListBox:
-                    ((CheckedListBox)obj).cbx_MouseMove(obj, eLocal);
-                    break;
-                case enuSweepPrune_ObjectType.numericUpDown:
-                    ((numericUpDown)obj).Highlight(eLocal.Location);
-                    break;
-                case enuSweepPrune_ObjectType.TextBox:
-                    if (e.Button == MouseButtons.Left && cEle == cEleMouseDown)
-                    {
-                        Textbox txt = (Textbox)obj;
-                        int intIndex = txt.getIndexAtPoint(eLocal.Location);
-                        txt.Select(Math.Min(intIndex, txt.indexMouseDown), Math.Abs(intIndex - txt.indexMouseDown));
-                    }
-                    break;
-            }
-            if (obj.MouseMove != null)
-                obj.MouseMove(obj, eLocal);
-        }
-
-        void Element_MouseDown(classSweepAndPrune_Element cEle, MouseEventArgs e)
-        {
-            SweepPrune_Object obj = cEle.obj as SweepPrune_Object;
-            if (obj == null)
-                return;
-            MouseEventArgs eLocal = Element_MouseEventArgs(cEle, e);
-            switch (cEle.eSP_ObjectType)
-            {
-                case enuSweepPrune_ObjectType.ListBox:
-                    ((ListBox)obj).lbx_MouseDown(obj, eLocal);
-                    break;
-                case enuSweepPrune_ObjectType.CheckedListBox:
-                    ((CheckedListBox)obj).cbx_MouseDown(obj, eLocal);
-                    break;
-                case enuSweepPrune_ObjectType.TextBox:
-                    if (e.Button == MouseButtons.Left)
-                    {
-                        Textbox txt = (Textbox)obj;
-                        bolRtxFocus_Loading = true;
-                        rtxFocus.Text = txt.Text;
-                        bolRtxFocus_Loading = false;
-                        rtxFocus.Focus();
-                        txt.indexMouseDown = txt.getIndexAtPoint(eLocal.Location);
-                        txt.Select(txt.indexMouseDown, 0);
-                    }
-                    break;
-            }
-            if (obj.MouseDown != null)
-                obj.MouseDown(obj, eLocal);
-        }
-
-        void Element_MouseUp(classSweepAndPrune_Element cEle, MouseEventArgs e)
-        {
-            SweepPrune_Object obj = cEle.obj as SweepPrune_Object;
-            if (obj == null)
-                return;
-            MouseEventArgs eLocal = Element_MouseEventArgs(cEle, e);
-            switch (cEle.eSP_ObjectType)
-            {
-                case enuSweepPrune_ObjectType.ListBox:
-                    ((ListBox)obj).lbx_MouseUp(obj, eLocal);
-                    break;
-                case enuSweepPrune_ObjectType.CheckedListBox:
-                    ((CheckedListBox)obj).cbx_MouseUp(obj, eLocal);
-                    break;
-            }
-            if (obj.MouseUp != null)
-                obj.MouseUp(obj, eLocal);
-        }
-
-        void Element_MouseClick(classSweepAndPrune_Element cEle, MouseEventArgs e)
-        {
-            SweepPrune_Object obj = cEle.obj as SweepPrune_Object;
-            if (obj == null)
-                return;
-            MouseEventArgs eLocal = Element_MouseEventArgs(cEle, e);
-            switch (cEle.eSP_ObjectType)
-            {
-                case enuSweepPrune_ObjectType.ListBox:
-                    ((ListBox)obj).lbx_MouseClick(obj, eLocal); // passes the click on to MouseClick
-                    return;
-                case enuSweepPrune_ObjectType.CheckedListBox:
-                    ((CheckedListBox)obj).cbx_MouseClick(obj, eLocal); // passes the click on to MouseClick
-                    return;
-                case enuSweepPrune_ObjectType.CheckBox:
-                    CheckBox chk = (CheckBox)obj;
-                    if (e.Button == MouseButtons.Left && chk.Enabled)
-                        chk.Checked = !chk.Checked;
-                    break;
-            }
-            if (obj.MouseClick != null)
-                obj.MouseClick(obj, eLocal);
+            if (actOwn != null)
+                actOwn(obj, eLocal);
+            MouseEventHandler ehOwn = null;
+            if (cEle.eSP_ObjectType == enuSweepPrune_ObjectType.ListBox)
+                ehOwn = fnListBox((ListBox)obj);
+            else if (cEle.eSP_ObjectType == enuSweepPrune_ObjectType.CheckedListBox)
+                ehOwn = fnCheckedListBox((CheckedListBox)obj);
+            if (ehOwn != null)
+                ehOwn(obj, eLocal);
+            MouseEventHandler ehDelegate = fnDelegate(obj);
+            if (ehDelegate != null)
+                ehDelegate(obj, eLocal);
         }
 
         /// false when the element does nothing with the wheel (the container scrolls instead)
         bool Element_MouseWheel(classSweepAndPrune_Element cEle, MouseEventArgs e)
         {
-            SweepPrune_Object obj = cEle.obj as SweepPrune_Object;
-            if (obj == null)
-                return false;
-            MouseEventArgs eLocal = Element_MouseEventArgs(cEle, e);
-            bool bolHandled = obj.MouseWheel != null;
-            switch (cEle.eSP_ObjectType)
+            SweepPrune_Object objEle = cEle.obj as SweepPrune_Object;
+            bool bolHandled = objEle != null && (objEle.MouseWheel != null || cEle.eSP_ObjectType == enuSweepPrune_ObjectType.ListBox
+                || cEle.eSP_ObjectType == enuSweepPrune_ObjectType.CheckedListBox || cEle.eSP_ObjectType == enuSweepPrune_ObjectType.numericUpDown);
+            Element_Raise(cEle, e, lbx => lbx.lbx_MouseWheel, cbx => cbx.cbx_MouseWheel, obj => obj.MouseWheel, (obj, eLocal) =>
             {
-                case enuSweepPrune_ObjectType.ListBox:
-                    ((ListBox)obj).lbx_MouseWheel(obj, eLocal);
-                    bolHandled = true;
-                    break;
-                case enuSweepPrune_ObjectType.CheckedListBox:
-                    ((CheckedListBox)obj).cbx_MouseWheel(obj, eLocal);
-                    bolHandled = true;
-                    break;
-                case enuSweepPrune_ObjectType.numericUpDown:
-                    numericUpDown nud = (numericUpDown)obj;
-                    nud.Highlight(eLocal.Location);
-                    if (e.Delta > 0)
-                        nud.Scroll_Up();
-                    else if (e.Delta < 0)
-                        nud.Scroll_Down();
-                    bolHandled = true;
-                    break;
-            }
-            if (obj.MouseWheel != null)
-                obj.MouseWheel(obj, eLocal);
+                if (obj.eSP_ObjectType != enuSweepPrune_ObjectType.numericUpDown)
+                    return;
+                numericUpDown nud = (numericUpDown)obj;
+                nud.Highlight(eLocal.Location);
+                if (e.Delta > 0)
+                    nud.Scroll_Up();
+                else if (e.Delta < 0)
+                    nud.Scroll_Down();
+            });
             return bolHandled;
         }
         #endregion
@@ -1107,16 +945,13 @@ namespace IxnoBex
             }
         }
 
-        /// name of the current UI language
-        public string Language { get { return lstLanguages[intLanguageIndex]; } }
+        /// name of the UI language (the container knows one)
+        public string Language { get { return "English"; } }
 
         /// index of a UI language (-1 : unknown)
         public int LanguageIndex_ByName(string strLanguage)
         {
-            for (int intIndex = 0; intIndex < lstLanguages.Count; intIndex++)
-                if (string.Compare(lstLanguages[intIndex], strLanguage, true) == 0)
-                    return intIndex;
-            return -1;
+            return string.Compare(Language, strLanguage, true) == 0 ? 0 : -1;
         }
         #endregion
     }

@@ -6,7 +6,7 @@ namespace IxnoBex
     {
         public static bool PointIsInsideARectangle(Point pt, Rectangle rec)
         {
-            return pt.X >= rec.Left && pt.X <= rec.Right && pt.Y >= rec.Top && pt.Y <= rec.Bottom;
+            return Math3.classMath3.PointIsInsideARectangle(pt, rec);
         }
 
         public static Point AddTwoPoints(Point ptA, Point ptB)

@@ -10,18 +10,12 @@ namespace Math3
         /// </summary>
         public static bool PointIsInsideARectangle(Point pt, Rectangle rec)
         {
-            return pt.X >= rec.Left
-                && pt.X < rec.Right
-                && pt.Y >= rec.Top
-                && pt.Y < rec.Bottom;
+            return rec.Contains(pt);
         }
 
         public static bool PointIsInsideARectangle(Point pt, RectangleF rec)
         {
-            return pt.X >= rec.Left
-                && pt.X < rec.Right
-                && pt.Y >= rec.Top
-                && pt.Y < rec.Bottom;
+            return rec.Contains(pt);
         }
         #endregion
     }

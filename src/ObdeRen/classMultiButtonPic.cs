@@ -24,35 +24,17 @@ namespace ObdeRen
 
         public enuButtonFormation Formation { get; set; } = enuButtonFormation.manual;
 
-        Font _fntStandard = new Font("Arial", 10);
         /// <summary>
-        /// font of new buttons and of all buttons of a contiguous formation
+        /// font of new buttons
         /// </summary>
-        public Font fntStandard
-        {
-            get { return _fntStandard; }
-            set
-            {
-                if (value == null) return;
-                _fntStandard = value;
-                if (Formation == enuButtonFormation.contiguous)
-                {
-                    foreach (classButton btn in lstButtons_All) btn.Font = _fntStandard;
-                    placeButtons();
-                    Refresh();
-                }
-            }
-        }
+        public Font fntStandard { get; private set; } = new Font("Arial", 10);
 
         /// <summary>
-        /// font size read from a settings file
+        /// size of fntStandard (read from a settings file); the owner places its buttons again
         /// </summary>
         public float LoadInfo_FontSize
         {
-            set
-            {
-                if (value > 0) fntStandard = new Font(fntStandard.FontFamily, value, fntStandard.Style);
-            }
+            set { fntStandard = new Font(fntStandard.FontFamily, value, fntStandard.Style); }
         }
 
         public classMultiButtonPic()
@@ -68,14 +50,12 @@ namespace ObdeRen
         #region buttons
         public void Button_Add(ref classButton cButton)
         {
-            if (cButton == null || lstButtons_All.Contains(cButton)) return;
             lstButtons_All.Add(cButton);
             Invalidate();
         }
 
         public void Button_Sub(ref classButton cButton)
         {
-            if (cButton == null) return;
             lstButtons_All.Remove(cButton);
             Invalidate();
         }
@@ -206,8 +186,8 @@ namespace ObdeRen
             public classButton(ref classMultiButtonPic mbp)
             {
                 cEle.obj = this;
-                if (mbp != null) Font = mbp.fntStandard;
-                Size = new Size(mbp != null && mbp.Width > 0 ? mbp.Width : 100, Font.Height + 4);
+                Font = mbp.fntStandard;
+                Size = new Size(mbp.Width > 0 ? mbp.Width : 100, Font.Height + 4);
             }
 
             /// <summary>

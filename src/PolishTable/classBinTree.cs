@@ -9,10 +9,6 @@ namespace BinTree
     {
         private cAlphaTree cTree = new cAlphaTree();
 
-        public classBinTree()
-        {
-        }
-
         public void Insert(ref object obj, string key)
         {
             cTree.Insert(ref obj, key);

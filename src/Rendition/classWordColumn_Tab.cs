@@ -986,7 +986,6 @@ namespace Wordinator
         }
         public classCapture Capture(int intIndexStart, int intIndexEnd, int intWidth)
         {
-            if (intIndexEnd > rtx.Text.Length) intIndexEnd = rtx.Text.Length; // Mono's selection may reach one past the text
             classCapture cCapture = new classCapture(intIndexStart, intIndexEnd, intWidth);
             if (intIndexStart < 0 || intIndexStart > intIndexEnd || intIndexEnd > rtx.Text.Length) return null;
 

@@ -151,16 +151,10 @@ namespace StringLibrary
                 int intDigit = key - Keys.D0;
                 return bolShift ? ")!@#$%^&*("[intDigit] : (char)('0' + intDigit);
             }
-            if (key >= Keys.NumPad0 && key <= Keys.NumPad9)
-                return (char)('0' + (key - Keys.NumPad0));
 
             switch (key)
             {
                 case Keys.Space: return ' ';
-                case Keys.Return: return '\r';
-                case Keys.Tab: return '\t';
-                case Keys.Back: return '\b';
-                case Keys.Escape: return '\u001B';
                 case Keys.Multiply: return '*';
                 case Keys.Add: return '+';
                 case Keys.Subtract: return '-';

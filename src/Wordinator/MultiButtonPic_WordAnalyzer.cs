@@ -13,7 +13,6 @@ namespace Wordinator
     {
         groupboxWordAnalyzer grbWordAnalyzer = null;
         List<classButton> lstButtons = new List<classButton>();
-        List<classButton> lstButtons_Reserved = new List<classButton>();
 
         #region Constructors
         public MultiButtonPic_WordAnalyzer(ref groupboxWordAnalyzer grbWordAnalyzer) : base()
@@ -58,16 +57,7 @@ namespace Wordinator
 
             while (lstButtons.Count < intNum)
             {
-                classButton cButton = null;
-                if (lstButtons_Reserved.Count > 0)
-                {
-                    cButton = lstButtons_Reserved[0];
-                    lstButtons_Reserved.Remove(cButton);
-                }
-                else
-                {
-                    cButton = new classButton(ref mbp);
-                }
+                classButton cButton = new classButton(ref mbp);
                 Button_Add(ref cButton);
                 cButton.AutoSize = false;
                 cButton.hAlignment = HorizontalAlignment.Left;
@@ -78,7 +68,6 @@ namespace Wordinator
                 classButton cButton = lstButtons[lstButtons.Count - 1];
                 lstButtons.Remove(cButton);
                 Button_Sub(ref cButton);
-                lstButtons_Reserved.Add(cButton);
             }
 
             int intRowHeight = RowHeight;

@@ -17,10 +17,6 @@ namespace AlphaTrees
 
         private cNode cRoot = null;
 
-        public cAlphaTree()
-        {
-        }
-
         public void Insert(ref object data, string key)
         {
             cNode cNew = new cNode();

@@ -19,20 +19,15 @@ namespace Wordinator
         static string _strDictionaries_SourceDirectory = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Words_dictionaries") + Path.DirectorySeparatorChar;
         /// <summary>
         /// the folder holding one sub-folder per dictionary, ending in a directory separator
-        /// (default: Words_dictionaries beside the program)
+        /// (default: Words_dictionaries beside the program; set from the settings before the dictionaries are first listed)
         /// </summary>
         public static string strDictionaries_SourceDirectory
         {
             get { return _strDictionaries_SourceDirectory; }
             set
             {
-                string strNew = (value ?? "").Trim();
-                if (strNew.Length == 0) return;
-                if (!strNew.EndsWith(Path.DirectorySeparatorChar.ToString())) strNew += Path.DirectorySeparatorChar;
-                if (string.Compare(strNew, _strDictionaries_SourceDirectory) == 0) return;
-                _strDictionaries_SourceDirectory = strNew;
-                lock (dicIndexes) dicIndexes.Clear();
-                classDictionary.lstDictionaries_Reset();
+                string strNew = value.Trim();
+                if (strNew.Length > 0) _strDictionaries_SourceDirectory = strNew.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             }
         }
         #endregion
@@ -101,8 +96,7 @@ namespace Wordinator
         /// </summary>
         public static int Bin_NumRecords_Get(ref classDictionary cDictionary, enuFileDataTypes eFileDataType)
         {
-            if (cDictionary == null) return 0;
-            return EntryFiles_Get(cDictionary).Count;
+            return EntryFiles(cDictionary).Count();
         }
         #endregion
 
@@ -117,25 +111,21 @@ namespace Wordinator
 
         static classSearchIndex Index_Get(classDictionary cDictionary)
         {
-            lock (dicIndexes)
+            classSearchIndex cIndex;
+            if (!dicIndexes.TryGetValue(cDictionary, out cIndex))
             {
-                classSearchIndex cIndex;
-                if (!dicIndexes.TryGetValue(cDictionary, out cIndex))
-                {
-                    cIndex = Index_Build(cDictionary);
-                    dicIndexes[cDictionary] = cIndex;
-                }
-                return cIndex;
+                cIndex = Index_Build(cDictionary);
+                dicIndexes[cDictionary] = cIndex;
             }
+            return cIndex;
         }
 
         static classSearchIndex Index_Build(classDictionary cDictionary)
         {
             classSearchIndex cIndex = new classSearchIndex();
-            List<string> lstFiles = EntryFiles_Get(cDictionary);
-            for (int i = 0; i < lstFiles.Count; i++)
+            foreach (string strFile in EntryFiles(cDictionary))
             {
-                string strFileName = Path.GetFileNameWithoutExtension(lstFiles[i]).ToLower();
+                string strFileName = Path.GetFileNameWithoutExtension(strFile).ToLower();
                 classFileContent cFileContent = new classFileContent(cDictionary.strSourceDirectory, strFileName, classFileContent.enuComponentsRequested.Heading_And_Definition);
                 if (cFileContent.Heading == null) continue;
 
@@ -221,44 +211,18 @@ namespace Wordinator
 
         #region entry files
         /// <summary>
-        /// the folders holding a dictionary's entries: altSub and every Letter* folder
+        /// the entry files of a dictionary: the .txt and .rtf files of its altSub, then of its Letter* folders in order
         /// </summary>
-        static List<string> EntryDirectories_Get(classDictionary cDictionary)
+        internal static IEnumerable<string> EntryFiles(classDictionary cDictionary)
         {
-            List<string> lstDirectories = new List<string>();
-            if (!Directory.Exists(cDictionary.strSourceDirectory)) return lstDirectories;
-            string strAltSub = cDictionary.strSourceDirectory + "altSub";
-            if (Directory.Exists(strAltSub)) lstDirectories.Add(strAltSub);
-            List<string> lstLetters = Directory.GetDirectories(cDictionary.strSourceDirectory, "Letter*").ToList();
-            lstLetters.Sort(StringComparer.Ordinal);
-            lstDirectories.AddRange(lstLetters);
-            return lstDirectories;
-        }
-
-        static List<string> EntryFiles_Get(classDictionary cDictionary)
-        {
-            List<string> lstFiles = new List<string>();
-            List<string> lstDirectories = EntryDirectories_Get(cDictionary);
-            for (int i = 0; i < lstDirectories.Count; i++)
-                for (int intExtension = 0; intExtension < (int)enuFileExtensions._num; intExtension++)
-                    lstFiles.AddRange(Directory.GetFiles(lstDirectories[i], "*." + ((enuFileExtensions)intExtension).ToString()));
-            return lstFiles;
-        }
-
-        /// <summary>
-        /// the first entry file of the dictionary (.rtf before .txt); null when it has none
-        /// </summary>
-        internal static string EntryFile_First(classDictionary cDictionary)
-        {
-            List<string> lstDirectories = EntryDirectories_Get(cDictionary);
-            string[] strExtensions = { enuFileExtensions.rtf.ToString(), enuFileExtensions.txt.ToString() };
-            for (int intExtension = 0; intExtension < strExtensions.Length; intExtension++)
-                for (int i = 0; i < lstDirectories.Count; i++)
-                {
-                    string strFile = Directory.EnumerateFiles(lstDirectories[i], "*." + strExtensions[intExtension]).FirstOrDefault();
-                    if (strFile != null) return strFile;
-                }
-            return null;
+            List<string> lstDirectories = Directory.GetDirectories(cDictionary.strSourceDirectory, "Letter*").ToList();
+            lstDirectories.Sort(StringComparer.Ordinal);
+            lstDirectories.Insert(0, cDictionary.strSourceDirectory + "altSub");
+            foreach (string strDirectory in lstDirectories)
+                if (Directory.Exists(strDirectory))
+                    for (int intExtension = 0; intExtension < (int)enuFileExtensions._num; intExtension++)
+                        foreach (string strFile in Directory.EnumerateFiles(strDirectory, "*." + ((enuFileExtensions)intExtension).ToString()))
+                            yield return strFile;
         }
         #endregion
     }

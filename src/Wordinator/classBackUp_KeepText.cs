@@ -26,12 +26,11 @@ namespace Wordinator
         {
             get
             {
-                string strPathAndFilename = Path.Combine(classProject.Directory_ProjectFile, Path.GetFileName(formWordinator.instance.PathAndFilename));
-                string s = Path.GetFileName(strPathAndFilename);
+                string s = Path.GetFileName(formWordinator.instance.PathAndFilename);
                 if (s.Length > 0)
                 {
-                    int i = strPathAndFilename.LastIndexOf(s);
-                    string path = strPathAndFilename.Substring(0,i);
+                    int i = formWordinator.instance.PathAndFilename.LastIndexOf(s);
+                    string path = formWordinator.instance.PathAndFilename.Substring(0,i);
 
                     return path;
                 }
@@ -168,12 +167,12 @@ namespace Wordinator
                     listOFiles.Add(new classFileCreateInfo(listFiles[j], File.GetLastWriteTime(listFiles[j])));
                 var sorted = listOFiles.OrderBy(fileInfo => fileInfo.dt);
                 listOFiles = sorted.ToList();
-                while (listOFiles.Count > total-1 && listOFiles.Count > 0)
-                {
+                while (listOFiles.Count > total-1)
                     if (File.Exists(listOFiles[0].Path))
+                    {
                         File.Delete(listOFiles[0].Path);
-                    listOFiles.RemoveAt(0);
-                }
+                        listOFiles.RemoveAt(0);
+                    }
                 i = 0;
                 if (listOFiles.Count > 0)
                 {

@@ -19,7 +19,7 @@ namespace Wordinator
 
         static List<classDictionary> _lstDictionaries = null;
         /// <summary>
-        /// every dictionary found under the dictionaries root (loaded on first use, reloaded when the root changes)
+        /// every dictionary found under the dictionaries root (loaded on first use)
         /// </summary>
         public static List<classDictionary> lstDictionaries
         {
@@ -47,15 +47,7 @@ namespace Wordinator
         }
 
         /// <summary>
-        /// forgets the loaded list: the next use of lstDictionaries reads the (new) root again
-        /// </summary>
-        internal static void lstDictionaries_Reset()
-        {
-            _lstDictionaries = null;
-        }
-
-        /// <summary>
-        /// zoom factors read from the settings file, applied to the dictionary of the same heading on its first use
+        /// zoom factors read from the settings file (before the dictionaries are listed), each given to the dictionary of the same heading
         /// </summary>
         public static List<classDictionaryZoomFactor_Load> lstZoomFactors_Load = new List<classDictionaryZoomFactor_Load>();
 
@@ -109,24 +101,10 @@ namespace Wordinator
         public classInitFileInfo cInitFileInfo = new classInitFileInfo();
         public classDefinitionTrackerInfo cDefinitionTrackerInfo = null;
 
-        private float fltZoomFactor = 1;
-        public float ZoomFactor
-        {
-            get
-            {
-                classDictionaryZoomFactor_Load cLoad = lstZoomFactors_Load.Find(z => z.strID != null && string.Compare(z.strID.Trim(), Heading.Trim(), StringComparison.OrdinalIgnoreCase) == 0);
-                if (cLoad != null)
-                {
-                    lstZoomFactors_Load.Remove(cLoad);
-                    if (cLoad.fltFactor > 0) fltZoomFactor = cLoad.fltFactor;
-                }
-                return fltZoomFactor;
-            }
-            set
-            {
-                if (value > 0) fltZoomFactor = value;
-            }
-        }
+        /// <summary>
+        /// zoom of its definition ports
+        /// </summary>
+        public float ZoomFactor { get; set; } = 1;
 
         public string strListFilesLeftFileNameAndDirectory
         {
@@ -142,8 +120,10 @@ namespace Wordinator
             Heading = strLines.Length > 0 ? strLines[0].Trim() : strFolderName;
             string strKey = strLines.Length > 1 ? strLines[1].Trim() : strFolderName;
             FastKey = strKey.Length > 0 ? char.ToUpper(strKey[0]) : ' ';
+            classDictionaryZoomFactor_Load cZoom = lstZoomFactors_Load.Find(z => string.Compare(z.strID.Trim(), Heading, StringComparison.OrdinalIgnoreCase) == 0);
+            if (cZoom != null) ZoomFactor = cZoom.fltFactor;
 
-            string strEntry = classBT_Dictionaries.EntryFile_First(this);
+            string strEntry = classBT_Dictionaries.EntryFiles(this).FirstOrDefault();
             bolCompleted = strEntry != null;
             if (strEntry != null && string.Compare(Path.GetExtension(strEntry), ".txt", StringComparison.OrdinalIgnoreCase) == 0)
                 eFileExtension = enuFileExtensions.txt;

@@ -83,8 +83,6 @@ namespace Wordinator
         /// </summary>
         static string Rtf_ToText(string strRtf)
         {
-            if (!strRtf.TrimStart().StartsWith("{\\rtf")) return strRtf;
-
             StringBuilder sb = new StringBuilder();
             Stack<bool> stkSkip = new Stack<bool>();
             bool bolSkip = false;

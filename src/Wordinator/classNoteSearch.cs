@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace Wordinator
@@ -29,27 +28,8 @@ namespace Wordinator
         public static void Search(List<string> lstHeadingWords)
         {
             List<classNotesInfo> lstResults = new List<classNotesInfo>();
-            List<string> lstWords = new List<string>();
-            if (lstHeadingWords != null)
-            {
-                for (int i = 0; i < lstHeadingWords.Count; i++)
-                {
-                    string strWord = lstHeadingWords[i].Trim().ToUpper();
-                    if (strWord.Length > 0) lstWords.Add(strWord);
-                }
-            }
-
-            if (lstWords.Count > 0)
-            {
-                List<classNotesInfo> lstNotes = classNotesInfo.lstNotes_Tree;
-                for (int i = 0; i < lstNotes.Count; i++)
-                {
-                    string strHeading = lstNotes[i].Heading.ToUpper();
-                    if (lstWords.TrueForAll(strWord => strHeading.Contains(strWord)))
-                        lstResults.Add(lstNotes[i]);
-                }
-            }
-
+            if (lstHeadingWords.Count > 0)
+                lstResults = classNotesInfo.lstNotes_Tree.FindAll(c => lstHeadingWords.TrueForAll(strWord => c.Heading.ToUpper().Contains(strWord.ToUpper())));
             classNotesInfo.SearchResults_Show(lstResults);
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
@@ -31,12 +30,7 @@ namespace Wordinator
             get { return _cRoot; }
         }
 
-        static List<classNotesInfo> _lstSearchResults = new List<classNotesInfo>();
-        public static List<classNotesInfo> lstSearchResults
-        {
-            get { return _lstSearchResults; }
-            set { _lstSearchResults = value; }
-        }
+        public static List<classNotesInfo> lstSearchResults { get; set; } = new List<classNotesInfo>();
 
         static classNotesInfo _cNotePopUp = null;
         /// <summary>
@@ -59,22 +53,7 @@ namespace Wordinator
         /// </summary>
         public static List<classNotesInfo> lstNotes_Tree
         {
-            get
-            {
-                List<classNotesInfo> lstRet = new List<classNotesInfo>();
-                Tree_Gather(cRoot, ref lstRet);
-                return lstRet;
-            }
-        }
-        static void Tree_Gather(classNotesInfo cNote, ref List<classNotesInfo> lstRet)
-        {
-            for (int i = 0; i < cNote.lstChildNotes.Count; i++)
-            {
-                classNotesInfo cChild = cNote.lstChildNotes[i];
-                if (cChild.IAmPseudoNote) continue;
-                lstRet.Add(cChild);
-                Tree_Gather(cChild, ref lstRet);
-            }
+            get { return lst.FindAll(c => c.cParent != null && !c.IAmPseudoNote); }
         }
 
         /// <summary>
@@ -87,12 +66,7 @@ namespace Wordinator
             if (strSearch.Length > 0)
             {
                 Regex rgx = new Regex(@"(?<![\p{L}\p{N}])" + Regex.Escape(strSearch) + @"(?![\p{L}\p{N}])", RegexOptions.IgnoreCase);
-                List<classNotesInfo> lstNotes = lstNotes_Tree;
-                for (int i = 0; i < lstNotes.Count; i++)
-                {
-                    if (rgx.IsMatch(lstNotes[i].Text_Plain))
-                        lstResults.Add(lstNotes[i]);
-                }
+                lstResults = lstNotes_Tree.FindAll(c => rgx.IsMatch(c.Text_Plain));
             }
             SearchResults_Show(lstResults);
         }
@@ -106,7 +80,6 @@ namespace Wordinator
             classNotesInfo cSearch = classNoteSearch.NoteInfo;
             cSearch._lstChildNotes = new List<classNotesInfo>(lstResults);
 
-            if (panelFileExplorer.panelSPFileExplorer.instance == null) return;
             if (panelFileExplorer.panelSPFileExplorer.cParent != cSearch)
                 panelFileExplorer.panelSPFileExplorer.cParent = cSearch;
             else
@@ -129,7 +102,6 @@ namespace Wordinator
         public static void ProjectRecall_LevelCompletion_UniversalScroll(bool bolUp = false)
         {
             classNotesInfo cProjectNote = classProject.cNoteProject_Recall;
-            if (cProjectNote == null) return;
             for (int i = 0; i < cProjectNote.lstChildNotes.Count; i++)
             {
                 classNotesInfo c = cProjectNote.lstChildNotes[i];
@@ -137,8 +109,7 @@ namespace Wordinator
                     ? pictureboxEditor_UI.HighlighterItems_ScrollUp(c.Completion_Level)
                     : pictureboxEditor_UI.HighlighterItems_ScrollDown(c.Completion_Level);
             }
-            if (panelFileExplorer.panelSPFileExplorer.instance != null)
-                panelFileExplorer.panelSPFileExplorer.instance.Draw();
+            panelFileExplorer.panelSPFileExplorer.instance.Draw();
         }
 
         static int WordsCount_Get(string strText)
@@ -225,7 +196,6 @@ namespace Wordinator
             get
             {
                 classNotesInfo cProjectNote = classProject.cNoteProject_Recall;
-                if (cProjectNote == null) return false;
                 for (classNotesInfo c = cParent; c != null; c = c.cParent)
                     if (c == cProjectNote) return true;
                 return false;
@@ -237,7 +207,7 @@ namespace Wordinator
         /// </summary>
         public bool IAmPseudoNote
         {
-            get { return IAmA_BackUpNote || eNoteType == enuNoteType.Backup || eNoteType == enuNoteType.SearchResult; }
+            get { return eNoteType == enuNoteType.Backup || eNoteType == enuNoteType.SearchResult; }
         }
         #endregion
 
@@ -248,24 +218,14 @@ namespace Wordinator
             get { return _strTitle; }
             set
             {
-                if (value == null || value == _strTitle) return;
+                if (value == _strTitle) return;
                 string strOldTitle = _strTitle;
                 string strOldFilename = Filename;
                 _strTitle = value;
                 if (classProject.Loading) return;
 
-                if (File_Toggle && !IAmA_BackUpNote && (_strFilename == null || _strFilename.Length == 0))
-                {
-                    string strNewFilename = Filename;
-                    try
-                    {
-                        if (File.Exists(strOldFilename) && !File.Exists(strNewFilename))
-                            File.Move(strOldFilename, strNewFilename);
-                    }
-                    catch (Exception)
-                    {
-                    }
-                }
+                if (File_Toggle && !IAmA_BackUpNote && Filename_Explicit == null && File.Exists(strOldFilename) && !File.Exists(Filename))
+                    File.Move(strOldFilename, Filename);
 
                 if (this == groupboxFileExplorer.NoteEdit)
                 {
@@ -391,21 +351,19 @@ namespace Wordinator
         /// <summary>
         /// chapter offset (in words) of this note among its siblings, for the word map's chapter marks
         /// </summary>
-        int _intScrollTop = 0;
         public int ScrollTop
         {
             get
             {
-                if (cParent == null) return _intScrollTop;
-                int intTop = _intScrollTop;
+                if (cParent == null) return 0;
+                int intTop = 0;
                 List<classNotesInfo> lstSiblings = cParent.lstChildNotes;
                 int intIndex = lstSiblings.IndexOf(this);
-                if (intIndex > 0) intTop = lstSiblings[0]._intScrollTop;
                 for (int i = 0; i < intIndex; i++)
                     intTop += lstSiblings[i].ScrollHeight;
                 return intTop;
             }
-            set { _intScrollTop = value < 0 ? 0 : value; }
+            set { }     // derived from the siblings' word counts, never below 0
         }
         public int ScrollHeight
         {
@@ -443,10 +401,10 @@ namespace Wordinator
 
                 panelFileExplorer.panelSPFileExplorer pnlSP = panelFileExplorer.panelSPFileExplorer.instance;
                 classNotesInfo cNoteEdit = groupboxFileExplorer.NoteEdit;
-                if (pnlSP != null && pnlSP.POV_Highlight && cNoteEdit != null && POV.Trim().Length > 0
+                if (pnlSP.POV_Highlight && cNoteEdit != null && POV.Trim().Length > 0
                     && string.Compare(POV.Trim(), cNoteEdit.POV.Trim(), true) == 0)
                     return enuHighlightStyle.POV_Highlight;
-                if (pnlSP != null && pnlSP.NoteUnderMouse == this) return enuHighlightStyle.underMouse;
+                if (pnlSP.NoteUnderMouse == this) return enuHighlightStyle.underMouse;
                 return enuHighlightStyle.none;
             }
         }
@@ -488,7 +446,7 @@ namespace Wordinator
             get { return _strSubPath; }
             set
             {
-                if (value == null || value == _strSubPath) return;
+                if (value == _strSubPath) return;
                 _strSubPath = value;
                 _strFilename = null;
             }
@@ -502,16 +460,9 @@ namespace Wordinator
         {
             get
             {
-                if (_strFilename != null && _strFilename.Length > 0) return _strFilename;
-
+                if (Filename_Explicit != null) return Filename_Explicit;
                 char chSep = System.IO.Path.DirectorySeparatorChar;
-                string strName = Title.Trim() + ".rtf";
-                if (IAmA_BackUpNote)
-                    return System.IO.Path.Combine(classProject.Directory_ProjectFile, strName);
-
-                string strRoot = formWordinator.cProject != null ? formWordinator.cProject.RootDirectory : Directory.GetCurrentDirectory();
-                string strSub = SubPath.Replace('\\', chSep).Replace('/', chSep).Trim(chSep);
-                return System.IO.Path.Combine(System.IO.Path.Combine(strRoot, strSub), strName);
+                return System.IO.Path.Combine(formWordinator.cProject.RootDirectory, SubPath.Replace('\\', chSep).Trim(chSep), Title.Trim() + ".rtf");
             }
             set { _strFilename = value; }
         }
@@ -529,12 +480,7 @@ namespace Wordinator
         /// </summary>
         public string Path
         {
-            get
-            {
-                if (!File_Toggle) return "";
-                string strDirectory = System.IO.Path.GetDirectoryName(Filename);
-                return strDirectory != null ? strDirectory : "";
-            }
+            get { return File_Toggle ? System.IO.Path.GetDirectoryName(Filename) : ""; }
         }
 
         /// <summary>
@@ -542,9 +488,7 @@ namespace Wordinator
         /// </summary>
         public void Path_SetNew()
         {
-            if (cParent != null) _strSubPath = cParent.SubPath;
-            _strFilename = null;
-
+            _strSubPath = cParent.SubPath;
             string strBase = _strTitle;
             int intCount = 1;
             while (lst.Exists(c => c != this && c.Title == _strTitle) || File.Exists(Filename))
@@ -576,24 +520,7 @@ namespace Wordinator
                 }
                 return _strRtf;
             }
-            set
-            {
-                if (value == null) value = "";
-                if (_pnlEditor != null && !_pnlEditor.IsDisposed)
-                {
-                    if (value.Length == 0) _pnlEditor.rtx.Clear();
-                    else _pnlEditor.rtx.Rtf = value;
-                }
-                else if (File_Toggle)
-                {
-                    using (RichTextBox rtx = new RichTextBox())
-                    {
-                        if (value.Length > 0) rtx.Rtf = value;
-                        File_Write(rtx);
-                    }
-                }
-                else _strRtf = value;
-            }
+            set { _strRtf = value; }     // a note without a file keeps its text in memory (and in the project file)
         }
 
         /// <summary>
@@ -621,22 +548,15 @@ namespace Wordinator
             }
         }
 
-        void File_Write(RichTextBox rtx)
-        {
-            string strFilename = Filename;
-            string strDirectory = System.IO.Path.GetDirectoryName(strFilename);
-            if (strDirectory != null && strDirectory.Length > 0 && !Directory.Exists(strDirectory))
-                Directory.CreateDirectory(strDirectory);
-            rtx.SaveFile(strFilename, RichTextBoxStreamType.RichText);
-        }
-
         /// <summary>
         /// writes the open editor's text to the note's file
         /// </summary>
         public void File_Save()
         {
             if (_pnlEditor == null || _pnlEditor.IsDisposed || !File_Toggle) return;
-            File_Write(_pnlEditor.rtx);
+            string strDirectory = System.IO.Path.GetDirectoryName(Filename);
+            if (!Directory.Exists(strDirectory)) Directory.CreateDirectory(strDirectory);
+            _pnlEditor.rtx.SaveFile(Filename, RichTextBoxStreamType.RichText);
         }
         #endregion
 
@@ -737,17 +657,16 @@ namespace Wordinator
         #region PopUp
         public void getView(string strHighlight)
         {
-            if (panelEditor_PopUp.instance == null) return;
             classNotesInfo cMe = this;
             panelEditor_PopUp.instance.getView(ref cMe, strHighlight);
         }
         public void getView_Scroll_Down()
         {
-            if (panelEditor_PopUp.instance != null) panelEditor_PopUp.instance.getView_Scroll_Down();
+            panelEditor_PopUp.instance.getView_Scroll_Down();
         }
         public void getView_Scroll_Up()
         {
-            if (panelEditor_PopUp.instance != null) panelEditor_PopUp.instance.getView_Scroll_Up();
+            panelEditor_PopUp.instance.getView_Scroll_Up();
         }
         #endregion
     }

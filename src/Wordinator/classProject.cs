@@ -1,9 +1,3 @@
-// formWordinator loads the project at start-up (after classStartup has set PathAndFilename and after
-// new groupboxFileExplorer()) with
-//      formWordinator.cProject = classProject.Load(formWordinator.instance.PathAndFilename);
-// (Load also sets formWordinator.cProject itself and shows the project note in the Data tree)
-// and saves it when closing with
-//      formWordinator.cProject.Save();
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,20 +19,6 @@ namespace Wordinator
         public static bool Loading
         {
             get { return _bolLoading; }
-        }
-
-        /// <summary>
-        /// folder of the project file (backups are written beside it)
-        /// </summary>
-        public static string Directory_ProjectFile
-        {
-            get
-            {
-                if (formWordinator.cProject != null) return formWordinator.cProject.RootDirectory;
-                if (formWordinator.instance != null && formWordinator.instance.PathAndFilename != null && formWordinator.instance.PathAndFilename.Length > 0)
-                    return Path.GetDirectoryName(Path.GetFullPath(formWordinator.instance.PathAndFilename));
-                return Directory.GetCurrentDirectory();
-            }
         }
         #endregion
 
@@ -68,55 +48,28 @@ namespace Wordinator
         #region Constructor
         classProject(string PathAndFilename)
         {
-            if (PathAndFilename == null || PathAndFilename.Length == 0) PathAndFilename = "Short Stories.WordinatorProject";
-            if (Path.DirectorySeparatorChar != '\\') PathAndFilename = PathAndFilename.Replace('\\', Path.DirectorySeparatorChar);
             strPathAndFilename = Path.GetFullPath(PathAndFilename);
         }
         #endregion
 
         #region Load
         /// <summary>
-        /// reads the notes tree into classNotesInfo.cRoot (an empty project when the file does not exist)
+        /// reads the notes tree into classNotesInfo.cRoot (an empty project when the file does not exist),
+        /// makes it formWordinator.cProject and shows the project note in the Data tree
         /// </summary>
-        public static classProject Load(string PathAndFilename)
+        public static void Load(string PathAndFilename)
         {
             classProject cProject = new classProject(PathAndFilename);
             classNotesInfo cRoot = classNotesInfo.cRoot;
 
-            // a project loaded before is dropped from memory (its files stay)
-            if (panelFileExplorer.panelSPFileExplorer.instance != null) panelFileExplorer.panelSPFileExplorer.cParent = null;
-            List<classNotesInfo> lstOld = cRoot.lstChildNotes.FindAll(c => !c.IAmPseudoNote);
-            for (int i = 0; i < lstOld.Count; i++)
-                lstOld[i].die();
-            cNoteProject_Recall = null;
-
             _bolLoading = true;
-            try
+            if (File.Exists(cProject.PathAndFilename))
             {
-                if (File.Exists(cProject.PathAndFilename))
-                {
-                    XmlDocument xDoc = new XmlDocument();
-                    xDoc.Load(cProject.PathAndFilename);
-                    XmlElement xRoot = xDoc.DocumentElement["Note"];
-                    if (xRoot != null)
-                    {
-                        Note_Read(xRoot, cRoot);
-                        for (int i = 0; i < xRoot.ChildNodes.Count; i++)
-                        {
-                            XmlElement xChild = xRoot.ChildNodes[i] as XmlElement;
-                            if (xChild != null && xChild.Name == "Note") Notes_Read(xChild, cRoot);
-                        }
-                    }
-                }
+                XmlDocument xDoc = new XmlDocument();
+                xDoc.Load(cProject.PathAndFilename);
+                Note_Read(xDoc.DocumentElement["Note"], cRoot);
             }
-            catch (Exception e)
-            {
-                Message.Send("project file \"" + cProject.PathAndFilename + "\" could not be read : " + e.Message);
-            }
-            finally
-            {
-                _bolLoading = false;
-            }
+            _bolLoading = false;
 
             // pseudo-folders go after the project's notes
             List<classNotesInfo> lstPseudo = cRoot.lstChildNotes.FindAll(c => c.IAmPseudoNote);
@@ -129,23 +82,12 @@ namespace Wordinator
             if (cNoteProject_Recall == null) cNoteProject_Recall = cRoot;
 
             formWordinator.cProject = cProject;
-            if (groupboxFileExplorer.panelSPFileExplorer_Controls.instance != null)
-                groupboxFileExplorer.panelSPFileExplorer_Controls.ParentNote_Set();
-            return cProject;
+            groupboxFileExplorer.panelSPFileExplorer_Controls.ParentNote_Set();
         }
 
-        static void Notes_Read(XmlElement xNote, classNotesInfo cParent)
-        {
-            classNotesInfo cNote = new classNotesInfo(Attribute_Get(xNote, "Title", ""));
-            cParent.ChildNodes_Add(ref cNote);
-            Note_Read(xNote, cNote);
-            for (int i = 0; i < xNote.ChildNodes.Count; i++)
-            {
-                XmlElement xChild = xNote.ChildNodes[i] as XmlElement;
-                if (xChild != null && xChild.Name == "Note") Notes_Read(xChild, cNote);
-            }
-        }
-
+        /// <summary>
+        /// the note's fields, then its children
+        /// </summary>
         static void Note_Read(XmlElement xNote, classNotesInfo cNote)
         {
             cNote.POV = Attribute_Get(xNote, "POV", "");
@@ -164,14 +106,8 @@ namespace Wordinator
             string strFilename = Attribute_Get(xNote, "Filename", "");
             if (strFilename.Length > 0) cNote.Filename = strFilename;
 
-            string[] strWidths = Attribute_Get(xNote, "TabWidths", "").Split(new char[] { '~' }, StringSplitOptions.RemoveEmptyEntries);
-            if (strWidths.Length > 0)
-            {
-                int[] intWidths = new int[Math.Max(strWidths.Length, cNote.TabWidths.Length)];
-                for (int i = 0; i < intWidths.Length; i++)
-                    intWidths[i] = i < strWidths.Length ? int.Parse(strWidths[i], CultureInfo.InvariantCulture) : cNote.TabWidths[i];
-                cNote.TabWidths = intWidths;
-            }
+            if (xNote.HasAttribute("TabWidths"))
+                cNote.TabWidths = Array.ConvertAll(xNote.GetAttribute("TabWidths").Split('~'), str => int.Parse(str, CultureInfo.InvariantCulture));
 
             string[] strNovelFormatting = Attribute_Get(xNote, "NovelFormatting", "").Split(new char[] { '~' }, StringSplitOptions.RemoveEmptyEntries);
             for (int i = 0; i < strNovelFormatting.Length && i < cNote.lstNovelFormattingInfo.Length; i++)
@@ -181,6 +117,13 @@ namespace Wordinator
             if (xRtf != null && !cNote.File_Toggle) cNote.Rtf = xRtf.InnerText;
 
             if (Attribute_Get(xNote, "ProjectRecall", "False") == "True") cNoteProject_Recall = cNote;
+
+            foreach (XmlElement xChild in xNote.SelectNodes("Note"))
+            {
+                classNotesInfo cChild = new classNotesInfo(xChild.GetAttribute("Title"));
+                cNote.ChildNodes_Add(ref cChild);
+                Note_Read(xChild, cChild);
+            }
         }
 
         static string Attribute_Get(XmlElement xNote, string strName, string strDefault)
@@ -209,10 +152,6 @@ namespace Wordinator
             xProject.SetAttribute("Version", "1");
             xDoc.AppendChild(xProject);
             xProject.AppendChild(Note_Write(xDoc, classNotesInfo.cRoot));
-
-            string strDirectory = Path.GetDirectoryName(PathAndFilename);
-            if (strDirectory != null && strDirectory.Length > 0 && !Directory.Exists(strDirectory))
-                Directory.CreateDirectory(strDirectory);
             xDoc.Save(PathAndFilename);
         }
 
@@ -235,13 +174,8 @@ namespace Wordinator
             xNote.SetAttribute("SubPath", cNote.SubPath);
             if (cNote.Filename_Explicit != null) xNote.SetAttribute("Filename", cNote.Filename_Explicit);
 
-            List<string> lstWidths = new List<string>();
-            for (int i = 0; i < cNote.TabWidths.Length; i++) lstWidths.Add(cNote.TabWidths[i].ToString(CultureInfo.InvariantCulture));
-            xNote.SetAttribute("TabWidths", string.Join("~", lstWidths));
-
-            List<string> lstNovelFormatting = new List<string>();
-            for (int i = 0; i < cNote.lstNovelFormattingInfo.Length; i++) lstNovelFormatting.Add(cNote.lstNovelFormattingInfo[i] ? "True" : "False");
-            xNote.SetAttribute("NovelFormatting", string.Join("~", lstNovelFormatting));
+            xNote.SetAttribute("TabWidths", string.Join("~", cNote.TabWidths));
+            xNote.SetAttribute("NovelFormatting", string.Join("~", cNote.lstNovelFormattingInfo));
 
             if (cNote == cNoteProject_Recall) xNote.SetAttribute("ProjectRecall", "True");
 
@@ -259,7 +193,7 @@ namespace Wordinator
             for (int i = 0; i < cNote.lstChildNotes.Count; i++)
             {
                 classNotesInfo cChild = cNote.lstChildNotes[i];
-                if (cChild.IAmPseudoNote || cChild.cParent != cNote) continue;
+                if (cChild.IAmPseudoNote) continue;
                 xNote.AppendChild(Note_Write(xDoc, cChild));
             }
             return xNote;

@@ -12,19 +12,8 @@ namespace Wordinator
         #region classWordAnalyzer_Item
         public class classWordAnalyzer_Item
         {
-            private string _strWord = "";
-            public string Word
-            {
-                get { return _strWord; }
-                set { _strWord = value; }
-            }
-
-            private int _intCount = 0;
-            public int Count
-            {
-                get { return _intCount; }
-                set { _intCount = value; }
-            }
+            public string Word { get; }
+            public int Count { get; }
 
             public classWordAnalyzer_Item(string strWord, int intCount)
             {

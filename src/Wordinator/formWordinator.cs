@@ -30,7 +30,6 @@ namespace Wordinator
         {
             set
             {
-                if (instance == null) return;
                 switch (value)
                 {
                     case enuCursors.Hand: instance.Cursor = Cursors.Hand; break;
@@ -104,7 +103,7 @@ namespace Wordinator
             #endregion
 
             classStartUp.instance.Forms_Load();
-            cProject = classProject.Load(PathAndFilename);
+            classProject.Load(PathAndFilename);
 
             // these read values Forms_Load has set in their constructors
             new groupboxDefinitionContentSearch();

@@ -39,10 +39,7 @@ namespace Wordinator
         {
             intStep = 0;
             if (cEventTicket_Animation == null)
-            {
-                if (formWordinator.cEventController == null) return;
                 cEventTicket_Animation = formWordinator.cEventController.Ticket("form_Busy_Animation", 200, new EventHandler(tmrAnimation_Tick));
-            }
             cEventTicket_Animation.AutoRepeat = true;
             cEventTicket_Animation.Reschedule();
         }

@@ -22,8 +22,7 @@ namespace Wordinator
         }
 
         Panel pnlContainer = new Panel();
-        List<panelDictionarySelector> _lstPnlSelector = new List<panelDictionarySelector>();
-        List<classDictionary> lstDictionaries_Built = null;
+        List<panelDictionarySelector> _lstPnlSelector = null;
 
         public groupboxDictionarySelection()
         {
@@ -32,31 +31,27 @@ namespace Wordinator
             pnlContainer.Dock = DockStyle.Fill;
             pnlContainer.AutoScroll = true;
             Controls.Add(pnlContainer);
-            SizeChanged += (s, e) => placeObjects();
-            VisibleChanged += (s, e) => { if (Visible && lstDictionaries_Built != classDictionary.lstDictionaries) Selectors_Build(); };
+            SizeChanged += (s, e) => { if (_lstPnlSelector != null) placeObjects(); };
+            VisibleChanged += (s, e) => { if (Visible && _lstPnlSelector == null) Selectors_Build(); };
         }
 
         /// <summary>
-        /// the selectors, built again when the list of dictionaries has been (re)loaded
+        /// the selectors, built on first use (the dictionaries root is read from the settings by then)
         /// </summary>
         public List<panelDictionarySelector> lstPnlSelector
         {
             get
             {
-                if (lstDictionaries_Built != classDictionary.lstDictionaries) Selectors_Build();
+                if (_lstPnlSelector == null) Selectors_Build();
                 return _lstPnlSelector;
             }
         }
 
         void Selectors_Build()
         {
-            lstDictionaries_Built = classDictionary.lstDictionaries;
-            for (int i = 0; i < _lstPnlSelector.Count; i++) _lstPnlSelector[i].Dispose();
-            _lstPnlSelector.Clear();
-
-            for (int i = 0; i < lstDictionaries_Built.Count; i++)
+            _lstPnlSelector = new List<panelDictionarySelector>();
+            foreach (classDictionary cDictionary in classDictionary.lstDictionaries)
             {
-                classDictionary cDictionary = lstDictionaries_Built[i];
                 if (!cDictionary.bolCompleted || !char.IsLetter(cDictionary.FastKey)) continue;
                 panelDictionarySelector pnlSelector = _lstPnlSelector.Find(p => p.FastKey == cDictionary.FastKey);
                 if (pnlSelector == null)

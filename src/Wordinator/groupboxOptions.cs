@@ -70,26 +70,24 @@ namespace Wordinator
         public int Integer_Backup_Time_Periods
         {
             get { return (int)nudBackup_Time_Periods.Value; }
-            set { nudBackup_Time_Periods.Value = value; }
         }
 
         public bool Toggle_Word_Suggestion
         {
             get { return chkWord_Suggestion.Checked; }
-            set { chkWord_Suggestion.Checked = value; }
         }
         #endregion
 
         #region event handlers
         private void NudBackup_Time_Periods_ValueChanged(object sender, EventArgs e)
         {
-            if (classBackUp_KeepText.instance != null) classBackUp_KeepText.instance.Timer_Delay_Set();
+            classBackUp_KeepText.instance.Timer_Delay_Set();
         }
 
         private void BtnLogin_Click(object sender, EventArgs e)
         {
             Hide();
-            if (groupboxUserLogin.instance != null) groupboxUserLogin.instance.ShowDialog();
+            groupboxUserLogin.instance.ShowDialog();
         }
         #endregion
 

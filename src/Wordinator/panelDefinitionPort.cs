@@ -130,7 +130,7 @@ namespace Wordinator
 
             pnlButtons.Dock = DockStyle.Top;
             pnlButtons.Height = 24;
-            pnlButtons.BackColor = clrHeading_Back;
+            pnlButtons.BackColor = Color.Blue;
             pnlButtons.SizeChanged += pnlButtons_SizeChanged;
 
             btnBack.Text = "<";
@@ -156,7 +156,7 @@ namespace Wordinator
             pnlButtons.Controls.Add(cmbHeadings);
 
             lblHeading.AutoSize = true;
-            lblHeading.ForeColor = clrHeading_Fore;
+            lblHeading.ForeColor = Color.White;
             pnlButtons.Controls.Add(lblHeading);
 
             Controls.Add(rtx);
@@ -215,25 +215,13 @@ namespace Wordinator
         /// </summary>
         public bool Bar_PopUpAtLoadWord { get; set; } = true;
 
-        private Color clrHeading_Back = Color.Blue;
         public Color Heading_BackColor
         {
-            get { return clrHeading_Back; }
-            set
-            {
-                clrHeading_Back = value;
-                pnlButtons.BackColor = value;
-            }
+            set { pnlButtons.BackColor = value; }
         }
-        private Color clrHeading_Fore = Color.White;
         public Color Heading_ForeColor
         {
-            get { return clrHeading_Fore; }
-            set
-            {
-                clrHeading_Fore = value;
-                lblHeading.ForeColor = value;
-            }
+            set { lblHeading.ForeColor = value; }
         }
 
         private enuSearchType _eSearchType = enuSearchType.Heading;
@@ -497,8 +485,6 @@ namespace Wordinator
             if (!cmbHeadings.Visible && cSearchResult != null && cSearchResult.Heading.Trim().Length > 0)
                 strText = cSearchResult.Heading.Trim() + (strText.Length > 0 ? "  -  " + strText : "");
             lblHeading.Text = strText;
-            pnlButtons.BackColor = clrHeading_Back;
-            lblHeading.ForeColor = clrHeading_Fore;
             pnlButtons_Place();
         }
         #endregion

@@ -175,21 +175,12 @@ namespace Wordinator
         #endregion
 
         #region edit recall
-        static panelEditor pnlEditRecall
-        {
-            get
-            {
-                panelEditor pnl = pnlSelected;
-                return (pnl == null || pnl.IsDisposed) ? null : pnl;
-            }
-        }
-
         /// <summary>
         /// the text of the selected editor before its visible part
         /// </summary>
         public static string EditRecall_Leading_Rtf()
         {
-            panelEditor pnl = pnlEditRecall;
+            panelEditor pnl = pnlSelected;
             if (pnl == null) return "";
             int intFirst = pnl.rtx.GetCharIndexFromPosition(new Point(1, 1));
             if (intFirst <= 0 || intFirst > pnl.rtx.TextLength) return "";
@@ -201,7 +192,7 @@ namespace Wordinator
         /// </summary>
         public static string EditRecall_Trailing_Rtf()
         {
-            panelEditor pnl = pnlEditRecall;
+            panelEditor pnl = pnlSelected;
             if (pnl == null) return "";
             int intLast = pnl.rtx.GetCharIndexFromPosition(new Point(pnl.rtx.Width - 1, pnl.rtx.Height - 1));
             if (intLast < 0 || intLast >= pnl.rtx.TextLength - 1) return "";
@@ -745,10 +736,6 @@ namespace Wordinator
 
         public void Select(int intStart, int intLength)
         {
-            if (intStart < 0) intStart = 0;
-            if (intStart > rtx.TextLength) intStart = rtx.TextLength;
-            if (intLength < 0) intLength = 0;
-            if (intStart + intLength > rtx.TextLength) intLength = rtx.TextLength - intStart;
             rtx.Select(intStart, intLength);
         }
 
@@ -1222,14 +1209,12 @@ namespace Wordinator
 
         public classHighlighterColorItem Highlighter_Color_ScrollUp(int intRank)
         {
-            if (lstHighlighterItems.Count == 0) return null;
             int intNew = pictureboxEditor_UI.HighlighterItems_ScrollUp(intRank);
             return (intNew >= 0 && intNew < lstHighlighterItems.Count) ? lstHighlighterItems[intNew] : null;
         }
 
         public classHighlighterColorItem Highlighter_Color_ScrollDown(int intRank)
         {
-            if (lstHighlighterItems.Count == 0) return null;
             int intNew = pictureboxEditor_UI.HighlighterItems_ScrollDown(intRank);
             return (intNew >= 0 && intNew < lstHighlighterItems.Count) ? lstHighlighterItems[intNew] : null;
         }
@@ -1532,7 +1517,7 @@ namespace Wordinator
 
         List<string> lstWordSuggestions = new List<string>();
         /// <summary>
-        /// a word Tab can complete while typing
+        /// the editor's suggested words (the definition tracker's picks), newest first
         /// </summary>
         public void WordSuggestion_AddWordToList(string strWord)
         {
@@ -1911,14 +1896,8 @@ namespace Wordinator
             switch (key)
             {
                 case Keys.F2:
-                    {
-                        // find word : the next place of the word at the caret
-                        string strWord = rtx.SelectionLength > 0 ? rtx.SelectedText : WordUnderCursor();
-                        if (strWord.Length == 0) return true;
-                        if (panelFindReplace.instance != null) panelFindReplace.instance.FindNext(strWord);
-                        else rtx.WordHighlightScroll_Exact(false);
-                        return true;
-                    }
+                    FindReplace(false);     // find word
+                    return true;
                 case Keys.F3:
                     ToolBar.btnWordColumn_Toggle.Toggled = !cWordTab.Toggle;
                     return true;
@@ -2029,21 +2008,14 @@ namespace Wordinator
         /// </summary>
         bool DictionarySearch(char chrKey)
         {
-            if (groupboxDictionarySelection.instance == null) return false;
-            bool bolKeyUsed = false;
-            foreach (panelDictionarySelector pnlSelector in groupboxDictionarySelection.instance.lstPnlSelector)
-                if (char.ToUpper(pnlSelector.FastKey) == chrKey) bolKeyUsed = true;
-            if (!bolKeyUsed) return false;
+            if (!groupboxDictionarySelection.instance.lstPnlSelector.Exists(pnlSelector => pnlSelector.FastKey == chrKey)) return false;
 
             string strWord = rtx.SelectionLength > 0 ? rtx.SelectedText.Trim() : WordUnderCursor();
             if (strWord.Length == 0) return true;
             List<string> lstWords = rtx.SelectionLength > 0 ? classStringLibrary.getFirstWords(strWord) : new List<string> { strWord };
             strClickedWord = strWord;
             RichTextBox rtxCalling = rtx;
-            char chrFastKey = chrKey;
-            foreach (panelDictionarySelector pnlSelector in groupboxDictionarySelection.instance.lstPnlSelector)
-                if (char.ToUpper(pnlSelector.FastKey) == chrKey) chrFastKey = pnlSelector.FastKey;
-            classDictionarySearchEngine.Search(lstWords, ref rtxCalling, chrFastKey, IAmPolishTable ? enuSearchRequestor.PolishTable : enuSearchRequestor.main);
+            classDictionarySearchEngine.Search(lstWords, ref rtxCalling, chrKey, IAmPolishTable ? enuSearchRequestor.PolishTable : enuSearchRequestor.main);
             return true;
         }
 
@@ -2189,7 +2161,7 @@ namespace Wordinator
         static bool bolMono { get { return Type.GetType("Mono.Runtime") != null; } }
 
         /// <summary>
-        /// Ctrl+F : the next place of the selected text (or word at the caret); Ctrl+H : find and replace it
+        /// Ctrl+F, F2 : the next place of the selected text (or word at the caret); Ctrl+H : find and replace it
         /// </summary>
         void FindReplace(bool bolReplace)
         {

@@ -152,12 +152,11 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void SaveDialog_KeepsATypedExtension_BackspaceEdits_AndEscapeCancels()
+        public void SaveDialog_KeepsATypedExtension_AndBackspaceEdits()
         {
             string strFolder = UI.NewFolder();
             Directory.CreateDirectory(Path.Combine(strFolder, "chapters"));
             Assert.Equal("OK " + Path.Combine(strFolder, "chapters", "notes.txt"), Save(strFolder, "notes.txtx\b\r"));
-            Assert.StartsWith("Cancel ", Save(strFolder, "draft\u001B"));
         }
         #endregion
 

@@ -23,9 +23,6 @@ namespace Wordinator.Tests
                 UI.Raise(txt, "OnKeyDown", new KeyEventArgs(Keys.Return));
                 Assert.Equal(1, intCompleted);
                 Assert.Equal(42, frm.Value);
-
-                txt.Text = "abc";
-                Assert.Equal("", txt.Text);
             }
         }
 

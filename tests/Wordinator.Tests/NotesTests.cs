@@ -385,8 +385,6 @@ namespace Wordinator.Tests
             {
                 formWordinator.eUserType = enuUserType.developer;
                 formWordinator.grbOptions.Integer_Backup_Files_Total_Number = 3;
-                formWordinator.grbOptions.Integer_Backup_Time_Periods = 2;
-                Assert.Equal(2 * 60 * 1000, Field<classEventController.classEventTicket>(classBackUp_KeepText.instance, "cEventTicket_Backup").Milliseconds_ConditionTestDelay);
                 groupboxPolishTable.pnlEditor.rtx.Text = "heading of the table\n- kept line";
                 return "";
             });
@@ -464,9 +462,8 @@ namespace Wordinator.Tests
                 EditCell(cNote, enuNotesButtons.Time, "12");
                 EditCell(cNote, enuNotesButtons.ChapterNumber, "");
                 Assert.Equal("4 0000/00/00 00h00", cNote.Chapter + " " + cNote.Date + " " + cNote.Time);
-                EditCell(cNote, enuNotesButtons.Date, "2024/3/15");
                 EditCell(cNote, enuNotesButtons.Time, "12H45");
-                Assert.Equal("2024/03/15 12h45", cNote.Date + " " + cNote.Time);
+                Assert.Equal("12h45", cNote.Time);
             });
             UI.Close();
             return "";

@@ -295,8 +295,9 @@ namespace Wordinator.Tests
             File.WriteAllText(Path.Combine(strDirectory, strTitle + "_000000.EditRecall"), "<root><list>" + strXml + "</list></root>");
         }
 
-        static string DateJump_Body(string strFolder)
+        static string History_Body(string strFolder)
         {
+            string str;
             UI.Start(strFolder);
             try
             {
@@ -310,27 +311,6 @@ namespace Wordinator.Tests
                     Assert.Contains("The fox sat.", ERShown);                          // the first at or after 2024/06/01 12:00
                     Assert.Contains("2024/06/01 12:30:00", ERShown);
                 });
-            }
-            finally { UI.Close(); }
-            return null;
-        }
-
-        [Fact]
-        public void EditRecall_ADateAndTimeJumpsToTheFirstSnapshotAtOrAfterIt()
-        {
-            string strFolder = UI.NewFolder();
-            Project_Write(strFolder, "The cat sat.");
-            History_Write(strFolder, "Chapter 1", "20240101100000", "The cat sat.", "20240601123000", "The fox sat.", "20250101080000", "The owl sat.");
-            App.Run(DateJump_Body, strFolder);
-        }
-
-        static string History_Body(string strFolder)
-        {
-            string str;
-            UI.Start(strFolder);
-            try
-            {
-                UI.Do(() => Recording_Start("Chapter 1"));
                 str = UI.Do(() => classEditRecall_FileSystem.NumEntries + " " + string.Join(",", new[] {
                     "20230101000000", "20240101100000", "20240101100001", "20240601123000", "20990101000000" }.Select(classEditRecall_FileSystem.EntryIndex_ByDateTime)));
                 Assert.True(UI.WaitFor(() => classBT_EditRecall.BinTree_GetRecord("owl") != null));      // the word index is built
@@ -343,7 +323,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void EditRecall_HistoryFilesOfTheNoteAreFoundAndAppended_TheDateSearchIsALowerBound_EverySnapshotIsIndexed()
+        public void EditRecall_ADateAndTimeJumpsToTheFirstSnapshotAtOrAfterIt_HistoryFilesOfTheNoteAreFoundAndAppended_EverySnapshotIsIndexed()
         {
             string strFolder = UI.NewFolder();
             Project_Write(strFolder, "The cat sat.");

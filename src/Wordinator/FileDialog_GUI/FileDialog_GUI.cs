@@ -163,7 +163,6 @@ namespace FileDialog_GUI
                 regContent.cScrollBarV.Value = 0;
                 regContent.IsRefreshed = false;
                 cDrawer_DirTree.Refreshed = false;
-                cDrawer_DirTree.ScrollToCurrent = true;
                 DrawScreen();
             }
         }
@@ -207,7 +206,7 @@ namespace FileDialog_GUI
                 strFull = strFull.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
 
             classTreeItem cTI = TI_BinTree.Search(strFull);
-            if (cTI != null && string.Equals(cTI.strPath, strFull) && (cTI.Parent != null || lstRoots.Contains(cTI)))
+            if (cTI != null && string.Equals(cTI.strPath, strFull))
                 return cTI;
 
             cTI = Root_Get(strRoot);
@@ -590,43 +589,19 @@ namespace FileDialog_GUI
                     break;
             }
         }
-
-        protected override void OnMouseWheel(MouseEventArgs e)
-        {
-            base.OnMouseWheel(e);
-            Point pt = PointToClient(Control.MousePosition);
-            classRegion reg = Region_At(pt);
-            if (reg == null || e.Delta == 0) return;
-            int intNotches = e.Delta / 120;
-            if (intNotches == 0) intNotches = Math.Sign(e.Delta);
-            bool bolHorizontal = reg.Region == enuRegions.ContentCurrentDirectory ? reg.ScrollBar_H : (!reg.ScrollBar_V && reg.ScrollBar_H);
-            ButtonUnderMouse_Set(null);
-            if (bolHorizontal)
-                reg.Scroll_H(-intNotches * 3 * reg.cScrollBarH.Step_Small);
-            else if (reg.ScrollBar_V)
-                reg.Scroll_V(-intNotches * 3 * reg.cScrollBarV.Step_Small);
-            ButtonUnderMouse_Set(Button_At(reg, pt));
-            DrawScreen();
-        }
         #endregion
 
         #region choose
         /// <summary>
-        /// selects a file of the content region (adds it to lstFiles, or toggles it when MultiSelect)
+        /// selects a file of the content region: it becomes the chosen file and its name the typed text
         /// </summary>
         private void File_Select(classButton btn)
         {
-            string strPath = btn.cTI.strPath;
-            if (!MultiSelect) lstFiles.Clear();
             regContent.btnSelected = btn;
-            btn.Toggled = MultiSelect ? !btn.Toggled : true;
-            if (btn.Toggled)
-            {
-                if (!lstFiles.Contains(strPath)) lstFiles.Add(strPath);
-            }
-            else
-                lstFiles.Remove(strPath);
-            txtInput.Text = btn.Toggled ? btn.cTI.strName : "";
+            btn.Toggled = true;
+            lstFiles.Clear();
+            lstFiles.Add(btn.cTI.strPath);
+            txtInput.Text = btn.cTI.strName;
             DrawScreen();
         }
 
@@ -638,21 +613,15 @@ namespace FileDialog_GUI
             string strTyped = txtInput.Text.Trim();
             if (strTyped.Length > 0)
             {
-                string strPath = Path.Combine(CurrentDirectory, strTyped);
-                if (!lstFiles.Contains(strPath))
-                {
-                    lstFiles.Clear();
-                    lstFiles.Add(strPath);
-                }
+                lstFiles.Clear();
+                lstFiles.Add(Path.Combine(CurrentDirectory, strTyped));
             }
             DialogResult = DialogResult.OK;
-            if (!Modal) Close();
         }
 
         public void Cancel()
         {
             DialogResult = DialogResult.Cancel;
-            if (!Modal) Close();
         }
 
         private void FileDialog_GUI_KeyPress(object sender, KeyPressEventArgs e)

@@ -44,10 +44,6 @@ namespace FileDialog_GUI
         public bool Refreshed = false;
         #endregion
 
-        public classButton()
-        {
-        }
-
         #region properties
         private string strText = "";
         public string Text

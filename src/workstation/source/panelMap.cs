@@ -21,36 +21,17 @@ namespace Wordinator
         /// </summary>
         public class classMapEntry
         {
-            private string _strImageFilename = "";
-            public string ImageFilename
-            {
-                get { return _strImageFilename; }
-                set { _strImageFilename = value; }
-            }
-
-            private PointF _ptfFocus = new PointF(0, 0);
-            public PointF ptfFocus
-            {
-                get { return _ptfFocus; }
-                set { _ptfFocus = value; }
-            }
-
-            private float _fltFocus = 1f;
-            public float fltFocus
-            {
-                get { return _fltFocus; }
-                set { _fltFocus = value; }
-            }
+            public string ImageFilename { get; set; } = "";
+            public PointF ptfFocus { get; set; } = new PointF(0, 0);
+            public float fltFocus { get; set; } = 1f;
         }
         #endregion
 
         #region DATA MEMBERS
         private PictureBox picMap = new PictureBox();
         private static Bitmap bmpSource = null;
-        private static classMapEntry _cEntryLoaded = new classMapEntry();
         private static classPolishTableItem _cPolishTableItem = null;
         private static int _intAnimation_Index = 0;
-        private static bool _bolMapLock = false;
         private static bool _bolDrawInfo_Toggle = true;
         private static Font _fntUserSelected = new Font("arial", 15f);
         private static bool bolPlaying = false;
@@ -63,17 +44,13 @@ namespace Wordinator
         #endregion
 
         #region PROPERTIES
-        public static classMapEntry cEntryLoaded { get { return _cEntryLoaded; } }
+        public static classMapEntry cEntryLoaded { get; } = new classMapEntry();
 
         /// <summary>
         /// true when the user has moved the view by hand over the animated item's own image: selecting the item
         /// does not take the view back, and a capture takes the view as it is
         /// </summary>
-        public static bool MapLock
-        {
-            get { return _bolMapLock; }
-            set { _bolMapLock = value; }
-        }
+        public static bool MapLock { get; set; } = false;
 
         /// <summary>
         /// the Polish Table entry whose map animation is played; a new entry plays from its first item
@@ -165,8 +142,6 @@ namespace Wordinator
 
             picMap.ContextMenu = new ContextMenu();
             picMap.ContextMenu.MenuItems.Add(new MenuItem("load image", mnuLoadImage_Click));
-            picMap.ContextMenu.MenuItems.Add(new MenuItem("show info", mnuDrawInfo_Click));
-            picMap.ContextMenu.Popup += ContextMenu_Popup;
 
             SizeChanged += PanelMap_SizeChanged;
             VisibleChanged += PanelMap_VisibleChanged;
@@ -439,15 +414,6 @@ namespace Wordinator
 
         private void PicMap_MouseWheel(object sender, MouseEventArgs e)
         {
-            if (Control.ModifierKeys == Keys.Control)
-            {
-                float fltSize = fntUserSelected.Size + Math.Sign(e.Delta);
-                if (fltSize < 6f) fltSize = 6f;
-                if (fltSize > 72f) fltSize = 72f;
-                fltFontSize_LoadValue = fltSize;
-                Draw_Refresh();
-                return;
-            }
             if (bmpSource == null) return;
             View_HeldByUser();
             float fltZoom = cEntryLoaded.fltFocus * (e.Delta > 0 ? 1.1f : 1f / 1.1f);
@@ -455,16 +421,6 @@ namespace Wordinator
             if (fltZoom > fltZoom_Max) fltZoom = fltZoom_Max;
             cEntryLoaded.fltFocus = fltZoom;
             Draw_Refresh();
-        }
-
-        private void ContextMenu_Popup(object sender, EventArgs e)
-        {
-            picMap.ContextMenu.MenuItems[1].Checked = DrawInfo_Toggle;
-        }
-
-        private void mnuDrawInfo_Click(object sender, EventArgs e)
-        {
-            DrawInfo_Toggle = !DrawInfo_Toggle;
         }
 
         private void mnuLoadImage_Click(object sender, EventArgs e)

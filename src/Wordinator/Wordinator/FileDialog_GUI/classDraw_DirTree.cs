@@ -18,7 +18,6 @@ namespace FileDialog_GUI
         /// buttons drawn on the region's bitmap at the last DrawButtonsOnScreen
         /// </summary>
         private List<classButton> lstBtnOnScreen = new List<classButton>();
-        private bool bolRefreshed = false;
         private bool bolDrawButtons = false;
         private const int conBorder = 3;
 
@@ -30,16 +29,7 @@ namespace FileDialog_GUI
         /// <summary>
         /// false when the tree must be laid out again at the next Draw
         /// </summary>
-        public bool Refreshed
-        {
-            get { return bolRefreshed; }
-            set { bolRefreshed = value; }
-        }
-
-        /// <summary>
-        /// set when the current directory changed: the next layout brings its row into sight
-        /// </summary>
-        public bool ScrollToCurrent = false;
+        public bool Refreshed { get; set; }
 
         #region Draw
         public void Draw()
@@ -97,7 +87,6 @@ namespace FileDialog_GUI
                     btnExpand.eButtonType = classButton.enuButtonType.ExpandCollapse;
                     btnExpand.cParentRegion = cRegDirTree;
                     btnExpand.cTI = cTI;
-                    btnExpand.obj = cTI;
                     btnExpand.recArea = new Rectangle(intLeft, intTop, intRowHeight, intRowHeight);
                     Element_Add(btnExpand);
                 }
@@ -106,13 +95,11 @@ namespace FileDialog_GUI
                 btnDir.eButtonType = classButton.enuButtonType.Directory;
                 btnDir.cParentRegion = cRegDirTree;
                 btnDir.cTI = cTI;
-                btnDir.obj = cTI;
                 btnDir.Text = cTI.strName;
                 btnDir.Toggled = (cTI == fdParent.cTICurrent);
                 Size szText = TextRenderer.MeasureText(btnDir.Text, cRegDirTree.font);
                 btnDir.recText = new Rectangle(new Point(intRowHeight + 2, 0), szText);
                 btnDir.recArea = new Rectangle(intLeft + intRowHeight, intTop, btnDir.recText.Right + 2, intRowHeight);
-                cTI.btn = btnDir;
                 Element_Add(btnDir);
 
                 if (btnDir.recArea.Right > intMaxRight) intMaxRight = btnDir.recArea.Right;
@@ -126,33 +113,12 @@ namespace FileDialog_GUI
 
             bolDrawButtons = true;
             cRegDirTree.szBmp = new Size(intWidth, intHeight);
-            if (ScrollToCurrent)
-            {
-                ScrollToCurrent = false;
-                CurrentDirectory_ScrollIntoView();
-            }
             bolDrawButtons = false;
 
             cRegDirTree.bolRecVisible_OffSet_Valid = false;
             Refreshed = true;
             cRegDirTree.IsRefreshed = true;
             DrawButtonsOnScreen();
-        }
-
-        /// <summary>
-        /// scrolls the tree so that the current directory's row is in sight, a third down the region
-        /// </summary>
-        private void CurrentDirectory_ScrollIntoView()
-        {
-            classTreeItem cTICurrent = cRegDirTree.fd_Parent.cTICurrent;
-            if (cTICurrent == null || cTICurrent.btn == null || !cRegDirTree.ScrollBar_V) return;
-            Rectangle recRow = cTICurrent.btn.recArea;
-            if (recRow.Top >= cRegDirTree.recVisible.Top && recRow.Bottom <= cRegDirTree.recVisible.Bottom) return;
-            int intVisibleHeight = cRegDirTree.rec.Height - (cRegDirTree.ScrollBar_H ? cRegDirTree.ScrollBarWidth : 0);
-            double dblRange = cRegDirTree.szBmp.Height - intVisibleHeight;
-            if (dblRange <= 0) return;
-            double dblValue = (recRow.Top - intVisibleHeight / 3) / dblRange;
-            cRegDirTree.cScrollBarV.Value = Math.Max(cRegDirTree.cScrollBarV.Min, Math.Min(cRegDirTree.cScrollBarV.Max, dblValue));
         }
 
         private void Rows_Add(classTreeItem cTI, ref List<classTreeItem> lstRows)
@@ -171,7 +137,6 @@ namespace FileDialog_GUI
         {
             classSweepAndPrune.classElement element = new classSweepAndPrune.classElement();
             element.obj = button;
-            element.tag = button.eButtonType;
             element.rec = button.recArea;
             cRegDirTree.cSweepAndPrune.Add(ref element);
         }
