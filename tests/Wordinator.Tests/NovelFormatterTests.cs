@@ -38,19 +38,17 @@ namespace Wordinator.Tests
         static string Preview_Body(string strFolder)
         {
             UI.Start(strFolder);
-            try
+            UI.Do(() =>
             {
-                UI.Do(() =>
-                {
-                    classTabPageManager.solbeZo.tbPg_NovelFormatter.BringToFront();
-                    panelEditor pnl = Note_Edit("Chapter 1");
-                    pnl.KeyCommand(Keys.Up, true, true, true);      // clause type : Sentence -> Paragraph -> Verse
-                    pnl.KeyCommand(Keys.Up, true, true, true);
-                    pnl.rtx.Select(5, 0);
-                });
-                return UI.WaitFor(() => grbNF.rtx.Text.Length > 15) ? UI.Do(() => grbNF.rtx.Text) : "";
-            }
-            finally { UI.Close(); }
+                classTabPageManager.solbeZo.tbPg_NovelFormatter.BringToFront();
+                panelEditor pnl = Note_Edit("Chapter 1");
+                pnl.KeyCommand(Keys.Up, true, true, true);      // clause type : Sentence -> Paragraph -> Verse
+                pnl.KeyCommand(Keys.Up, true, true, true);
+                pnl.rtx.Select(5, 0);
+            });
+            string strResult = UI.WaitFor(() => grbNF.rtx.Text.Length > 15) ? UI.Do(() => grbNF.rtx.Text) : "";
+            UI.Close();
+            return strResult;
         }
 
         [Fact]
@@ -64,20 +62,18 @@ namespace Wordinator.Tests
         static string Rtf_Body(string strFolder)
         {
             UI.Start(strFolder);
-            try
+            string strResult = UI.Do(() =>
             {
-                return UI.Do(() =>
-                {
-                    Novel_Open();
-                    classNotesInfo cParent = formWordinator.cParent;
-                    groupboxNovelFormatter.WriteNovel(ref cParent, Path.Combine(strFolder, "Novel.rtf"));  // "Rtf" after its save dialog
-                    classNotesInfo cNew = classNotesInfo.cRoot.lstChildNotes.Single(c => c.Title.StartsWith("Novel - Novel Format ("));
-                    Assert.EndsWith(")", cNew.Title);
-                    cNew.Edit_Start();
-                    return cNew.Filename + "|" + cNew.pnlEditor.rtx.Text.Replace("\n", "/");
-                });
-            }
-            finally { UI.Close(); }
+                Novel_Open();
+                classNotesInfo cParent = formWordinator.cParent;
+                groupboxNovelFormatter.WriteNovel(ref cParent, Path.Combine(strFolder, "Novel.rtf"));  // "Rtf" after its save dialog
+                classNotesInfo cNew = classNotesInfo.cRoot.lstChildNotes.Single(c => c.Title.StartsWith("Novel - Novel Format ("));
+                Assert.EndsWith(")", cNew.Title);
+                cNew.Edit_Start();
+                return cNew.Filename + "|" + cNew.pnlEditor.rtx.Text.Replace("\n", "/");
+            });
+            UI.Close();
+            return strResult;
         }
 
         [Fact]
@@ -92,41 +88,37 @@ namespace Wordinator.Tests
         static string Grid_Body(string strFolder)
         {
             UI.Start(strFolder);
-            try
+            string strResult = UI.Do(() =>
             {
-                return UI.Do(() =>
-                {
-                    Novel_Open();
-                    Raise(Field<Control>(grbNF, "btnFormatting"), "OnClick", EventArgs.Empty);
-                    IxnoBex.SPContainer pnlGrid = Field<IxnoBex.SPContainer>(grbNF, "pnlSP_FromatDetails");
-                    Func<string, string, IxnoBex.Button> fnCell = (strNote, strField) => pnlGrid.lstElements.Select(ele => ele.obj as IxnoBex.Button)
-                        .First(btn => btn != null && btn.Tag != null && btn.Tag.ToString() == strField && (strNote == null ? btn.obj == null : (btn.obj as classNotesInfo)?.Title == strNote));
-                    Action<IxnoBex.Button> fnClick = btn => pnlGrid.pic_MouseClick(pnlGrid.pic, new MouseEventArgs(MouseButtons.Left, 1, btn.Location.X + 2, btn.Location.Y + 2, 0));
+                Novel_Open();
+                Raise(Field<Control>(grbNF, "btnFormatting"), "OnClick", EventArgs.Empty);
+                IxnoBex.SPContainer pnlGrid = Field<IxnoBex.SPContainer>(grbNF, "pnlSP_FromatDetails");
+                Func<string, string, IxnoBex.Button> fnCell = (strNote, strField) => pnlGrid.lstElements.Select(ele => ele.obj as IxnoBex.Button)
+                    .First(btn => btn != null && btn.Tag != null && btn.Tag.ToString() == strField && (strNote == null ? btn.obj == null : (btn.obj as classNotesInfo)?.Title == strNote));
+                Action<IxnoBex.Button> fnClick = btn => pnlGrid.pic_MouseClick(pnlGrid.pic, new MouseEventArgs(MouseButtons.Left, 1, btn.Location.X + 2, btn.Location.Y + 2, 0));
 
-                    fnClick(fnCell("Chapter 1", "Date"));                     // one cell : Chapter 1 without its date
-                    Assert.Equal("-", fnCell("Chapter 1", "Date").Text);
-                    fnClick(fnCell(null, "POV"));                             // a column heading : every chapter without its POV
-                    classNotesInfo cParent = formWordinator.cParent;
-                    groupboxNovelFormatter.WriteNovel(ref cParent, Path.Combine(strFolder, "Novel.rtf"));
-                    groupboxNovelFormatter.lstFieldFonts[(int)enuNovelFromatter_Fields.Title] = new Font(FontFamily.GenericSerif, 18f, FontStyle.Bold);   // as the font dialog sets it
-                    return Rtf_Text(Path.Combine(strFolder, "Novel.rtf"));
-                });
-            }
-            finally { UI.Close(); }
+                fnClick(fnCell("Chapter 1", "Date"));                     // one cell : Chapter 1 without its date
+                Assert.Equal("-", fnCell("Chapter 1", "Date").Text);
+                fnClick(fnCell(null, "POV"));                             // a column heading : every chapter without its POV
+                classNotesInfo cParent = formWordinator.cParent;
+                groupboxNovelFormatter.WriteNovel(ref cParent, Path.Combine(strFolder, "Novel.rtf"));
+                groupboxNovelFormatter.lstFieldFonts[(int)enuNovelFromatter_Fields.Title] = new Font(FontFamily.GenericSerif, 18f, FontStyle.Bold);   // as the font dialog sets it
+                return Rtf_Text(Path.Combine(strFolder, "Novel.rtf"));
+            });
+            UI.Close();
+            return strResult;
         }
 
         static string Font_Body(string strFolder)
         {
             UI.Start(strFolder);
-            try
+            string strResult = UI.Do(() =>
             {
-                return UI.Do(() =>
-                {
-                    Font fnt = groupboxNovelFormatter.lstFieldFonts[(int)enuNovelFromatter_Fields.Title];
-                    return fnt.Name + " " + fnt.Size + " " + fnt.Style;
-                });
-            }
-            finally { UI.Close(); }
+                Font fnt = groupboxNovelFormatter.lstFieldFonts[(int)enuNovelFromatter_Fields.Title];
+                return fnt.Name + " " + fnt.Size + " " + fnt.Style;
+            });
+            UI.Close();
+            return strResult;
         }
 
         [Fact]
@@ -142,20 +134,17 @@ namespace Wordinator.Tests
         {
             string strFile = Path.Combine(strFolder, "Novel.pdf");
             UI.Start(strFolder);
-            try
+            UI.Do(() =>
             {
-                UI.Do(() =>
-                {
-                    Novel_Open();
-                    Raise(Field<Control>(grbNF, "btnUI"), "OnMouseEnter", EventArgs.Empty);    // opens the button panel
-                    Control btnPdf = Field<Control>(grbNF, "btnWrite_Pdf_Novel");
-                    Assert.True(btnPdf.Visible && btnPdf.Parent == Field<Panel>(grbNF, "pnlUI"));
-                    // "Pdf" after its questions and dialogs (no cover image chosen)
-                    classPDFMaker.instance.createPDF(formWordinator.cParent.lstChildNotes, strFile, 1.0f, grbNF.Size, null);
-                });
-                Assert.True(UI.WaitFor(() => File.Exists(strFile), 30000));
-            }
-            finally { UI.Close(); }
+                Novel_Open();
+                Raise(Field<Control>(grbNF, "btnUI"), "OnMouseEnter", EventArgs.Empty);    // opens the button panel
+                Control btnPdf = Field<Control>(grbNF, "btnWrite_Pdf_Novel");
+                Assert.True(btnPdf.Visible && btnPdf.Parent == Field<Panel>(grbNF, "pnlUI"));
+                // "Pdf" after its questions and dialogs (no cover image chosen)
+                classPDFMaker.instance.createPDF(formWordinator.cParent.lstChildNotes, strFile, 1.0f, grbNF.Size, null);
+            });
+            Assert.True(UI.WaitFor(() => File.Exists(strFile), 30000));
+            UI.Close();
             return PdfSharp.Pdf.IO.PdfReader.Open(strFile, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import).PageCount.ToString();
         }
 
@@ -170,11 +159,9 @@ namespace Wordinator.Tests
         static string Collapse_Body(string strCases)
         {
             UI.Start(UI.NewFolder());
-            try
-            {
-                return UI.Do(() => string.Join("|", strCases.Split('|').Select(strCase => grbNF.Clause_Collapse(strCase))));
-            }
-            finally { UI.Close(); }
+            string strResult = UI.Do(() => string.Join("|", strCases.Split('|').Select(strCase => grbNF.Clause_Collapse(strCase))));
+            UI.Close();
+            return strResult;
         }
 
         [Fact]

@@ -52,37 +52,43 @@ namespace Wordinator.Tests
         #endregion
 
         #region Memory Restore
+        /// <summary>
+        /// brings the Memory Restore tab forward and clicks its cell 3 on the cell strip
+        /// </summary>
+        static PictureBox Cell3_Select()
+        {
+            classTabPageManager.solbeZo.tbPg_Memory_Restore.BringToFront();
+            PictureBox picCells = Field<PictureBox>(grbMem, "picSelector");
+            Raise(picCells, "OnMouseMove", Mouse(MouseButtons.None, 5, 2 * 22 + 5));
+            Raise(picCells, "OnMouseClick", Mouse(MouseButtons.Left, 5, 2 * 22 + 5));
+            return picCells;
+        }
+
         static string MemoryStoreRecall_Body(string strFolder)
         {
             UI.Start(strFolder);
-            try
+            UI.Do(() =>
             {
-                UI.Do(() =>
-                {
-                    panelEditor pnl = Note_Edit("Chapter 1");
-                    classTabPageManager.solbeZo.tbPg_Memory_Restore.BringToFront();
-                    PictureBox picCells = Field<PictureBox>(grbMem, "picSelector");
-                    Raise(picCells, "OnMouseMove", Mouse(MouseButtons.None, 5, 2 * 22 + 5));       // cell 3
-                    Raise(picCells, "OnMouseClick", Mouse(MouseButtons.Left, 5, 2 * 22 + 5));
-                    pnl.rtx.Select(4, 7);
-                    Raise(Field<Control>(grbMem, "btn_Store"), "OnClick", EventArgs.Empty);
-                    Assert.Equal("Memory : 3  (2/2)", grbMem.Text);
-                    Assert.Equal("cat sat", MemShown);
+                panelEditor pnl = Note_Edit("Chapter 1");
+                Cell3_Select();
+                pnl.rtx.Select(4, 7);
+                Raise(Field<Control>(grbMem, "btn_Store"), "OnClick", EventArgs.Empty);
+                Assert.Equal("Memory : 3  (2/2)", grbMem.Text);
+                Assert.Equal("cat sat", MemShown);
 
-                    pnl.rtx.Select(17, 7);
-                    Raise(pnl.rtx, "OnKeyDown", new KeyEventArgs(Keys.Alt | Keys.D3));
-                    Assert.Equal("Memory : 3  (3/3)", grbMem.Text);
-                    Assert.Equal("dog ran", MemShown);
+                pnl.rtx.Select(17, 7);
+                Raise(pnl.rtx, "OnKeyDown", new KeyEventArgs(Keys.Alt | Keys.D3));
+                Assert.Equal("Memory : 3  (3/3)", grbMem.Text);
+                Assert.Equal("dog ran", MemShown);
 
-                    pnl.rtx.Select(pnl.rtx.TextLength, 0);
-                    Raise(Field<Control>(grbMem, "btn_Recall"), "OnClick", EventArgs.Empty);
-                    Assert.Equal("The cat sat. The dog ran.", pnl.rtx.Text);                         // a guest cannot recall
-                    formWordinator.eUserType = enuUserType.developer;
-                    Raise(Field<Control>(grbMem, "btn_Recall"), "OnClick", EventArgs.Empty);
-                    Assert.Equal("The cat sat. The dog ran.dog ran", pnl.rtx.Text);
-                });
-            }
-            finally { UI.Close(); }
+                pnl.rtx.Select(pnl.rtx.TextLength, 0);
+                Raise(Field<Control>(grbMem, "btn_Recall"), "OnClick", EventArgs.Empty);
+                Assert.Equal("The cat sat. The dog ran.", pnl.rtx.Text);                         // a guest cannot recall
+                formWordinator.eUserType = enuUserType.developer;
+                Raise(Field<Control>(grbMem, "btn_Recall"), "OnClick", EventArgs.Empty);
+                Assert.Equal("The cat sat. The dog ran.dog ran", pnl.rtx.Text);
+            });
+            UI.Close();
             return null;
         }
 
@@ -90,13 +96,10 @@ namespace Wordinator.Tests
         {
             string str;
             UI.Start(strFolder);
-            try
-            {
-                str = UI.Do(() => grbMem.Text);
-                UI.Do(() => Field<ScrollBar>(grbMem, "vScrBar").Value = 2);                     // the latest entry
-                str += " " + UI.Do(() => MemShown);
-            }
-            finally { UI.Close(); }
+            str = UI.Do(() => grbMem.Text);
+            UI.Do(() => Field<ScrollBar>(grbMem, "vScrBar").Value = 2);                     // the latest entry
+            str += " " + UI.Do(() => MemShown);
+            UI.Close();
             return str;
         }
 
@@ -113,50 +116,44 @@ namespace Wordinator.Tests
         static string MemoryBrowse_Body(string strFolder)
         {
             UI.Start(strFolder);
-            try
+            UI.Do(() =>
             {
-                UI.Do(() =>
-                {
-                    panelEditor pnl = Note_Edit("Chapter 1");
-                    classTabPageManager.solbeZo.tbPg_Memory_Restore.BringToFront();
-                    PictureBox picCells = Field<PictureBox>(grbMem, "picSelector");
-                    Raise(picCells, "OnMouseMove", Mouse(MouseButtons.None, 5, 2 * 22 + 5));
-                    Raise(picCells, "OnMouseClick", Mouse(MouseButtons.Left, 5, 2 * 22 + 5));
-                    pnl.rtx.Select(4, 7);
-                    grbMem.Store();
-                    pnl.rtx.Select(17, 7);
-                    grbMem.Store();
+                panelEditor pnl = Note_Edit("Chapter 1");
+                PictureBox picCells = Cell3_Select();
+                pnl.rtx.Select(4, 7);
+                grbMem.Store();
+                pnl.rtx.Select(17, 7);
+                grbMem.Store();
 
-                    Raise(Field<Control>(grbMem, "btn_Recall"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, 120));   // browse back
-                    Assert.Equal("cat sat", MemShown);
-                    Raise(Field<Control>(grbMem, "btn_Delete"), "OnClick", EventArgs.Empty);
-                    Assert.Equal("Memory : 3  (2/2)", grbMem.Text);
-                    Assert.Equal("dog ran", MemShown);
+                Raise(Field<Control>(grbMem, "btn_Recall"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, 120));   // browse back
+                Assert.Equal("cat sat", MemShown);
+                Raise(Field<Control>(grbMem, "btn_Delete"), "OnClick", EventArgs.Empty);
+                Assert.Equal("Memory : 3  (2/2)", grbMem.Text);
+                Assert.Equal("dog ran", MemShown);
 
-                    Raise(picCells, "OnMouseDown", Mouse(MouseButtons.Right, 5, 2 * 22 + 5));        // rename
-                    TextBox txtHeading = Field<TextBox>(picCells, "txtHeading");
-                    Assert.True(txtHeading.Visible);
-                    txtHeading.Text = "Animals";
-                    Raise(txtHeading, "OnKeyUp", new KeyEventArgs(Keys.Return));
-                    Assert.False(txtHeading.Visible);
+                Raise(picCells, "OnMouseDown", Mouse(MouseButtons.Right, 5, 2 * 22 + 5));        // rename
+                TextBox txtHeading = Field<TextBox>(picCells, "txtHeading");
+                Assert.True(txtHeading.Visible);
+                txtHeading.Text = "Animals";
+                Raise(txtHeading, "OnKeyUp", new KeyEventArgs(Keys.Return));
+                Assert.False(txtHeading.Visible);
 
-                    Raise(picCells, "OnMouseWheel", Mouse(MouseButtons.None, 5, 2 * 22 + 5, 120));   // reorder : one up
-                    Assert.Equal("Heading 1,Animals,Heading 2,Heading 4", string.Join(",", groupboxMemoryRestore.lstMemoryCells.Take(4).Select(c => c.Heading)));
+                Raise(picCells, "OnMouseWheel", Mouse(MouseButtons.None, 5, 2 * 22 + 5, 120));   // reorder : one up
+                Assert.Equal("Heading 1,Animals,Heading 2,Heading 4", string.Join(",", groupboxMemoryRestore.lstMemoryCells.Take(4).Select(c => c.Heading)));
 
-                    Raise(picCells, "OnMouseMove", Mouse(MouseButtons.None, 5, 5));
-                    Raise(picCells, "OnMouseClick", Mouse(MouseButtons.Left, 5, 5));
-                    RichTextBox rtxSearch = Field<RichTextBox>(grbMem, "rtxSearch");
-                    rtxSearch.Text = "dog ran";
-                    Raise(rtxSearch, "OnKeyDown", new KeyEventArgs(Keys.Return));
-                    Assert.Equal("Search(1/1)", Field<Label>(grbMem, "lblSearch").Text);
-                    Assert.Equal(1, grbMem.Index);
-                    Assert.Equal("dog ran", MemShown);
-                    rtxSearch.Text = "owl";
-                    Raise(rtxSearch, "OnKeyDown", new KeyEventArgs(Keys.Return));
-                    Assert.Equal("\"owl\" not found", Field<Label>(grbMem, "lblSearch").Text);
-                });
-            }
-            finally { UI.Close(); }
+                Raise(picCells, "OnMouseMove", Mouse(MouseButtons.None, 5, 5));
+                Raise(picCells, "OnMouseClick", Mouse(MouseButtons.Left, 5, 5));
+                RichTextBox rtxSearch = Field<RichTextBox>(grbMem, "rtxSearch");
+                rtxSearch.Text = "dog ran";
+                Raise(rtxSearch, "OnKeyDown", new KeyEventArgs(Keys.Return));
+                Assert.Equal("Search(1/1)", Field<Label>(grbMem, "lblSearch").Text);
+                Assert.Equal(1, grbMem.Index);
+                Assert.Equal("dog ran", MemShown);
+                rtxSearch.Text = "owl";
+                Raise(rtxSearch, "OnKeyDown", new KeyEventArgs(Keys.Return));
+                Assert.Equal("\"owl\" not found", Field<Label>(grbMem, "lblSearch").Text);
+            });
+            UI.Close();
             return null;
         }
 
@@ -172,12 +169,9 @@ namespace Wordinator.Tests
         {
             string str;
             UI.Start(strFolder);
-            try
-            {
-                str = UI.Do(() => string.Join(" | ", groupboxMemoryRestore.lstMemoryCells.Select(c =>
-                    c.Heading + ":" + string.Join(";", Enumerable.Range(0, c.Count).Select(i => c.Peek(i).Rtf + "/" + c.Peek(i).Source + "/" + c.Peek(i).CanBeEdited)))));
-            }
-            finally { UI.Close(); }
+            str = UI.Do(() => string.Join(" | ", groupboxMemoryRestore.lstMemoryCells.Select(c =>
+                c.Heading + ":" + string.Join(";", Enumerable.Range(0, c.Count).Select(i => c.Peek(i).Rtf + "/" + c.Peek(i).Source + "/" + c.Peek(i).CanBeEdited)))));
+            UI.Close();
             return str;
         }
 
@@ -221,52 +215,49 @@ namespace Wordinator.Tests
         static string Capture_Body(string strFolder)
         {
             UI.Start(strFolder);
-            try
+            UI.Do(() => { Recording_Start("Chapter 1"); Type(25, 0, " A bird sang."); });
+            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 1));                 // after the pause
+            Assert.True(File.Exists(Path.Combine(strFolder, "EditRecallFiles", "Chapter 1_000000.EditRecall")));
+            Assert.Contains("The cat sat. The dog ran. A bird sang.", UI.Do(() => ERShown));
+            UI.Do(() => Type(4, 3, "fox"));
+            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 2));
+            UI.Do(() =>
             {
-                UI.Do(() => { Recording_Start("Chapter 1"); Type(25, 0, " A bird sang."); });
-                Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 1));                 // after the pause
-                Assert.True(File.Exists(Path.Combine(strFolder, "EditRecallFiles", "Chapter 1_000000.EditRecall")));
-                Assert.Contains("The cat sat. The dog ran. A bird sang.", UI.Do(() => ERShown));
-                UI.Do(() => Type(4, 3, "fox"));
-                Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 2));
-                UI.Do(() =>
-                {
-                    Assert.Contains("The fox sat.", ERShown);
-                    Field<CheckBox>(grbER, "chxSource").Checked = false;                                      // main text, not Polish Table : steps on
-                    Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, 120));  // (a plain MouseEventArgs, as Mono sends)
-                    Assert.Contains("The fox sat.", ERShown);
-                    Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, 120));
-                    Assert.Contains("The cat sat.", ERShown);
-                    Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, -120));
-                    Assert.Contains("The fox sat.", ERShown);
-                    Raise(Field<Control>(grbER, "nudEnd"), "OnDoubleClick", EventArgs.Empty);                 // End := the shown one
-                    Raise(Field<Control>(grbER, "btnReplay_Toggle"), "OnClick", EventArgs.Empty);
-                });
-                Assert.True(UI.WaitFor(() => ERShown.Contains("The cat sat.")));
-                Assert.True(UI.WaitFor(() => ERShown.Contains("The fox sat.")));
-                UI.Do(() =>
-                {
-                    Raise(Field<Control>(grbER, "btnReplay_Toggle"), "OnClick", EventArgs.Empty);
-                    RichTextBox rtxSearch = Field<RichTextBox>(grbER, "rtxSearch");
-                    rtxSearch.Text = "fox";
-                    Raise(rtxSearch, "OnKeyUp", new KeyEventArgs(Keys.Return));
-                });
-                Assert.True(UI.WaitFor(() => string.Join(",", groupboxEditRecall.lstSearchResults_Rtx) == "1"));
-                UI.Do(() =>
-                {
-                    Field<ScrollBar>(grbER, "vBar").Value = 0;
-                    Type(2, 0, "");                                                                            // caret in the first sentence
-                });
-                Assert.True(UI.WaitFor(() => Note("Chapter 1").pnlEditor.cGrammar.cClauseByType(enuClause_Types.Sentence).Valid));
-                UI.Do(() =>
-                {
-                    Raise(Field<Control>(grbER, "btn_Recall"), "OnClick", EventArgs.Empty);
-                    string strText = Note("Chapter 1").pnlEditor.rtx.Text;
-                    Assert.StartsWith("The cat sat. The dog ran. A bird sang. The dog ran.", strText);
-                    Assert.DoesNotContain("fox", strText);
-                });
-            }
-            finally { UI.Close(); }
+                Assert.Contains("The fox sat.", ERShown);
+                Field<CheckBox>(grbER, "chxSource").Checked = false;                                      // main text, not Polish Table : steps on
+                Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, 120));  // (a plain MouseEventArgs, as Mono sends)
+                Assert.Contains("The fox sat.", ERShown);
+                Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, 120));
+                Assert.Contains("The cat sat.", ERShown);
+                Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, -120));
+                Assert.Contains("The fox sat.", ERShown);
+                Raise(Field<Control>(grbER, "nudEnd"), "OnDoubleClick", EventArgs.Empty);                 // End := the shown one
+                Raise(Field<Control>(grbER, "btnReplay_Toggle"), "OnClick", EventArgs.Empty);
+            });
+            Assert.True(UI.WaitFor(() => ERShown.Contains("The cat sat.")));
+            Assert.True(UI.WaitFor(() => ERShown.Contains("The fox sat.")));
+            UI.Do(() =>
+            {
+                Raise(Field<Control>(grbER, "btnReplay_Toggle"), "OnClick", EventArgs.Empty);
+                RichTextBox rtxSearch = Field<RichTextBox>(grbER, "rtxSearch");
+                rtxSearch.Text = "fox";
+                Raise(rtxSearch, "OnKeyUp", new KeyEventArgs(Keys.Return));
+            });
+            Assert.True(UI.WaitFor(() => string.Join(",", groupboxEditRecall.lstSearchResults_Rtx) == "1"));
+            UI.Do(() =>
+            {
+                Field<ScrollBar>(grbER, "vBar").Value = 0;
+                Type(2, 0, "");                                                                            // caret in the first sentence
+            });
+            Assert.True(UI.WaitFor(() => Note("Chapter 1").pnlEditor.cGrammar.cClauseByType(enuClause_Types.Sentence).Valid));
+            UI.Do(() =>
+            {
+                Raise(Field<Control>(grbER, "btn_Recall"), "OnClick", EventArgs.Empty);
+                string strText = Note("Chapter 1").pnlEditor.rtx.Text;
+                Assert.StartsWith("The cat sat. The dog ran. A bird sang. The dog ran.", strText);
+                Assert.DoesNotContain("fox", strText);
+            });
+            UI.Close();
             return null;
         }
 
@@ -299,26 +290,23 @@ namespace Wordinator.Tests
         {
             string str;
             UI.Start(strFolder);
-            try
+            UI.Do(() =>
             {
-                UI.Do(() =>
-                {
-                    Recording_Start("Chapter 1");
-                    Assert.Contains("The owl sat.", ERShown);                          // the latest
-                    string[] strFields = { "nudCounter_Year", "nudCounter_Month", "nudCounter_Day", "nudCounter_Hour", "nudCounter_Minute" };
-                    int[] intValues = { 2024, 6, 1, 12, 0 };
-                    for (int i = 0; i < strFields.Length; i++) Field<NumericUpDown>(grbER, strFields[i]).Value = intValues[i];
-                    Assert.Contains("The fox sat.", ERShown);                          // the first at or after 2024/06/01 12:00
-                    Assert.Contains("2024/06/01 12:30:00", ERShown);
-                });
-                str = UI.Do(() => classEditRecall_FileSystem.NumEntries + " " + string.Join(",", new[] {
-                    "20230101000000", "20240101100000", "20240101100001", "20240601123000", "20990101000000" }.Select(classEditRecall_FileSystem.EntryIndex_ByDateTime)));
-                Assert.True(UI.WaitFor(() => classBT_EditRecall.BinTree_GetRecord("owl") != null));      // the word index is built
-                str += " | " + UI.Do(() => string.Join(" ", new[] { "cat", "owl", "sat" }.Select(strWord => string.Join(",", classBT_EditRecall.LL_GetList(classBT_EditRecall.BinTree_GetRecord(strWord).LL).OrderBy(i => i)))));
-                UI.Do(() => Type(0, 0, "Then "));
-                Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 4));
-            }
-            finally { UI.Close(); }
+                Recording_Start("Chapter 1");
+                Assert.Contains("The owl sat.", ERShown);                          // the latest
+                string[] strFields = { "nudCounter_Year", "nudCounter_Month", "nudCounter_Day", "nudCounter_Hour", "nudCounter_Minute" };
+                int[] intValues = { 2024, 6, 1, 12, 0 };
+                for (int i = 0; i < strFields.Length; i++) Field<NumericUpDown>(grbER, strFields[i]).Value = intValues[i];
+                Assert.Contains("The fox sat.", ERShown);                          // the first at or after 2024/06/01 12:00
+                Assert.Contains("2024/06/01 12:30:00", ERShown);
+            });
+            str = UI.Do(() => classEditRecall_FileSystem.NumEntries + " " + string.Join(",", new[] {
+                "20230101000000", "20240101100000", "20240101100001", "20240601123000", "20990101000000" }.Select(classEditRecall_FileSystem.EntryIndex_ByDateTime)));
+            Assert.True(UI.WaitFor(() => classBT_EditRecall.BinTree_GetRecord("owl") != null));      // the word index is built
+            str += " | " + UI.Do(() => string.Join(" ", new[] { "cat", "owl", "sat" }.Select(strWord => string.Join(",", classBT_EditRecall.LL_GetList(classBT_EditRecall.BinTree_GetRecord(strWord).LL).OrderBy(i => i)))));
+            UI.Do(() => Type(0, 0, "Then "));
+            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 4));
+            UI.Close();
             return str;
         }
 
