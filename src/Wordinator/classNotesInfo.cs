@@ -224,8 +224,7 @@ namespace Wordinator
                 _strTitle = value;
                 if (classProject.Loading) return;
 
-                if (File_Toggle && !IAmA_BackUpNote && Filename_Explicit == null && File.Exists(strOldFilename) && !File.Exists(Filename))
-                    File.Move(strOldFilename, Filename);
+                File_Move(strOldFilename);
 
                 if (this == groupboxFileExplorer.NoteEdit)
                 {
@@ -447,9 +446,20 @@ namespace Wordinator
             set
             {
                 if (value == _strSubPath) return;
+                string strOldFilename = classProject.Loading ? null : Filename;     // the project's folder is not known while it loads
                 _strSubPath = value;
                 _strFilename = null;
+                if (strOldFilename != null) File_Move(strOldFilename);
             }
+        }
+
+        /// <summary>
+        /// moves the note's file to its new name after its title or folder changed
+        /// </summary>
+        void File_Move(string strOldFilename)
+        {
+            if (File_Toggle && !IAmA_BackUpNote && Filename_Explicit == null && File.Exists(strOldFilename) && !File.Exists(Filename))
+                File.Move(strOldFilename, Filename);
         }
 
         string _strFilename = null;

@@ -76,6 +76,8 @@ namespace Wordinator.Tests
                 string s = "";
                 Label lblPath = NewFileNote_PathLabel();
                 Assert.True(NoteControls.NoteEdit.File_Toggle);
+                NoteControls.NoteEdit.pnlEditor.rtx.Text = "The harbour was quiet.";
+                NoteControls.NoteEdit.Edit_Quit();
                 Answer(fd =>
                 {
                     s = fd.Title + " @ " + fd.CurrentDirectory + " : "
@@ -99,6 +101,8 @@ namespace Wordinator.Tests
             Assert.StartsWith("Select path @ " + strFolder + " : chapters,", strResult);
             Assert.Contains(",notes,", strResult);
             Assert.EndsWith(" -> " + strSub + " " + strSub + " " + Path.Combine(strFolder, "chapters", ".rtf"), strResult);
+            Assert.Contains("The harbour was quiet.", File.ReadAllText(Path.Combine(strFolder, "chapters", ".rtf")));
+            Assert.False(File.Exists(Path.Combine(strFolder, ".rtf")));
         }
 
         static string CancelAndNoFile(string strFolder)
