@@ -57,7 +57,7 @@ namespace ObdeRen
                 intX = value;
                 if (intX < intMinX) intX = intMinX;
                 if (intX > intMaxX) intX = intMaxX;
-                txtX.Text = intX.ToString();
+                txtX.Value = intX;
                 txt_FitSize(ref txtX);
                 placeObjects();
                 valueChanged();
@@ -85,7 +85,7 @@ namespace ObdeRen
                 intY = value;
                 if (intY < intMinY) intY = intMinY;
                 if (intY > intMaxY) intY = intMaxY;
-                txtY.Text = intY.ToString();
+                txtY.Value = intY;
                 txt_FitSize(ref txtY);
                 placeObjects();
                 valueChanged();
@@ -134,13 +134,11 @@ namespace ObdeRen
         private void txt_FitSize(ref textBox_NumericInput_Integer txt)
         {
             Size size = TextRenderer.MeasureText(txt.Text, txt.Font);
-            size.Width -= 5;
             txt.Size = size;
         }
         private void txt_TextChanged(object sender, EventArgs e)
         {
             TextBox txt = (TextBox)sender;
-            if (txt.Text.Length == 0) txt.Text = "0";
             if (txt.Name.Contains('Y'))Y = ((textBox_NumericInput_Integer)txt).Value;
                 else X = ((textBox_NumericInput_Integer)txt).Value;
         }

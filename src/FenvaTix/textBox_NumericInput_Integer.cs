@@ -27,7 +27,7 @@ namespace ObdeRen
             }
             set
             {
-                Text = Clamp(value).ToString();
+                if (Clamp(value) != Value) Text = Clamp(value).ToString();
             }
         }
 

@@ -109,6 +109,21 @@ namespace Wordinator.Tests
                          ?? typeof(Control).GetMethod(strOn, BindingFlags.NonPublic | BindingFlags.Instance);
             mi.Invoke(ctl, new object[] { e });
         }
+
+        /// <summary>
+        /// keys typed in a control as the window system hands them over : key down, the character it makes, key up
+        /// ('\b' Backspace, '\r' Enter, '-' the minus key, digits and letters)
+        /// </summary>
+        public static void TypeKeys(Control ctl, string strKeys)
+        {
+            MethodInfo mi = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (char c in strKeys)
+            {
+                IntPtr ptrKey = (IntPtr)(int)(c == '-' ? Keys.OemMinus : (Keys)char.ToUpper(c));
+                foreach (int intMsg in new[] { 0x100, 0x102, 0x101 }) // WM_KEYDOWN, WM_CHAR, WM_KEYUP
+                    mi.Invoke(ctl, new object[] { System.Windows.Forms.Message.Create(ctl.Handle, intMsg, intMsg == 0x102 ? (IntPtr)c : ptrKey, IntPtr.Zero) });
+            }
+        }
     }
 
     /// <summary>
