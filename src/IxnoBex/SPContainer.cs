@@ -113,6 +113,7 @@ namespace IxnoBex
             _rtxFocus = new RichTextBox();
             _rtxFocus.Location = new Point(-1000, -1000);
             _rtxFocus.Size = new Size(200, 30);
+            _rtxFocus.Multiline = false;
             _rtxFocus.KeyDown += rtxFocus_KeyDown;
             _rtxFocus.KeyUp += rtxFocus_KeyUp;
             _rtxFocus.KeyPress += rtxFocus_KeyPress;

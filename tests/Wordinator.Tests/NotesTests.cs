@@ -613,6 +613,34 @@ namespace Wordinator.Tests
             Assert.Equal("label | checked True | inner | combo green | text Hé | point {X=11,Y=10} | size {Width=10, Height=9}",
                 App.Run(IxnoBexControls, UI.NewFolder()));
         }
+
+        static string TextboxEnter(string strFolder)
+        {
+            UI.Start(strFolder);
+            string strRet = UI.Do(() =>
+            {
+                Form frm = new Form() { ClientSize = new Size(600, 400) };
+                panelDemo pnl = new panelDemo();
+                IxnoBex.SPContainer cPnl = pnl;
+                frm.Controls.Add(pnl);
+                frm.Show();
+                IxnoBex.Textbox txt = new IxnoBex.Textbox(ref cPnl) { Location = new Point(10, 10), Size = new Size(150, 20) };
+                string strKeys = "";
+                txt.KeyDown = (s, e) => strKeys += e.KeyCode + " ";
+                Click(pnl, Center(txt.recSP));
+                TypeKeys(pnl.rtxFocus, "ab\rc");
+                frm.Close();
+                return strKeys + "| " + txt.Text;
+            });
+            UI.Close();
+            return strRet;
+        }
+
+        [Fact]
+        public void IxnoBexTextbox_TakesEnter_AndGoesOnTakingKeys()
+        {
+            Assert.Equal("A B Enter C | abc", App.Run(TextboxEnter, UI.NewFolder()));
+        }
         #endregion
     }
 }
