@@ -55,5 +55,13 @@ namespace FileDialog_GUI
         else return txtInput.Text;
       }
     }
+
+    /// <summary>
+    /// Closes with OK only once a name is typed or a file chosen.
+    /// </summary>
+    public override void Confirm()
+    {
+      if (FileName.Trim().Length > 0) base.Confirm();
+    }
   }
 }

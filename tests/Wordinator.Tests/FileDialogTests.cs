@@ -148,6 +148,7 @@ namespace Wordinator.Tests
         {
             string strFolder = UI.NewFolder();
             Directory.CreateDirectory(Path.Combine(strFolder, "chapters"));
+            Assert.Equal("Cancel ", Save(strFolder, "\r")); // no name: Enter (Save) leaves it open; the answer then cancels it
             Assert.Equal("OK " + Path.Combine(strFolder, "chapters", "draft1.rtf"), Save(strFolder, "draft1\r"));
         }
 

@@ -608,7 +608,7 @@ namespace FileDialog_GUI
         /// <summary>
         /// closes with OK; a typed name is taken as a file in the current directory
         /// </summary>
-        public void Confirm()
+        public virtual void Confirm()
         {
             string strTyped = txtInput.Text.Trim();
             if (strTyped.Length > 0)
