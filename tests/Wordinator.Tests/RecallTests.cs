@@ -116,6 +116,7 @@ namespace Wordinator.Tests
         static string MemoryBrowse_Body(string strFolder)
         {
             UI.Start(strFolder);
+            Assert.True(UI.WaitFor(() => !Field<bool>(grbMem, "bolShowSearchPanel"), 15000));   // the search panel shown at the start hides, its tab still behind
             UI.Do(() =>
             {
                 panelEditor pnl = Note_Edit("Chapter 1");
@@ -143,6 +144,10 @@ namespace Wordinator.Tests
 
                 Raise(picCells, "OnMouseMove", Mouse(MouseButtons.None, 5, 5));
                 Raise(picCells, "OnMouseClick", Mouse(MouseButtons.Left, 5, 5));
+                Raise(Field<Control>(grbMem, "btnSearch"), "OnMouseEnter", EventArgs.Empty);       // hovering the search button shows the search panel
+                Panel pnlSearch = Field<Panel>(grbMem, "pnlSearch");
+                Assert.True(pnlSearch.Visible);
+                Assert.Equal(grbMem.PointToScreen(pnlSearch.Location), pnlSearch.PointToScreen(System.Drawing.Point.Empty));   // on screen where it is laid out
                 RichTextBox rtxSearch = Field<RichTextBox>(grbMem, "rtxSearch");
                 rtxSearch.Text = "dog ran";
                 Raise(rtxSearch, "OnKeyDown", new KeyEventArgs(Keys.Return));

@@ -711,6 +711,7 @@ namespace Wordinator
 
         private void tmrHideSearchPanel_Tick(object sender, EventArgs e)
         {
+            if (pnlSearch.Visible == false) { ShowSearchPanel = false; return; } // Mono : a handle made here, tab hidden, never joins the groupbox
             Point pOff = MousePosition;
             Point pGlobal = pnlSearch.PointToScreen(new Point(0, 0));
 
