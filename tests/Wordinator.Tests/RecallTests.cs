@@ -229,6 +229,10 @@ namespace Wordinator.Tests
             UI.Do(() =>
             {
                 Assert.Contains("The fox sat.", ERShown);
+                Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, -120)); // Source ticked : no Polish Table snapshot, the viewer stays on the last
+                Assert.Contains(":(1 / 2)", grbER.Text);
+                Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, 120));
+                Assert.Contains(":(1 / 2)", grbER.Text);
                 Field<CheckBox>(grbER, "chxSource").Checked = false;                                      // main text, not Polish Table : steps on
                 Raise(Field<Control>(grbER, "vBar"), "OnMouseWheel", Mouse(MouseButtons.None, 0, 0, 120));  // (a plain MouseEventArgs, as Mono sends)
                 Assert.Contains("The fox sat.", ERShown);

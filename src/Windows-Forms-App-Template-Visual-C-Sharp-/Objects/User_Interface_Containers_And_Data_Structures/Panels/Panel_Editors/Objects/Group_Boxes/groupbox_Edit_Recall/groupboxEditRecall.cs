@@ -595,22 +595,22 @@ namespace Wordinator
         public void ScrollDown()
         {
             int intNewValue = vBar.Value + 1;
-            if (intNewValue > vBar.Maximum) intNewValue = 0;
+            if (intNewValue >= vBar.Maximum) intNewValue = 0;
             classEditRecall_Entry cEntry = classEditRecall_FileSystem.Entry_ByIndex(intNewValue);
             while (cEntry != null && intNewValue != vBar.Value && cEntry.IsPolishTableSourced != chxSource.Checked)
                 cEntry = classEditRecall_FileSystem.Entry_ByIndex(++intNewValue);
-            if (intNewValue >= vBar.Minimum && intNewValue <= vBar.Maximum)
+            if (intNewValue >= vBar.Minimum && intNewValue < vBar.Maximum)
                 vBar.Value = intNewValue;
         }
         public void ScrollUp()
         {
             int intNewValue = vBar.Value - 1;
-            if (intNewValue < 0) intNewValue = vBar.Maximum;
+            if (intNewValue < 0) intNewValue = vBar.Maximum - 1;
             classEditRecall_Entry cEntry = classEditRecall_FileSystem.Entry_ByIndex(intNewValue);
             while (cEntry != null && intNewValue != vBar.Value && cEntry.IsPolishTableSourced != chxSource.Checked)
             {
                 intNewValue--;
-                if (intNewValue < 0) intNewValue = vBar.Maximum;
+                if (intNewValue < 0) intNewValue = vBar.Maximum - 1;
                 cEntry = classEditRecall_FileSystem.Entry_ByIndex(intNewValue);
             }
             if (intNewValue >= vBar.Minimum && intNewValue <= vBar.Maximum)
