@@ -35,6 +35,8 @@ namespace Wordinator.Tests
             classTabPageManager.solbeZo.tbPg_NovelFormatter.BringToFront();
         }
 
+        const string conPreview = "The cat sat on the mat, and slept.";
+
         static string Preview_Body(string strFolder)
         {
             UI.Start(strFolder);
@@ -46,7 +48,8 @@ namespace Wordinator.Tests
                 pnl.KeyCommand(Keys.Up, true, true, true);
                 pnl.rtx.Select(5, 0);
             });
-            string strResult = UI.WaitFor(() => grbNF.rtx.Text.Length > 15) ? UI.Do(() => grbNF.rtx.Text) : "";
+            UI.WaitFor(() => grbNF.rtx.Text == conPreview, 15000);          // a clause found before the switch to Verse may show first
+            string strResult = UI.Do(() => grbNF.rtx.Text);
             UI.Close();
             return strResult;
         }
@@ -56,7 +59,7 @@ namespace Wordinator.Tests
         {
             string strFolder = UI.NewFolder();
             Project_Write(strFolder, "the cat sat\n on the mat.\n and slept\nA dog barked.");
-            Assert.Equal("The cat sat on the mat, and slept.", App.Run(Preview_Body, strFolder));
+            Assert.Equal(conPreview, App.Run(Preview_Body, strFolder));
         }
 
         static string Rtf_Body(string strFolder)

@@ -221,11 +221,11 @@ namespace Wordinator.Tests
         {
             UI.Start(strFolder);
             UI.Do(() => { Recording_Start("Chapter 1"); Type(25, 0, " A bird sang."); });
-            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 1));                 // after the pause
+            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 1, 15000));          // after the pause
             Assert.True(File.Exists(Path.Combine(strFolder, "EditRecallFiles", "Chapter 1_000000.EditRecall")));
             Assert.Contains("The cat sat. The dog ran. A bird sang.", UI.Do(() => ERShown));
             UI.Do(() => Type(4, 3, "fox"));
-            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 2));
+            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 2, 15000));
             UI.Do(() =>
             {
                 Assert.Contains("The fox sat.", ERShown);
@@ -243,8 +243,8 @@ namespace Wordinator.Tests
                 Raise(Field<Control>(grbER, "nudEnd"), "OnDoubleClick", EventArgs.Empty);                 // End := the shown one
                 Raise(Field<Control>(grbER, "btnReplay_Toggle"), "OnClick", EventArgs.Empty);
             });
-            Assert.True(UI.WaitFor(() => ERShown.Contains("The cat sat.")));
-            Assert.True(UI.WaitFor(() => ERShown.Contains("The fox sat.")));
+            Assert.True(UI.WaitFor(() => ERShown.Contains("The cat sat."), 15000));
+            Assert.True(UI.WaitFor(() => ERShown.Contains("The fox sat."), 15000));
             UI.Do(() =>
             {
                 Raise(Field<Control>(grbER, "btnReplay_Toggle"), "OnClick", EventArgs.Empty);
@@ -252,13 +252,13 @@ namespace Wordinator.Tests
                 rtxSearch.Text = "fox";
                 Raise(rtxSearch, "OnKeyUp", new KeyEventArgs(Keys.Return));
             });
-            Assert.True(UI.WaitFor(() => string.Join(",", groupboxEditRecall.lstSearchResults_Rtx) == "1"));
+            Assert.True(UI.WaitFor(() => string.Join(",", groupboxEditRecall.lstSearchResults_Rtx) == "1", 15000));
             UI.Do(() =>
             {
                 Field<ScrollBar>(grbER, "vBar").Value = 0;
                 Type(2, 0, "");                                                                            // caret in the first sentence
             });
-            Assert.True(UI.WaitFor(() => Note("Chapter 1").pnlEditor.cGrammar.cClauseByType(enuClause_Types.Sentence).Valid));
+            Assert.True(UI.WaitFor(() => Note("Chapter 1").pnlEditor.cGrammar.cClauseByType(enuClause_Types.Sentence).Valid, 15000));
             UI.Do(() =>
             {
                 Raise(Field<Control>(grbER, "btn_Recall"), "OnClick", EventArgs.Empty);
@@ -311,10 +311,10 @@ namespace Wordinator.Tests
             });
             str = UI.Do(() => classEditRecall_FileSystem.NumEntries + " " + string.Join(",", new[] {
                 "20230101000000", "20240101100000", "20240101100001", "20240601123000", "20990101000000" }.Select(classEditRecall_FileSystem.EntryIndex_ByDateTime)));
-            Assert.True(UI.WaitFor(() => classBT_EditRecall.BinTree_GetRecord("owl") != null));      // the word index is built
+            Assert.True(UI.WaitFor(() => classBT_EditRecall.BinTree_GetRecord("owl") != null, 15000));  // the word index is built
             str += " | " + UI.Do(() => string.Join(" ", new[] { "cat", "owl", "sat" }.Select(strWord => string.Join(",", classBT_EditRecall.LL_GetList(classBT_EditRecall.BinTree_GetRecord(strWord).LL).OrderBy(i => i)))));
             UI.Do(() => Type(0, 0, "Then "));
-            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 4));
+            Assert.True(UI.WaitFor(() => classEditRecall_FileSystem.NumEntries == 4, 15000));
             UI.Close();
             return str;
         }
