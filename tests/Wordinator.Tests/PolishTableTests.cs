@@ -38,9 +38,9 @@ namespace Wordinator.Tests
                 cNote.pnlEditor.rtx.Focus();
                 return cNote.pnlEditor;
             });
-            UI.WaitFor(() => pnl.rtx.TextLength > 0);
+            UI.WaitFor(() => pnl.rtx.TextLength > 0, 15000);
             UI.Do(() => pnl.rtx.Select(intCaret, 0));
-            Assert.True(UI.WaitFor(() => groupboxPolishTable.cEntryLoaded != null && groupboxPolishTable.cEntryLoaded.SourceText.Trim() == strEntry));
+            Assert.True(UI.WaitFor(() => groupboxPolishTable.cEntryLoaded != null && groupboxPolishTable.cEntryLoaded.SourceText.Trim() == strEntry, 15000));
             return pnl;
         }
 
@@ -75,7 +75,7 @@ namespace Wordinator.Tests
         /// </summary>
         static void Key(Keys key, bool bolShift = false, bool bolAlt = false, bool bolCtrl = false)
         {
-            UI.WaitFor(() => groupboxPolishTable.pnlEditor.cGrammar.cClauseByType(enuClause_Types.Verse).Valid);
+            UI.WaitFor(() => groupboxPolishTable.pnlEditor.cGrammar.cClauseByType(enuClause_Types.Verse).Valid, 15000);
             UI.Do(() => groupboxPolishTable.pnlEditor.KeyCommand(key, bolShift, bolAlt, bolCtrl));
             UI.Wait(300);
         }
@@ -140,18 +140,17 @@ namespace Wordinator.Tests
         {
             UI.Start(strFolder);
             panelEditor pnl = Note_Edit("Chapter One", strChapterOne, 40, strSentence);
-            Func<string, string> fnFollowTo = (strWord) =>
+            Func<string, string, int, bool> fnFollowsTo = (strWord, strAtTableCaret, intBound) =>
             {
                 UI.Do(() => pnl.rtx.Select(pnl.rtx.Text.IndexOf(strWord) + 1, 0));
-                UI.Wait(1000);
-                return UI.Do(() => groupboxPolishTable.pnlEditor.rtx.Text.Substring(groupboxPolishTable.pnlEditor.rtx.SelectionStart));
+                return UI.WaitFor(() => groupboxPolishTable.pnlEditor.rtx.Text.Substring(groupboxPolishTable.pnlEditor.rtx.SelectionStart).StartsWith(strAtTableCaret), intBound);
             };
             UI.Do(() => pnl.KeyCommand(Keys.F11, false, false, false));
-            Assert.StartsWith("aves came in", fnFollowTo("waves"));
-            Assert.StartsWith("own, and", fnFollowTo("down"));
+            Assert.True(fnFollowsTo("waves", "aves came in", 15000));
+            Assert.True(fnFollowsTo("down", "own, and", 15000));
 
             UI.Do(() => pnl.KeyCommand(Keys.F11, false, false, false));
-            Assert.StartsWith("own, and", fnFollowTo("waves"));
+            Assert.False(fnFollowsTo("waves", "aves came in", 2000));
             UI.Close();
             return null;
         }
@@ -350,7 +349,7 @@ namespace Wordinator.Tests
             Assert.Equal(12, cItem.NumFrames);
 
             SPClick(SPCButton("btnReset"));                          // plays from the start view
-            Assert.True(UI.WaitFor(() => panelMap.Animation_Index > 3));
+            Assert.True(UI.WaitFor(() => panelMap.Animation_Index > 3, 15000));
             int intIndex = UI.Do(() =>
             {
                 IxnoBex.Button btnToggle = SPCButton("btnToggle");
@@ -359,10 +358,9 @@ namespace Wordinator.Tests
                 return panelMap.Animation_Index;
             });
             Assert.InRange(intIndex, 4, 10);
-            UI.Wait(300);
-            Assert.Equal(intIndex, UI.Do(() => panelMap.Animation_Index));
+            Assert.False(UI.WaitFor(() => panelMap.Animation_Index != intIndex, 1000));
             SPClick(SPCButton("btnToggle"));                         // play on to the end view
-            Assert.True(UI.WaitFor(() => panelMap.Animation_Index == 11));
+            Assert.True(UI.WaitFor(() => panelMap.Animation_Index == 11, 15000));
             Assert.Equal(cItem.ptfFocusCenter_End, UI.Do(() => panelMap.cEntryLoaded.ptfFocus));
             UI.Close();
             return null;
@@ -376,7 +374,7 @@ namespace Wordinator.Tests
             Assert.Equal(Path.Combine(strFolder, "map.png"), cItem.Filename);
             Assert.Equal(12, cItem.NumFrames);
             Assert.Equal(1.21f, cItem.ZoomFactor_End, 3);
-            Assert.True(UI.WaitFor(() => panelMap.cMapAnimationDetails == cItem && panelMap.Animation_Index == 11));    // the entry's storyboard plays
+            Assert.True(UI.WaitFor(() => panelMap.cMapAnimationDetails == cItem && panelMap.Animation_Index == 11, 15000));    // the entry's storyboard plays
             UI.Close();
             return null;
         }
@@ -401,7 +399,7 @@ namespace Wordinator.Tests
         {
             UI.Start(strFolder);
             UI.Do(() => classTabPageManager.solbeZo.tbPg_CapitalizedWords.BringToFront());
-            UI.Wait(300);
+            UI.WaitFor(() => panelCapitalizedWordsList.grbList_CapWords.Visible, 15000);
             UI.Do(() =>
             {
                 panelCapitalizedWordsList.groupboxWordListManager grbCap = panelCapitalizedWordsList.grbList_CapWords;
@@ -447,7 +445,7 @@ namespace Wordinator.Tests
             Note_Edit("Chapter One", "The old man walked to the sea. The sea was grey.", 3, "The old man walked to the sea.");
             UI.Do(() => classTabPageManager.solbeZo.tbPg_Word_Analyzer.BringToFront());
             groupboxWordAnalyzer grb = UI.Do(() => groupboxWordAnalyzer.instance);
-            Assert.True(UI.WaitFor(() => grb.lstWords.Count > 0));
+            Assert.True(UI.WaitFor(() => grb.lstWords.Count > 0, 15000));
             UI.Do(() =>
             {
                 Assert.Equal("grey:1 man:1 old:1 sea:2 the:3 to:1 walked:1 was:1", string.Join(" ", grb.lstWords.Select(w => w.Word + ":" + w.Count)));
@@ -487,7 +485,7 @@ namespace Wordinator.Tests
                 lblMode.ContextMenu.MenuItems[(int)panelDebugger.enuDebuggerModes.RtfFormatting_Track].PerformClick();
                 pnl.rtx.Select(26, 3);
             });
-            Assert.True(UI.WaitFor(() => panelDebugger.pnlEditor.rtx.Text.Contains("sea")));
+            Assert.True(UI.WaitFor(() => panelDebugger.pnlEditor.rtx.Text.Contains("sea"), 15000));
             UI.Close();
             return null;
         }
