@@ -144,6 +144,21 @@ namespace Wordinator
             return lstRetVal;
         }
 
+        /// <summary>
+        /// the verses of a text : each line that does not start with a space starts one (VerseEndMarkerChars)
+        /// </summary>
+        public static List<string> lstVerses_Get(string strText)
+        {
+            List<string> lstRetVal = new List<string>();
+            string[] arrLines = strText.Split('\n');
+            for (int i = 0; i < arrLines.Length; i++)
+            {
+                if (i == 0 || classGrammar_Wrapper.classGrammarClause.VerseEndMarkerChars('\n', arrLines[i].Length > 0 ? arrLines[i][0] : '\n')) lstRetVal.Add("");
+                lstRetVal[lstRetVal.Count - 1] += "\n" + arrLines[i];
+            }
+            return lstRetVal.Where(s => lstLines_Get(s).Count > 0).ToList();
+        }
+
         #region scrolling message
         class classScrollMessage
         {
@@ -1535,14 +1550,16 @@ namespace Wordinator
         public void Clause_Collapse()
         {
             if (cGrammar == null) return;
-            classGrammar_Wrapper.classGrammarClause cVerse = cGrammar.cClauseByType(enuClause_Types.Verse);
-            if (cVerse == null || !cVerse.Valid) return;
-            string strVerse = rtx.Text.Substring(cVerse.Start, cVerse.End - cVerse.Start);
-            string strSentence;
-            if (groupboxNovelFormatter.instance != null)
-                strSentence = groupboxNovelFormatter.instance.Clause_Collapse(strVerse);
-            else
-                strSentence = string.Join(" ", lstLines_Get(strVerse).Select(s => s.Trim()).ToArray());
+            // all the entry's lines, each verse collapsed into its sentence
+            string strSentence = "";
+            foreach (string strVerse in lstVerses_Get(rtx.Text_AboveKeepText))
+            {
+                if (groupboxNovelFormatter.instance != null)
+                    strSentence += " " + groupboxNovelFormatter.instance.Clause_Collapse(strVerse);
+                else
+                    strSentence += " " + string.Join(" ", lstLines_Get(strVerse).Select(s => s.Trim()).ToArray());
+            }
+            strSentence = strSentence.Trim();
             if (strSentence.Length == 0) return;
             // the entry's forced capitals : kept or lowered wherever the word stands after the sentence's first
             if (IAmPolishTable && groupboxPolishTable.cEntryLoaded != null)
@@ -1552,16 +1569,20 @@ namespace Wordinator
 
             panelEditor pnlTarget = IAmPolishTable ? (pnlEd_ProjectRecall ?? pnlEditor_Focused) : this;
             if (pnlTarget == null || pnlTarget == this) return;
-            classGrammar_Wrapper.classGrammarClause cSentence = pnlTarget.cGrammar.cClauseByType(enuClause_Types.Sentence);
-            if (cSentence == null || !cSentence.Valid) return;
-            int intLength = cSentence.End - cSentence.Start;
-            string strOld = pnlTarget.rtx.Text.Substring(cSentence.Start, intLength);
+            // the entry's sentence : where it was found (its sentence clause), or where the last collapse put it
+            classPolishTableItem cEntry = groupboxPolishTable.cEntryLoaded;
+            if (cEntry == null || cEntry.SourceIndex_Start < 0 || cEntry.SourceIndex_End >= pnlTarget.rtx.TextLength || cEntry.SourceIndex_End < cEntry.SourceIndex_Start) return;
+            int intLength = cEntry.SourceIndex_End - cEntry.SourceIndex_Start;
+            string strOld = pnlTarget.rtx.Text.Substring(cEntry.SourceIndex_Start, intLength);
             string strLeading = strOld.Substring(0, strOld.Length - strOld.TrimStart().Length);
             string strTrailing = strOld.Substring(strOld.TrimEnd().Length);
             // the sentence clause stops before its full stop : the manuscript's own stop stays
-            if (cSentence.End < pnlTarget.rtx.TextLength && ".!?".IndexOf(pnlTarget.rtx.Text[cSentence.End]) >= 0) strSentence = strSentence.TrimEnd('.');
-            pnlTarget.rtx.Select(cSentence.Start, intLength);
+            if (".!?".IndexOf(pnlTarget.rtx.Text[cEntry.SourceIndex_End]) >= 0) strSentence = strSentence.TrimEnd('.');
+            int intCaret = pnlTarget.rtx.SelectionStart;
+            pnlTarget.rtx.Select(cEntry.SourceIndex_Start, intLength);
             pnlTarget.rtx.SelectedText = strLeading + strSentence + strTrailing;
+            cEntry.SourceIndex_End = cEntry.SourceIndex_Start + (strLeading + strSentence + strTrailing).Length;
+            pnlTarget.rtx.Select(intCaret, 0);      // the manuscript's caret stays : its grammar does not move the table to another sentence
             ToolBar.btnPolishTable_Save.Toggled = false;
             classEditRecall_Capture.CaptureImage();
         }
@@ -2590,6 +2611,14 @@ namespace Wordinator
                     if (strText.StartsWith("-")) return 0;
                     return strText.IndexOf("\n-");
                 }
+            }
+
+            /// <summary>
+            /// the text above the keep-text (in the Polish table : the loaded entry's lines)
+            /// </summary>
+            public string Text_AboveKeepText
+            {
+                get { return KeepTextIndex >= 0 ? Text.Substring(0, KeepTextIndex) : Text; }
             }
 
             public enuWUC_Delete_CharTypes WUC_Delete_CharType_Get(char chr)

@@ -126,6 +126,19 @@ namespace Wordinator.Tests
             }
             Key(Keys.F9);
             Assert.Equal("The old man walked to the sea. He sat down, and the waves came back in.", Ms);
+
+            UI.Do(() =>
+            {
+                panelEditor pnl = groupboxPolishTable.pnlEditor;
+                pnl.rtx.Select(pnl.rtx.Text.IndexOf("\n  and") + 1, 2);
+                pnl.rtx.SelectedText = "";                 // the second line no longer starts with a space : a verse of its own
+            });
+            Key(Keys.F9);
+            Assert.Equal("The old man walked to the sea. He sat down. And the waves came back in.", Ms);
+            PolishCaret("down,\n");
+            Type(" ");
+            Key(Keys.F9);
+            Assert.Equal("The old man walked to the sea. He sat down, and the waves came back in.", Ms);
             UI.Close();
             return null;
         }
