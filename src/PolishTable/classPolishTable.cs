@@ -102,7 +102,7 @@ namespace Wordinator
             {
                 if (cProject == null || cNoteLoaded == null || !cNoteLoaded.File_Toggle)
                 {
-                    return Directory.GetCurrentDirectory() + "\\PolishTable\\Default.Expand";
+                    return Path.Combine(Directory.GetCurrentDirectory(), "PolishTable", "Default.Expand");
                 }
                 string strPath = DirectoryPolishTableFiles;
                 string strReturn = strPath + cNoteLoaded.Title.Trim() + ".Expand";
