@@ -507,6 +507,9 @@ namespace Wordinator
                             XmlNode xChild = xLine.ChildNodes[intLine];
                             cEntry.lstPolishTable_Lines.Add(xChild.InnerText);
                         }
+                        XmlNode xLine_MostRecent = xSelectionStart != null ? xSelectionStart.NextSibling : null;
+                        for (int intLine = 0; xLine_MostRecent != null && intLine < xLine_MostRecent.ChildNodes.Count; intLine++)
+                            cEntry.lstPolishTable_Lines_MostRecent.Add(xLine_MostRecent.ChildNodes[intLine].InnerText);
                         // forced cap words
                         if (xForceCaps != null)
                         {
@@ -614,6 +617,7 @@ namespace Wordinator
                 {
                     try
                     {
+                        groupboxPolishTable.Lines_MostRecent_Keep();
                         string strFilename = Filename;
                         XmlNode xRoot = xDoc_Loaded.FirstChild;
                         xRoot.RemoveAll();

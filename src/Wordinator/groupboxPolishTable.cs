@@ -160,33 +160,7 @@ namespace Wordinator
                 {
                     try
                     {
-                        if (_cEntryLoaded != null && classPolishTable.lstEntries.Contains(_cEntryLoaded))
-                        {
-                            classGrammar_Wrapper.classGrammarClause cClause = pnlEditor.cGrammar.cClauseByType(enuClause_Types.Verse);
-
-                            if (cClause.Valid)
-                            {
-                                string strSentence = pnlEditor.rtx.Text.Substring(cClause.Start, cClause.End - cClause.Start);
-                                List<string> lstLines = panelEditor.lstLines_Get(strSentence);
-
-                                bool bolAllTheSame = cEntryLoaded.lstPolishTable_Lines.Count == lstLines.Count;
-                                for (int i = 0; bolAllTheSame && i < lstLines.Count; i++)
-                                {
-                                    string strLine = lstLines[i].Trim();
-                                    string strPrevLine = cEntryLoaded.lstPolishTable_Lines[i].Trim();
-
-                                    if (strLine != strPrevLine)
-                                        bolAllTheSame = false;
-                                }
-
-                                if (!bolAllTheSame)
-                                {
-                                    _cEntryLoaded.lstPolishTable_Lines_MostRecent.Clear();
-                                    _cEntryLoaded.lstPolishTable_Lines_MostRecent.AddRange(lstLines);
-                                    _cEntryLoaded.Save();
-                                }
-                            }
-                        }
+                        Lines_MostRecent_Keep();
 
                         _cEntryLoaded = value;
 
@@ -209,6 +183,33 @@ namespace Wordinator
                     {
                     }
                     pnlEditor.placeObjects();
+                }
+            }
+        }
+        /// <summary>
+        /// the loaded entry keeps its lines as the writer broke them in the table, when they are not its stored lines
+        /// </summary>
+        public static void Lines_MostRecent_Keep()
+        {
+            if (_cEntryLoaded != null && classPolishTable.lstEntries.Contains(_cEntryLoaded))
+            {
+                List<string> lstLines = panelEditor.lstLines_Get(pnlEditor.rtx.Text_AboveKeepText);
+
+                bool bolAllTheSame = cEntryLoaded.lstPolishTable_Lines.Count == lstLines.Count;
+                for (int i = 0; bolAllTheSame && i < lstLines.Count; i++)
+                {
+                    string strLine = lstLines[i].Trim();
+                    string strPrevLine = cEntryLoaded.lstPolishTable_Lines[i].Trim();
+
+                    if (strLine != strPrevLine)
+                        bolAllTheSame = false;
+                }
+
+                if (!bolAllTheSame)
+                {
+                    _cEntryLoaded.lstPolishTable_Lines_MostRecent.Clear();
+                    _cEntryLoaded.lstPolishTable_Lines_MostRecent.AddRange(lstLines);
+                    _cEntryLoaded.Save();
                 }
             }
         }

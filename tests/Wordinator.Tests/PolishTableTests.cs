@@ -196,6 +196,12 @@ namespace Wordinator.Tests
             Note_Edit("Chapter One", null, 40, strSentence);
             Assert.Equal(2, UI.Do(() => classPolishTable.NumEntries));
             Assert.Contains("\n- remember the boat", Polish);
+            UI.Do(() =>
+            {
+                panelEditor pnl = groupboxPolishTable.pnlEditor;
+                pnl.rtx.Select(pnl.rtx.Text.IndexOf(" and the waves"), 1);
+                pnl.rtx.SelectedText = "\n";                // the sentence broken in two lines, as the writer leaves it
+            });
             UI.Close();
             return null;
         }
@@ -206,8 +212,19 @@ namespace Wordinator.Tests
             Note_Edit("Chapter One", null, 40, strSentence);
             Assert.Equal(2, UI.Do(() => classPolishTable.NumEntries));
             Assert.Contains("\n- remember the boat", Polish);
+            Assert.Equal(arrBrokenLines, Entry.lstPolishTable_Lines_MostRecent);
             UI.Close();
             return null;
+        }
+
+        static readonly string[] arrBrokenLines = { " He sat down,", "and the waves came in" };
+
+        static void Assert_HoldsTheBrokenLines(string strExpand)
+        {
+            Assert.Contains("<ArrLines_MostRecent>", strExpand);
+            string strRecent = strExpand.Substring(strExpand.IndexOf("<ArrLines_MostRecent>"));
+            Assert.Contains("<Line>" + arrBrokenLines[0] + "</Line>", strRecent);
+            Assert.Contains("<Line>" + arrBrokenLines[1] + "</Line>", strRecent);
         }
 
         [Fact]
@@ -222,7 +239,9 @@ namespace Wordinator.Tests
             Assert.Contains("Rain fell on the town.", strTwo);
             Assert.DoesNotContain("sat down", strTwo);
             Assert.DoesNotContain("remember", strTwo);
+            Assert_HoldsTheBrokenLines(strOne);
             App.Run(Restart, strFolder);
+            Assert_HoldsTheBrokenLines(File.ReadAllText(Path.Combine(strFolder, "PolishTable", "Chapter One.Expand")));
         }
         #endregion
 
@@ -231,11 +250,14 @@ namespace Wordinator.Tests
         {
             UI.Start(strFolder);
             ChapterOne();
-            UI.Do(() => classBackUp_KeepText.instance.tmrBackUp_KeepText_Tick(null, EventArgs.Empty));
-            Assert.Equal("Backup_00_Chapter One(2).Expand", Backups(strFolder));
-
             PolishCaret("down,");
             Type("\n ");
+            UI.Do(() => classBackUp_KeepText.instance.tmrBackUp_KeepText_Tick(null, EventArgs.Empty));
+            Assert.Equal("Backup_00_Chapter One(2).Expand", Backups(strFolder));
+            string strBackup = File.ReadAllText(Path.Combine(strFolder, "PolishTable", "Backup", "Backup_00_Chapter One(2).Expand"));
+            Assert.Contains("<SourceText>The old man walked to the sea.</SourceText>", strBackup);
+            Assert.Contains("<Line>  and the waves came in</Line>", strBackup.Substring(strBackup.IndexOf("<ArrLines_MostRecent>")));   // the lines as broken
+
             UI.Do(() =>
             {
                 IxnoBex.Button btn = groupboxPolishTable.pnlEditor.ToolBar.btnPolishTable_Backup;
