@@ -29,6 +29,7 @@ namespace Wordinator
 
         #region DATA MEMBERS
         private PictureBox picMap = new PictureBox();
+        private RichTextBox rtxFocus = new RichTextBox();
         private static Bitmap bmpSource = null;
         private static classPolishTableItem _cPolishTableItem = null;
         private static int _intAnimation_Index = 0;
@@ -139,6 +140,9 @@ namespace Wordinator
             picMap.MouseMove += PicMap_MouseMove;
             picMap.MouseUp += PicMap_MouseUp;
             picMap.MouseWheel += PicMap_MouseWheel;
+            rtxFocus.Location = new Point(-1000, -1000);
+            rtxFocus.MouseWheel += RtxFocus_MouseWheel;
+            Controls.Add(rtxFocus);
 
             picMap.ContextMenu = new ContextMenu();
             picMap.ContextMenu.MenuItems.Add(new MenuItem("load image", mnuLoadImage_Click));
@@ -388,6 +392,7 @@ namespace Wordinator
 
         private void PicMap_MouseDown(object sender, MouseEventArgs e)
         {
+            if (!rtxFocus.Focused) rtxFocus.Focus();
             if (e.Button == MouseButtons.Left && bmpSource != null)
             {
                 bolDragging = true;
@@ -421,6 +426,16 @@ namespace Wordinator
             if (fltZoom > fltZoom_Max) fltZoom = fltZoom_Max;
             cEntryLoaded.fltFocus = fltZoom;
             Draw_Refresh();
+        }
+
+        /// <summary>
+        /// Mono sends the wheel to the focused control : a click on the map gives the focus to rtxFocus, which hands its wheel on
+        /// </summary>
+        private void RtxFocus_MouseWheel(object sender, MouseEventArgs e)
+        {
+            Point pt = picMap.PointToClient(Control.MousePosition);
+            if (picMap.ClientRectangle.Contains(pt))
+                PicMap_MouseWheel(picMap, new MouseEventArgs(e.Button, e.Clicks, pt.X, pt.Y, e.Delta));
         }
 
         private void mnuLoadImage_Click(object sender, EventArgs e)
