@@ -638,6 +638,9 @@ WrapUp:
             #endregion TmrMove_Move_Tick
 
             #region method tbMover_MoveEvent
+            static ck_TabControl tbCtrl_Hold = null;
+            static int intIndex_Hold = 0;
+
             static void Hold(ref solbeZo tbPg_Hold)
             {
                 Point pt = System.Windows.Forms.Control.MousePosition;
@@ -650,6 +653,8 @@ WrapUp:
                     Point ptZero = tbCtrl.PointToScreen(new Point());
                     tbMover.Size = tbCtrl.Size;
                     tbMover.Location = new Point(ptZero.X - frmWordinator.Left, ptZero.Y - frmWordinator.Top);
+                    tbCtrl_Hold = tbCtrl;
+                    intIndex_Hold = tbCtrl.TabPages.IndexOf(tbPg_Hold);
                     tbMover.Controls.Add(tbPg_Hold);
                     if (tbCtrl.SelectedTab != null) tbCtrl.SelectedTab.Show(); // Mono leaves the page that takes its place hidden
 
@@ -776,6 +781,9 @@ WrapUp:
                             colPopOut.Dispose();
 
                             groupboxMessages.Message("not enough room to put one there - try somewhere else");
+                            tbCtrl_Hold.TabPages.Insert(intIndex_Hold, TabPages[0]);     // the page goes back where it was
+                            tbCtrl_Hold.SelectedIndex = intIndex_Hold;
+                            tbCtrl_Hold.SelectedTab.Show(); // Mono leaves the page hidden in its new tab control
                             goto WrapUp;
                         }
 
@@ -849,6 +857,7 @@ WrapUp:
                 WrapUp:
                 groupboxColumn.GrabArea_UnPaint();
                     picTrashBin.Hide();
+                Hide();
                 #endregion cleanup
             }
             #endregion method tbMover_Release

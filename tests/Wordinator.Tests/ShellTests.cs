@@ -52,26 +52,40 @@ namespace Wordinator.Tests
         }
 
         /// <summary>
-        /// drags a tab page by its header and lets go at a point on the screen
+        /// drags a tab page by its header and lets go at a point on the screen; gives the box that carried it.
+        /// bolReleaseOnTheBox : X11 hands the release to the box under the mouse (as it does once the column the drag started in has gone)
         /// </summary>
-        static void Drag(solbeZo tbPg, Func<Point> fnScreenTo)
+        static ck_TabControl Drag(solbeZo tbPg, Func<Point> fnScreenTo, bool bolReleaseOnTheBox = false)
         {
+            ck_TabControl tbMover = null;
             UI.Do(() =>
             {
                 tbPg.BringToFront();
                 LeftButton(true);
                 Raise(tbPg.Parent, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 20, 8, 0));
-                Assert.True(((ck_TabControl)tbPg.Parent).IAmMover);
+                tbMover = (ck_TabControl)tbPg.Parent;
+                Assert.True(tbMover.IAmMover);
                 Cursor.Position = fnScreenTo();
                 LeftButton(false);
+                if (bolReleaseOnTheBox) Raise(tbMover, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 20, 8, 0));
             });
             Assert.True(UI.WaitFor(() => !(tbPg.Parent is ck_TabControl tbCtrl && tbCtrl.IAmMover)));
+            return tbMover;
         }
 
         static void F1()
         {
             typeof(formWordinator).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(formWordinator.instance, new object[] { new System.Windows.Forms.Message(), Keys.F1 });
+        }
+
+        /// <summary>
+        /// the control's window is on the screen (Mono's X11 window state, which a tab page's Visible does not always follow)
+        /// </summary>
+        static bool Shown(Control c)
+        {
+            return (bool)typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("IsVisible", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { c.Handle });
         }
 
         static Point Screen(Control c, int intX, int intY)
@@ -108,14 +122,57 @@ namespace Wordinator.Tests
                 Assert.Equal(intWidth / 2, formWordinator.lstColumns[0].Width);
                 Assert.Equal(intWidth / 2, formWordinator.lstColumns[1].Width);
             });
+
+            // the new column's only page onto the trash bin : the column goes at once
+            ck_TabControl tbMover = Drag(tbPg, () => Screen(picturebox_TrashBin.instance, 5, 5), true);
+            Assert.True(UI.WaitFor(() => !Field<classEventController.classEventTicket>(tbMover, "cEventTicket_Move").Valid, 10000));     // the box has had its last move
+            UI.Do(() =>
+            {
+                Assert.Equal(3, formWordinator.lstColumns.Count);
+                Assert.False(tbMover.Visible);
+            });
+            Drag(solbeZo.tbPgKeyboard, () => Screen(tbCtrl_Source, 20, 8));      // dragging still starts
             UI.Close();
             return null;
         }
 
         [Fact]
-        public void Workspace_DraggingATab_ToAnotherColumn_AndToTheLeftEdge_MakesANewColumn()
+        public void Workspace_DraggingATab_ToAnotherColumn_AndToTheLeftEdge_MakesANewColumn_WhoseLastPageTrashedLeavesNoBox()
         {
             App.Run(DragBody, UI.NewFolder());
+        }
+
+        static string NoRoomBody(string strFolder)
+        {
+            UI.Start(strFolder);
+            solbeZo tbPg = solbeZo.tbPg_Debugger;
+            ck_TabControl tbCtrl = UI.Do(() => (ck_TabControl)tbPg.Parent);
+            int intIndex = UI.Do(() => tbCtrl.TabPages.IndexOf(tbPg));
+            groupboxColumn col0 = UI.Do(() => formWordinator.lstColumns[0]);
+            UI.Do(() =>
+            {
+                col0.Width = 45;
+                groupboxColumn.refitColumns();
+            });
+
+            Drag(tbPg, () => Screen(col0, col0.Width - 2, 300));
+            Assert.True(Logged("not enough room to put one there - try somewhere else"));
+            UI.Do(() =>
+            {
+                Assert.Equal(3, formWordinator.lstColumns.Count);
+                Assert.Same(tbCtrl, tbPg.Parent);
+                Assert.Equal(intIndex, tbCtrl.TabPages.IndexOf(tbPg));
+                Assert.Same(tbPg, tbCtrl.SelectedTab);
+                Assert.True(Shown(tbPg));
+            });
+            UI.Close();
+            return null;
+        }
+
+        [Fact]
+        public void Workspace_ATabDroppedWhereThereIsNoRoomForANewColumn_StaysWhereItWas()
+        {
+            App.Run(NoRoomBody, UI.NewFolder());
         }
 
         static string TrashBinBody(string strFolder)
