@@ -511,6 +511,7 @@ WrapUp:
                         {
                             if (tbPage_Zoom.Parent != null) tbPage_Zoom.cTbCtrl_Default = tbPage_Zoom.Parent as ck_TabControl;
                             tbZoom.Controls.Add(tbPage_Zoom);
+                            tbPage_Zoom.Show(); // Mono leaves the page hidden in its new tab control
                             if (tbPage_Zoom.cTbCtrl_Default?.SelectedTab != null) tbPage_Zoom.cTbCtrl_Default.SelectedTab.Show(); // Mono leaves the page that takes its place hidden
                         }
 
@@ -796,6 +797,7 @@ WrapUp:
                         {
                             solbeZo tbPgMove = (solbeZo)TabPages[0];
                             tbCtrl_Out.Controls.Add(tbPgMove);
+                            tbPgMove.Show(); // Mono leaves the page hidden in its new tab control
 
                             this.Hide();
 

@@ -219,7 +219,7 @@ namespace Wordinator.Tests
 
                 Control tbZoom = tbPg.Parent;
                 Assert.NotSame(tbCtrl, tbZoom);
-                Assert.True(tbZoom.Visible && tbPg.Visible);
+                Assert.True(tbZoom.Visible && Shown(tbPg));
                 Assert.Equal(formWordinator.instance.ClientSize, tbZoom.Size);
 
                 Raise(tbZoom, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 20, 8, 0));
