@@ -174,6 +174,8 @@ namespace Wordinator
             if (Visible)
             {
                 cTxt_EnterPassword.Clear();
+                cTxt_ChangePassword_1.Clear();
+                cTxt_ChangePassword_2.Clear();
                 placeObjects();
                 Size size = Parent.Size;
                 Location = new Point((size.Width - Width) / 2, (size.Height - Height) / 2);

@@ -357,7 +357,8 @@ namespace Wordinator.Tests
                 Login("");
                 Assert.Equal(enuUserType.developer, formWordinator.eUserType);
                 Assert.True(Logged("You are logged in as developer"));
-                Login("ABC", "ABC");
+                Login("KEY9", "KEY9");
+                Login("ABC", "ABC");        // a second change in the session
                 Assert.True(Logged("password changed"));
             }
             else
