@@ -268,7 +268,7 @@ namespace Wordinator.Tests
                 Raise(col0.Controls.OfType<Label>().First(), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 2, 100, 0));
                 Cursor.Position = Screen(col0, 200, 100);
             });
-            UI.Wait(500);
+            Assert.True(UI.WaitFor(() => !Field<classEventController.classEventTicket>(col0, "cEventTicket_Grab").Valid, 10000));     // the grab has stopped
             Assert.Equal(intWidths - groupboxColumn.intWidth_Min, UI.Do(() => col0.Width));
 
             panelVSplitter spl = col0.spl;
@@ -285,7 +285,7 @@ namespace Wordinator.Tests
                 Raise(spl.Controls.OfType<Label>().First(), "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 50, 4, 0));
                 Cursor.Position = Screen(spl, 50, spl.Height / 3);
             });
-            UI.Wait(400);
+            Assert.True(UI.WaitFor(() => !Field<classEventController.classEventTicket>(spl, "cEventTiclet_Grab").Valid, 10000));     // the grab has stopped
             string strLayout = UI.Do(() => col0.Width + "," + col1.Width + "," + spl.SplitterDistance);
             UI.Close();
             return strLayout;
