@@ -611,6 +611,7 @@ WrapUp:
             #region method event handlers tbMove_MoveEvent
             static void TmrMove_Move_Tick(object sender, EventArgs e)
             {
+                if (!Holding) return;       // let go already : the release came to the mover itself
                 Point ptM = System.Windows.Forms.Control.MousePosition;
                 
                 Point ptZero = frmWordinator.PointToScreen(new Point());

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -61,6 +62,7 @@ namespace Wordinator.Tests
             UI.Do(() =>
             {
                 tbPg.BringToFront();
+                Raise(tbPg.Parent, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 10, 8, 0));     // the pointer comes onto the tab
                 LeftButton(true);
                 Raise(tbPg.Parent, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 20, 8, 0));
                 tbMover = (ck_TabControl)tbPg.Parent;
@@ -70,6 +72,8 @@ namespace Wordinator.Tests
                 if (bolReleaseOnTheBox) Raise(tbMover, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 20, 8, 0));
             });
             Assert.True(UI.WaitFor(() => !(tbPg.Parent is ck_TabControl tbCtrl && tbCtrl.IAmMover)));
+            if (bolReleaseOnTheBox)     // the box has had its last move
+                Assert.True(UI.WaitFor(() => !Field<List<classEventController.classEventTicket>>(formWordinator.cEventController, "lstTickets").Any(cTicket => cTicket.Name == "tagPageManager_MoveMove"), 10000));
             return tbMover;
         }
 
@@ -123,9 +127,16 @@ namespace Wordinator.Tests
                 Assert.Equal(intWidth / 2, formWordinator.lstColumns[1].Width);
             });
 
+            // the new column's only page to the left edge again : the column goes at once, and one new column takes the page
+            Drag(tbPg, () => Screen(formWordinator.instance, 2, 300), true);
+            UI.Do(() =>
+            {
+                Assert.Equal(4, formWordinator.lstColumns.Count);
+                Assert.Same(tbPg, formWordinator.lstColumns[0].tbCtrl_Panel1.TabPages[0]);
+            });
+
             // the new column's only page onto the trash bin : the column goes at once
             ck_TabControl tbMover = Drag(tbPg, () => Screen(picturebox_TrashBin.instance, 5, 5), true);
-            Assert.True(UI.WaitFor(() => !Field<classEventController.classEventTicket>(tbMover, "cEventTicket_Move").Valid, 10000));     // the box has had its last move
             UI.Do(() =>
             {
                 Assert.Equal(3, formWordinator.lstColumns.Count);
@@ -155,10 +166,11 @@ namespace Wordinator.Tests
                 groupboxColumn.refitColumns();
             });
 
-            Drag(tbPg, () => Screen(col0, col0.Width - 2, 300));
+            ck_TabControl tbMover = Drag(tbPg, () => Screen(col0, col0.Width - 2, 300));
             Assert.True(Logged("not enough room to put one there - try somewhere else"));
             UI.Do(() =>
             {
+                Assert.False(tbMover.Visible);
                 Assert.Equal(3, formWordinator.lstColumns.Count);
                 Assert.Same(tbCtrl, tbPg.Parent);
                 Assert.Equal(intIndex, tbCtrl.TabPages.IndexOf(tbPg));
