@@ -511,6 +511,7 @@ WrapUp:
                         {
                             if (tbPage_Zoom.Parent != null) tbPage_Zoom.cTbCtrl_Default = tbPage_Zoom.Parent as ck_TabControl;
                             tbZoom.Controls.Add(tbPage_Zoom);
+                            tbPage_Zoom.Show(); // Mono leaves the page hidden in its new tab control
                             if (tbPage_Zoom.cTbCtrl_Default?.SelectedTab != null) tbPage_Zoom.cTbCtrl_Default.SelectedTab.Show(); // Mono leaves the page that takes its place hidden
                         }
 
@@ -610,6 +611,7 @@ WrapUp:
             #region method event handlers tbMove_MoveEvent
             static void TmrMove_Move_Tick(object sender, EventArgs e)
             {
+                if (!Holding) return;       // let go already : the release came to the mover itself
                 Point ptM = System.Windows.Forms.Control.MousePosition;
                 
                 Point ptZero = frmWordinator.PointToScreen(new Point());
@@ -638,6 +640,9 @@ WrapUp:
             #endregion TmrMove_Move_Tick
 
             #region method tbMover_MoveEvent
+            static ck_TabControl tbCtrl_Hold = null;
+            static int intIndex_Hold = 0;
+
             static void Hold(ref solbeZo tbPg_Hold)
             {
                 Point pt = System.Windows.Forms.Control.MousePosition;
@@ -650,6 +655,8 @@ WrapUp:
                     Point ptZero = tbCtrl.PointToScreen(new Point());
                     tbMover.Size = tbCtrl.Size;
                     tbMover.Location = new Point(ptZero.X - frmWordinator.Left, ptZero.Y - frmWordinator.Top);
+                    tbCtrl_Hold = tbCtrl;
+                    intIndex_Hold = tbCtrl.TabPages.IndexOf(tbPg_Hold);
                     tbMover.Controls.Add(tbPg_Hold);
                     if (tbCtrl.SelectedTab != null) tbCtrl.SelectedTab.Show(); // Mono leaves the page that takes its place hidden
 
@@ -776,6 +783,9 @@ WrapUp:
                             colPopOut.Dispose();
 
                             groupboxMessages.Message("not enough room to put one there - try somewhere else");
+                            tbCtrl_Hold.TabPages.Insert(intIndex_Hold, TabPages[0]);     // the page goes back where it was
+                            tbCtrl_Hold.SelectedIndex = intIndex_Hold;
+                            tbCtrl_Hold.SelectedTab.Show(); // Mono leaves the page hidden in its new tab control
                             goto WrapUp;
                         }
 
@@ -788,6 +798,7 @@ WrapUp:
                         {
                             solbeZo tbPgMove = (solbeZo)TabPages[0];
                             tbCtrl_Out.Controls.Add(tbPgMove);
+                            tbPgMove.Show(); // Mono leaves the page hidden in its new tab control
 
                             this.Hide();
 
@@ -849,6 +860,7 @@ WrapUp:
                 WrapUp:
                 groupboxColumn.GrabArea_UnPaint();
                     picTrashBin.Hide();
+                Hide();
                 #endregion cleanup
             }
             #endregion method tbMover_Release
