@@ -216,6 +216,11 @@ namespace Wordinator
 
             _rtx = new _RichTextBox(ref me);
             Controls.Add(_rtx);
+            // Mono lays the whole text out again in the box's font when that font changes (an inherited one does when the
+            // editor is placed in its tab) or when the window is made after it : the loaded formatting is lost, and some texts
+            // throw. So the box has a font of its own (the tabs' one) and a window before any text is loaded
+            _rtx.Font = new Font("arial", 8f);
+            IntPtr hWnd = _rtx.Handle;
             _rtx.HideSelection = false;
             _rtx.AcceptsTab = true;
             Controls.Add(_rtx.picVeneer);
@@ -246,7 +251,6 @@ namespace Wordinator
             rtx.MouseUp += Rtx_MouseUp;
             rtx.MouseClick += Rtx_MouseClick;
             rtx.VScroll += Rtx_VScroll;
-            rtx.HandleCreated += Rtx_HandleCreated;
 
             classEventController cEvents = formWordinator.cEventController;
             rtx.cEventTicket_RtxSelectionStart_Changed = cEvents.Ticket(Name + "_RtxSelectionStart_Changed", 400, tmrSelectionStart_Changed_Tick);
@@ -429,12 +433,9 @@ namespace Wordinator
         /// <summary>
         /// loads the note's text : its .rtf file, else the text the note keeps
         /// </summary>
-        bool bolNote_Loading = false;
-
         public void Note_Load()
         {
             if (_cNoteLoaded == null) return;
-            bolNote_Loading = true;
             rtx.bolTextChange_Ignore = true;
             try
             {
@@ -478,55 +479,13 @@ namespace Wordinator
                 rtx.SelectedText = "";
             }
             rtx.bolTextChange_Ignore = false;
-            bolNote_Loading = false;
             rtx.Select(0, 0);
             rtx.ClearUndo();    // the load is not a step the user can undo
             rtx.TextHasChangedSinceLoad = false;
-            strRtf_LoadedWithoutHandle = (rtx.IsHandleCreated || rtx.TextLength == 0) ? null : rtx.Rtf;
-            intLength_LoadedWithoutHandle = rtx.TextLength;
             lblHeading.Text = _cNoteLoaded.Title;
             if (tbPage != null) tbPage.Text = _cNoteLoaded.Title;
             vScrBarWordMap.DrawWordMap();
             picUI.NeedsRefreshing = true;
-        }
-
-        /// <summary>
-        /// text loaded before the text box had a window : Mono's RichTextBox loses the formatting of such a
-        /// text when its window is made, so it is put in again then (unless the text was changed meanwhile)
-        /// </summary>
-        string strRtf_LoadedWithoutHandle = null;
-        int intLength_LoadedWithoutHandle = 0;
-
-        private void Rtx_HandleCreated(object sender, EventArgs e)
-        {
-            if (strRtf_LoadedWithoutHandle != null) rtx.BeginInvoke(new MethodInvoker(Rtf_LoadedWithoutHandle_PutBack));
-        }
-
-        void Rtf_LoadedWithoutHandle_PutBack()
-        {
-            string strRtf = strRtf_LoadedWithoutHandle;
-            strRtf_LoadedWithoutHandle = null;
-            if (strRtf == null || rtx.TextHasChangedSinceLoad) return;
-            int intLength = intLength_LoadedWithoutHandle;
-            bolNote_Loading = true;
-            rtx.bolTextChange_Ignore = true;
-            try
-            {
-                rtx.Rtf = strRtf;
-                if (rtx.TextLength > intLength)
-                {
-                    rtx.Select(intLength, rtx.TextLength - intLength);
-                    rtx.SelectedText = "";
-                }
-                rtx.Select(0, 0);
-                rtx.ClearUndo();
-            }
-            catch (Exception)
-            {
-            }
-            rtx.bolTextChange_Ignore = false;
-            bolNote_Loading = false;
-            rtx.TextHasChangedSinceLoad = false;
         }
 
         /// <summary>
@@ -1655,7 +1614,6 @@ namespace Wordinator
         private void Rtx_TextChanged(object sender, EventArgs e)
         {
             bolImages_InText = rtx.Text.Contains(_RichTextBox.classImageEntry.strTag_Start);
-            if (!bolNote_Loading) strRtf_LoadedWithoutHandle = null;     // the loaded text is no more
             if (rtx.bolTextChange_Ignore) return;
             if (IAmPopUp) return;
             rtx.TextHasChangedSinceLoad = true;

@@ -85,13 +85,25 @@ namespace Wordinator.Tests
         #endregion
 
         #region jobs
+        const string strDiary = "The cat sat on the mat. The dog ran to the cat.\nA pet is an animal, and the cat is a pet.\nThird line stays plain.";
+
         static string Body_SaveAndReopen(string strFolder)
         {
             UI.Start(strFolder);
-            panelEditor pnl = UI.Do(() => Open("Diary", "Dear diary, it rained."));
+            panelEditor pnl = UI.Do(() => Open("Diary", strDiary));
             string strFile = UI.Do(() => pnl.cNoteLoaded.Filename);
-            UI.Do(() => Key(pnl, Keys.Control | Keys.S));
-            Assert.Contains("Dear diary, it rained.", File.ReadAllText(strFile));
+            UI.Do(() =>
+            {
+                pnl.rtx.Select(0, strDiary.IndexOf("\n"));
+                Key(pnl, Keys.Control | Keys.B);
+                Key(pnl, Keys.Control | Keys.I);
+                pnl.rtx.Select(strDiary.IndexOf("A pet"), 1);
+                Key(pnl, Keys.Control | Keys.U);
+                pnl.rtx.Select(strDiary.IndexOf("Third"), 5);
+                Key(pnl, Keys.Control | Keys.I);
+                Key(pnl, Keys.Control | Keys.S);
+            });
+            Assert.Contains("The cat sat on the mat.", File.ReadAllText(strFile));
             string strBack = UI.Do(() =>
             {
                 classNotesInfo cNote = pnl.cNoteLoaded;
@@ -103,10 +115,32 @@ namespace Wordinator.Tests
             return strBack;
         }
 
+        /// <summary>
+        /// the program started again : the note opens by its Edit button with its underlined word, and its file stays as it was saved
+        /// </summary>
+        static string Body_ReopenAfterRestart(string strFolder)
+        {
+            UI.Start(strFolder);
+            classNotesInfo cNote = UI.Do(() => classNotesInfo.cRoot.lstChildNotes.First(c => c.Title == "Diary"));
+            string strSaved = File.ReadAllText(cNote.Filename);
+            UI.Do(() => cNote.Edit_Start());
+            UI.WaitFor(() => cNote.pnlEditor.rtx.Rtf.Contains("\\ul"), 10000);
+            string strBack = UI.Do(() =>
+            {
+                RichTextBox rtx = cNote.pnlEditor.rtx;
+                rtx.Select(strDiary.IndexOf("A pet"), 1);
+                return rtx.Text + "|" + rtx.SelectionFont.Underline + "|" + (File.ReadAllText(cNote.Filename) == strSaved);
+            });
+            UI.Close();
+            return strBack;
+        }
+
         [Fact]
         public void Job1_TextTypedInANote_IsWrittenByCtrlS_AndIsBackAfterCloseAndReopen()
         {
-            Assert.Equal("Dear diary, it rained.|False", App.Run(Body_SaveAndReopen, UI.NewFolder()));
+            string strFolder = UI.NewFolder();
+            Assert.Equal(strDiary + "|False", App.Run(Body_SaveAndReopen, strFolder));
+            Assert.Equal(strDiary + "|True|True", App.Run(Body_ReopenAfterRestart, strFolder));
         }
 
         static string Body_FormatAndZoom(string strFolder)
