@@ -1911,7 +1911,7 @@ namespace Wordinator
                     else Note_Save();
                     return true;
                 case Keys.Z: rtx.Undo(); return true;
-                case Keys.Y: rtx.Redo(); return true;
+                case Keys.Y: rtx.Redo(); rtx.Invalidate(); return true;     // Mono's Redo does not repaint the text it puts back
                 case Keys.Q:
                     if (tbPage != null) tbPage.FindMouse();
                     return true;

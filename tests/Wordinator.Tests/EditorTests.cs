@@ -163,8 +163,11 @@ namespace Wordinator.Tests
                 pnl.rtx.SelectedText = " again";
                 Key(pnl, Keys.Control | Keys.Z);
                 Assert.Equal("Hello brave world", pnl.rtx.Text);
+                Rectangle recRepaint = Rectangle.Empty;
+                pnl.rtx.Invalidated += (sender, e) => recRepaint = Rectangle.Union(recRepaint, e.InvalidRect);
                 Key(pnl, Keys.Control | Keys.Y);
                 Assert.Equal("Hello brave world again", pnl.rtx.Text);
+                Assert.True(recRepaint.Contains(0, pnl.rtx.GetPositionFromCharIndex(pnl.rtx.TextLength - 1).Y), "the line Ctrl+Y put back is not repainted");
 
                 Key(pnl, Keys.Control | Keys.OemMinus);
                 Assert.Equal(0.9f, pnl.rtxZoomFactor, 3);
