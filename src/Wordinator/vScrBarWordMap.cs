@@ -423,7 +423,7 @@ namespace Wordinator
                         if (intCompare != 0)
                         {
                             bmp_NotDrawn_Reset();
-                            DrawWordMap();
+                            Zoom_Reset();   // the map spans the text as it is now (it grows as the user types), then is drawn
                         }
                     }
                 }
@@ -718,7 +718,7 @@ namespace Wordinator
                         return;
                     case enuDrawMap_Stages.CreateDivisions:
                         DrawMap_CreateDivisions();
-                        if (intDrawMap_CreateDivision_Counter >= lstDrawMap_Points.Count) eDrawMap_Stage = enuDrawMap_Stages.DrawDivisions;
+                        if (intDrawMap_CreateDivision_Counter >= lstDrawMap_Points.Count - 1) eDrawMap_Stage = enuDrawMap_Stages.DrawDivisions;
                         cEventTicket_DrawMap.Reschedule();
                         return;
                     case enuDrawMap_Stages.DrawDivisions:
@@ -880,7 +880,7 @@ namespace Wordinator
                 Top_Position = Last_Position;
                 intDrawMap_CreateDivision_Counter++;
             }
-            if (intDrawMap_CreateDivision_Counter >= lstDrawMap_Points.Count)
+            if (intDrawMap_CreateDivision_Counter >= lstDrawMap_Points.Count - 1)     // the last division also when no hit lies below the first line
             {
 
                 Rectangle recLast = new Rectangle(0, Top_Position.Y, recVisible_Source.Width, recDrawMap_Source.Bottom);

@@ -230,13 +230,24 @@ namespace Wordinator.Tests
             Assert.Equal("brave", arr[2]);
         }
 
+        /// <summary>
+        /// the caret is put on the word, and the word map marks its hits
+        /// </summary>
+        static string MarksOf(panelEditor pnl, string strWord)
+        {
+            UI.Do(() => { pnl.rtx.Select(pnl.rtx.Text.IndexOf(strWord), 0); pnl.rtx.ScrollToCaret(); });
+            UI.WaitFor(() => pnl.vScrBarWordMap.Word == strWord.ToUpper() && pnl.vScrBarWordMap.eDrawMap_Stage == vScrBarWordMap.enuDrawMap_Stages.Idle, 10000);
+            return UI.Do(() => pnl.vScrBarWordMap.Word + " " + Marks(pnl.vScrBarWordMap));
+        }
+
         static string Body_WordMap(string strFolder)
         {
             UI.Start(strFolder);
-            panelEditor pnl = UI.Do(() => Open("Story", LongText()));
-            UI.Do(() => { pnl.rtx.Select(pnl.rtx.Text.IndexOf("dragon"), 0); pnl.rtx.ScrollToCaret(); });
-            UI.WaitFor(() => pnl.vScrBarWordMap.Word == "DRAGON" && Marks(pnl.vScrBarWordMap) == 8, 10000);
-            string strResult = UI.Do(() => pnl.vScrBarWordMap.Word + " " + Marks(pnl.vScrBarWordMap));
+            // the map is drawn for the first lines typed, then the text grows
+            panelEditor pnl = UI.Do(() => Open("Story", "Upon a hill they stood, and the wind blew upon them\nthere was a cat"));
+            UI.WaitFor(() => pnl.vScrBarWordMap.Word == "CAT" && pnl.vScrBarWordMap.eDrawMap_Stage == vScrBarWordMap.enuDrawMap_Stages.Idle, 10000);
+            UI.Do(() => { pnl.rtx.Select(pnl.rtx.TextLength, 0); pnl.rtx.SelectedText = "\n" + LongText(); });
+            string strResult = MarksOf(pnl, "dragon");
 
             // the arrows : the mouse moves over one, then presses it
             vScrBarWordMap map = pnl.vScrBarWordMap;
@@ -248,6 +259,8 @@ namespace Wordinator.Tests
                 UI.Do(() => Raise(map, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0)));
                 strResult += " " + UI.Do(() => FirstVisibleLine(pnl));
             }
+            // a word found on the first line only
+            strResult += " " + MarksOf(pnl, "Upon");
             UI.Close();
             return strResult;
         }
@@ -255,7 +268,7 @@ namespace Wordinator.Tests
         [Fact]
         public void Job4_WordMap_MarksEachHitOfTheWordAtTheCaret_AndItsArrowsScrollTheTextByALine()
         {
-            Assert.Equal("DRAGON 8 1 2 1", App.Run(Body_WordMap, UI.NewFolder()));
+            Assert.Equal("DRAGON 8 3 4 3 UPON 1", App.Run(Body_WordMap, UI.NewFolder()));
         }
 
         static string Body_PopUp(string strFolder)
