@@ -618,12 +618,14 @@ namespace Wordinator
         }
 
         /// <summary>
-        /// the dialog of the text trash bin
+        /// the dialog of the text trash bin : one window, brought to the front when it is open already
         /// </summary>
+        static classRtxTrashBin.RtxTrashBin_Dialog frmTrashBin = null;
         public void TrashBin_Show()
         {
-            classRtxTrashBin.RtxTrashBin_Dialog frm = new classRtxTrashBin.RtxTrashBin_Dialog();
-            frm.Show();
+            if (frmTrashBin == null || frmTrashBin.IsDisposed) frmTrashBin = new classRtxTrashBin.RtxTrashBin_Dialog();
+            frmTrashBin.Show();
+            frmTrashBin.BringToFront();
         }
         #endregion
 

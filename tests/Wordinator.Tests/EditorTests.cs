@@ -210,7 +210,8 @@ namespace Wordinator.Tests
                 Raise(pnl.picUI, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 60, 10, 0));
                 IxnoBex.Button btnTrash = pnl.ToolBar.lstButtons[(int)panelEditor.classToolBar.enuToolBar_Buttons.TrashBin];
                 btnTrash.MouseClick(btnTrash, new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
-                Form frm = Application.OpenForms.Cast<Form>().First(f => f is classRtxTrashBin.RtxTrashBin_Dialog);
+                btnTrash.MouseClick(btnTrash, new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
+                Form frm = Application.OpenForms.Cast<Form>().Single(f => f is classRtxTrashBin.RtxTrashBin_Dialog);
                 string str = pnl.rtx.Text + "|" + frm.Controls[0].Text.Trim();
                 frm.Close();
                 return str;
