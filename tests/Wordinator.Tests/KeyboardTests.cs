@@ -62,6 +62,13 @@ namespace Wordinator.Tests
                 Assert.True(KeyShows(Keys.A, panelKeyboard.bmpKeyboard_Blue));
                 Assert.Equal(panelKeyboard.pictureboxModKeySelector.szCollapse, panelKeyboard.instance.picModKeySelector.Size);
 
+                ClickKey(Keys.Control); // Ctrl latched with the Alt of the start: the Ctrl+Alt layer
+                Assert.Equal(enuKeyCombo.CA_DefinitionTracker, panelKeyboard.eKeyCombo);
+                Assert.Contains("Rtf", panelKeyboard.classKey.Search(Keys.R).Text);
+                ClickKey(Keys.Control); // Ctrl released: the Alt layer again
+                Assert.Equal(enuKeyCombo.A_Alt, panelKeyboard.eKeyCombo);
+                Assert.Contains("Alphabetize", panelKeyboard.classKey.Search(Keys.A).Text);
+
                 ClickKey(Keys.Alt);     // Alt released: the plain layer
                 ClickKey(Keys.Control); // Ctrl held: the Ctrl layer
                 Assert.Equal(enuKeyCombo.C_Control, panelKeyboard.eKeyCombo);
