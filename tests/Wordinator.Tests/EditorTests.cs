@@ -255,7 +255,7 @@ namespace Wordinator.Tests
             foreach (int y in new[] { map.Height - 5, map.Height - 5, 5 })
             {
                 UI.Do(() => Raise(map, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 5, y, 0)));
-                UI.Wait(200);
+                UI.WaitFor(() => Field<object>(map, "_evsc_ArrowUnderMouse").ToString() == (y == 5 ? "Up" : "Down"), 10000);
                 UI.Do(() => Raise(map, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0)));
                 UI.Do(() => Raise(map, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0)));
                 strResult += " " + UI.Do(() => FirstVisibleLine(pnl));
@@ -434,7 +434,7 @@ namespace Wordinator.Tests
             for (int i = 0; i < 3; i++)
             {
                 UI.Do(() => cNote.Edit_Start());
-                UI.Wait(300);
+                UI.WaitFor(() => cNote.pnlEditor.rtx.Rtf.Contains("\\b"), 10000);
                 strResult += UI.Do(() =>
                 {
                     panelEditor pnl = cNote.pnlEditor;
