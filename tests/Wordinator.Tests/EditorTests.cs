@@ -85,13 +85,25 @@ namespace Wordinator.Tests
         #endregion
 
         #region jobs
+        const string strDiary = "The cat sat on the mat. The dog ran to the cat.\nA pet is an animal, and the cat is a pet.\nThird line stays plain.";
+
         static string Body_SaveAndReopen(string strFolder)
         {
             UI.Start(strFolder);
-            panelEditor pnl = UI.Do(() => Open("Diary", "Dear diary, it rained."));
+            panelEditor pnl = UI.Do(() => Open("Diary", strDiary));
             string strFile = UI.Do(() => pnl.cNoteLoaded.Filename);
-            UI.Do(() => Key(pnl, Keys.Control | Keys.S));
-            Assert.Contains("Dear diary, it rained.", File.ReadAllText(strFile));
+            UI.Do(() =>
+            {
+                pnl.rtx.Select(0, strDiary.IndexOf("\n"));
+                Key(pnl, Keys.Control | Keys.B);
+                Key(pnl, Keys.Control | Keys.I);
+                pnl.rtx.Select(strDiary.IndexOf("A pet"), 1);
+                Key(pnl, Keys.Control | Keys.U);
+                pnl.rtx.Select(strDiary.IndexOf("Third"), 5);
+                Key(pnl, Keys.Control | Keys.I);
+                Key(pnl, Keys.Control | Keys.S);
+            });
+            Assert.Contains("The cat sat on the mat.", File.ReadAllText(strFile));
             string strBack = UI.Do(() =>
             {
                 classNotesInfo cNote = pnl.cNoteLoaded;
@@ -103,10 +115,32 @@ namespace Wordinator.Tests
             return strBack;
         }
 
+        /// <summary>
+        /// the program started again : the note opens by its Edit button with its underlined word, and its file stays as it was saved
+        /// </summary>
+        static string Body_ReopenAfterRestart(string strFolder)
+        {
+            UI.Start(strFolder);
+            classNotesInfo cNote = UI.Do(() => classNotesInfo.cRoot.lstChildNotes.First(c => c.Title == "Diary"));
+            string strSaved = File.ReadAllText(cNote.Filename);
+            UI.Do(() => cNote.Edit_Start());
+            UI.WaitFor(() => cNote.pnlEditor.rtx.Rtf.Contains("\\ul"), 10000);
+            string strBack = UI.Do(() =>
+            {
+                RichTextBox rtx = cNote.pnlEditor.rtx;
+                rtx.Select(strDiary.IndexOf("A pet"), 1);
+                return rtx.Text + "|" + rtx.SelectionFont.Underline + "|" + (File.ReadAllText(cNote.Filename) == strSaved);
+            });
+            UI.Close();
+            return strBack;
+        }
+
         [Fact]
         public void Job1_TextTypedInANote_IsWrittenByCtrlS_AndIsBackAfterCloseAndReopen()
         {
-            Assert.Equal("Dear diary, it rained.|False", App.Run(Body_SaveAndReopen, UI.NewFolder()));
+            string strFolder = UI.NewFolder();
+            Assert.Equal(strDiary + "|False", App.Run(Body_SaveAndReopen, strFolder));
+            Assert.Equal(strDiary + "|True|True", App.Run(Body_ReopenAfterRestart, strFolder));
         }
 
         static string Body_FormatAndZoom(string strFolder)
@@ -129,8 +163,11 @@ namespace Wordinator.Tests
                 pnl.rtx.SelectedText = " again";
                 Key(pnl, Keys.Control | Keys.Z);
                 Assert.Equal("Hello brave world", pnl.rtx.Text);
+                Rectangle recRepaint = Rectangle.Empty;
+                pnl.rtx.Invalidated += (sender, e) => recRepaint = Rectangle.Union(recRepaint, e.InvalidRect);
                 Key(pnl, Keys.Control | Keys.Y);
                 Assert.Equal("Hello brave world again", pnl.rtx.Text);
+                Assert.True(recRepaint.Contains(0, pnl.rtx.GetPositionFromCharIndex(pnl.rtx.TextLength - 1).Y), "the line Ctrl+Y put back is not repainted");
 
                 Key(pnl, Keys.Control | Keys.OemMinus);
                 Assert.Equal(0.9f, pnl.rtxZoomFactor, 3);
@@ -173,7 +210,8 @@ namespace Wordinator.Tests
                 Raise(pnl.picUI, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 60, 10, 0));
                 IxnoBex.Button btnTrash = pnl.ToolBar.lstButtons[(int)panelEditor.classToolBar.enuToolBar_Buttons.TrashBin];
                 btnTrash.MouseClick(btnTrash, new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
-                Form frm = Application.OpenForms.Cast<Form>().First(f => f is classRtxTrashBin.RtxTrashBin_Dialog);
+                btnTrash.MouseClick(btnTrash, new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0));
+                Form frm = Application.OpenForms.Cast<Form>().Single(f => f is classRtxTrashBin.RtxTrashBin_Dialog);
                 string str = pnl.rtx.Text + "|" + frm.Controls[0].Text.Trim();
                 frm.Close();
                 return str;
@@ -193,24 +231,37 @@ namespace Wordinator.Tests
             Assert.Equal("brave", arr[2]);
         }
 
+        /// <summary>
+        /// the caret is put on the word, and the word map marks its hits
+        /// </summary>
+        static string MarksOf(panelEditor pnl, string strWord)
+        {
+            UI.Do(() => { pnl.rtx.Select(pnl.rtx.Text.IndexOf(strWord), 0); pnl.rtx.ScrollToCaret(); });
+            UI.WaitFor(() => pnl.vScrBarWordMap.Word == strWord.ToUpper() && pnl.vScrBarWordMap.eDrawMap_Stage == vScrBarWordMap.enuDrawMap_Stages.Idle, 10000);
+            return UI.Do(() => pnl.vScrBarWordMap.Word + " " + Marks(pnl.vScrBarWordMap));
+        }
+
         static string Body_WordMap(string strFolder)
         {
             UI.Start(strFolder);
-            panelEditor pnl = UI.Do(() => Open("Story", LongText()));
-            UI.Do(() => { pnl.rtx.Select(pnl.rtx.Text.IndexOf("dragon"), 0); pnl.rtx.ScrollToCaret(); });
-            UI.WaitFor(() => pnl.vScrBarWordMap.Word == "DRAGON" && Marks(pnl.vScrBarWordMap) == 8, 10000);
-            string strResult = UI.Do(() => pnl.vScrBarWordMap.Word + " " + Marks(pnl.vScrBarWordMap));
+            // the map is drawn for the first lines typed, then the text grows
+            panelEditor pnl = UI.Do(() => Open("Story", "Upon a hill they stood, and the wind blew upon them\nthere was a cat"));
+            UI.WaitFor(() => pnl.vScrBarWordMap.Word == "CAT" && pnl.vScrBarWordMap.eDrawMap_Stage == vScrBarWordMap.enuDrawMap_Stages.Idle, 10000);
+            UI.Do(() => { pnl.rtx.Select(pnl.rtx.TextLength, 0); pnl.rtx.SelectedText = "\n" + LongText(); });
+            string strResult = MarksOf(pnl, "dragon");
 
             // the arrows : the mouse moves over one, then presses it
             vScrBarWordMap map = pnl.vScrBarWordMap;
             foreach (int y in new[] { map.Height - 5, map.Height - 5, 5 })
             {
                 UI.Do(() => Raise(map, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 5, y, 0)));
-                UI.Wait(200);
+                UI.WaitFor(() => Field<object>(map, "_evsc_ArrowUnderMouse").ToString() == (y == 5 ? "Up" : "Down"), 10000);
                 UI.Do(() => Raise(map, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0)));
                 UI.Do(() => Raise(map, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0)));
                 strResult += " " + UI.Do(() => FirstVisibleLine(pnl));
             }
+            // a word found on the first line only
+            strResult += " " + MarksOf(pnl, "Upon");
             UI.Close();
             return strResult;
         }
@@ -218,7 +269,7 @@ namespace Wordinator.Tests
         [Fact]
         public void Job4_WordMap_MarksEachHitOfTheWordAtTheCaret_AndItsArrowsScrollTheTextByALine()
         {
-            Assert.Equal("DRAGON 8 1 2 1", App.Run(Body_WordMap, UI.NewFolder()));
+            Assert.Equal("DRAGON 8 3 4 3 UPON 1", App.Run(Body_WordMap, UI.NewFolder()));
         }
 
         static string Body_PopUp(string strFolder)
@@ -383,7 +434,7 @@ namespace Wordinator.Tests
             for (int i = 0; i < 3; i++)
             {
                 UI.Do(() => cNote.Edit_Start());
-                UI.Wait(300);
+                UI.WaitFor(() => cNote.pnlEditor.rtx.Rtf.Contains("\\b"), 10000);
                 strResult += UI.Do(() =>
                 {
                     panelEditor pnl = cNote.pnlEditor;
