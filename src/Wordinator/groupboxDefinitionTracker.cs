@@ -57,6 +57,7 @@ namespace Wordinator
             int intButtonSize = pnlDefPort.pnlButtons.Height - 6;
             btnDefPort_ButtonList_Add.Size = new Size(intButtonSize, intButtonSize);
             btnDefPort_ButtonList_Add.Location = new Point(pnlDefPort.pnlButtons.Width - 3 - btnDefPort_ButtonList_Add.Width, 3);
+            btnDefPort_ButtonList_Add.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             pnlDefPort.pnlButtons.Controls.Add(btnDefPort_ButtonList_Add);
             btnDefPort_ButtonList_Add.Click += BtnDefPort_ButtonList_Add_Click;
 
