@@ -313,7 +313,7 @@ namespace Wordinator
             {
                 if (fsRecords != null)
                 {
-                    return (int)(fsRecords.Length / BuildDefinitionTracker_Size);
+                    return (int)Math.Ceiling((double)fsRecords.Length / (double)BuildDefinitionTracker_Size);     // the last record is shorter than a slot
                 }
             }
             catch (Exception e)

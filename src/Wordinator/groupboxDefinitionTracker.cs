@@ -280,7 +280,7 @@ namespace Wordinator
             classDefinitionTracker cRecords = classDefinitionTracker.instance;
             if (cRecords == null) return;
             string strNumFormat = "000,000,000,000";
-            string text = cDictionary.Heading.Trim() + ": (" + classStringLibrary.NumeralFormat(vScrBar.Value, strNumFormat) + " / " + classStringLibrary.NumeralFormat(vScrBar.Maximum, strNumFormat) + ")";
+            string text = cDictionary.Heading.Trim() + ": (" + classStringLibrary.NumeralFormat(vScrBar.Value, strNumFormat) + " / " + classStringLibrary.NumeralFormat(cDictionary.cDefinitionTrackerInfo.NumEntries, strNumFormat) + ")";
             this.Text = text;
             classDictionary cDictionary_Temp = cDictionary;
             int intNumEntries = classDefinitionTracker.NumEntries(ref cDictionary_Temp);

@@ -245,7 +245,7 @@ namespace Wordinator.Tests
                 return str + (File.GetLastWriteTime(strComplete) == dtBuilt ? "" : " built again");
             }
             Tracker_Choose(0);      // a second build in the same run (the start built the default one)
-            string s = UI.Do(() => Tracker_Words());
+            string s = UI.Do(() => groupboxDefinitionTracker.instance.Text + " " + Tracker_Words());
             UI.Do(() => Raise(Field<Button>(groupboxDefinitionTracker.instance, "btnOrderStyler"), "OnClick", EventArgs.Empty));
             s += " | " + UI.Do(() => Tracker_Words());
             UI.Do(() => Raise(Field<Button>(groupboxDefinitionTracker.instance, "btnOrderStyler"), "OnClick", EventArgs.Empty));
@@ -261,7 +261,7 @@ namespace Wordinator.Tests
         {
             string strFolder = Folder_WithDictionaries();
             Entry(Path.Combine(strFolder, "dicts"), "Eng", "zte1aaaa", "zebra\\u8212?stripe\\par A heading with a dash the tracker leaves out.");
-            Assert.Equal("baby,bébé,cat,dog,pet sel= port= | bébé,dog,cat,pet,baby sel= port= | baby,bébé,cat,dog,pet sel=pet port=pet, n.", App.Run(Tracker_Body, strFolder));
+            Assert.Equal("Dictionary : Test English: (0 / 5) baby,bébé,cat,dog,pet sel= port= | bébé,dog,cat,pet,baby sel= port= | baby,bébé,cat,dog,pet sel=pet port=pet, n.", App.Run(Tracker_Body, strFolder));
             Assert.Equal("Dictionary : Test English baby,bébé,cat,dog,pet sel=dog port=dog, n.", App.Run(Tracker_Body, strFolder));
         }
 
