@@ -61,13 +61,12 @@ namespace Wordinator.Tests
         static void Tab_Show(enuTabPages eTabPage)
         {
             UI.Do(() => classTabPageManager.solbeZo.getByType(eTabPage).BringToFront());
-            UI.Wait(300);
+            UI.WaitFor(() => classTabPageManager.solbeZo.getByType(eTabPage).Visible, 10000);
         }
 
         static void Search_Wait()
         {
-            UI.WaitFor(() => !classDictionarySearchEngine.bckSearch.IsBusy);
-            UI.Wait(300);
+            UI.WaitFor(() => !classDictionarySearchEngine.bckSearch.IsBusy, 20000);     // its results are shown when it ends
         }
 
         /// <summary>
@@ -89,6 +88,14 @@ namespace Wordinator.Tests
                    + " sel=" + (grb.cSelected == null ? "" : grb.cSelected.strHeading) + " port=" + Port(grb.pnlDefPort);
         }
 
+        /// <summary>
+        /// the tracker follows the caret 850 ms after it rests : waits until it shows the word
+        /// </summary>
+        static void Tracker_WaitFor(string strHeading)
+        {
+            UI.WaitFor(() => Tracker_Words().EndsWith(" sel=" + strHeading + " port=" + strHeading + ", n."), 20000);
+        }
+
         static void Tracker_Choose(int intDictionary)
         {
             UI.Do(() =>
@@ -100,8 +107,7 @@ namespace Wordinator.Tests
                 lbx.SelectedIndex = intDictionary;
                 Raise(lbx, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
             });
-            UI.WaitFor(() => !classDefinitionTracker.bck_BuildDefinitionTracker.IsBusy);
-            UI.Wait(300);
+            UI.WaitFor(() => !classDefinitionTracker.bck_BuildDefinitionTracker.IsBusy, 20000);     // its list is shown when the build ends
         }
         #endregion
 
@@ -180,7 +186,7 @@ namespace Wordinator.Tests
         static string Ports_Body(string strFolder)
         {
             UI.Start(strFolder);
-            UI.Wait(1500);      // the start-up's port preferences are applied after a second
+            UI.WaitFor(() => !Field<classEventController.classEventTicket>(groupboxDefinitionPortsList.instance, "cEventTicket_LoadInitDictionaries").Valid, 10000);     // the start-up's port preferences are applied after a second
             string s = UI.Do(() =>
             {
                 string str = groupboxDefinitionPortsList.lstDefPorts_Visible.Count.ToString();
@@ -213,8 +219,7 @@ namespace Wordinator.Tests
                 Raise(lbx, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 grb.rtxSearch.Text = "Kept cat";
             });
-            UI.Wait(600);
-            Search_Wait();
+            UI.WaitFor(() => groupboxDefinitionContentSearch.lstSearchResults.Count > 0 && !classDictionarySearchEngine.bckSearch.IsBusy, 20000);     // searched 400 ms after the typing
             string s = UI.Do(() => grb.Text + " " + string.Join(",", groupboxDefinitionContentSearch.lstSearchResults.Select(r => r.Heading.Trim())));
             UI.Do(() => Raise(Field<PictureBox>(grb, "picSP"), "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 30, 5, 0)));
             s += " / " + UI.Do(() => Port(groupboxDefinitionContentSearch.pnlDefPort));
@@ -239,7 +244,7 @@ namespace Wordinator.Tests
             {
                 DateTime dtBuilt = File.GetLastWriteTime(strComplete);
                 UI.Do(() => pnl.rtx.Select(9, 0));
-                UI.Wait(1500);
+                Tracker_WaitFor("dog");
                 string str = UI.Do(() => groupboxDefinitionTracker.instance.Text + " " + Tracker_Words());
                 UI.Close();
                 return str + (File.GetLastWriteTime(strComplete) == dtBuilt ? "" : " built again");
@@ -250,7 +255,7 @@ namespace Wordinator.Tests
             s += " | " + UI.Do(() => Tracker_Words());
             UI.Do(() => Raise(Field<Button>(groupboxDefinitionTracker.instance, "btnOrderStyler"), "OnClick", EventArgs.Empty));
             UI.Do(() => pnl.rtx.Select(5, 0));
-            UI.Wait(1500);
+            Tracker_WaitFor("pet");
             s += " | " + UI.Do(() => Tracker_Words());
             UI.Close();
             return s;

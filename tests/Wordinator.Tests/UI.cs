@@ -41,7 +41,7 @@ namespace Wordinator.Tests
                 if (DateTime.Now > dtEnd || !threadProgram.IsAlive) throw new Exception("the main window did not open");
                 Thread.Sleep(50);
             }
-            Wait(300);
+            WaitFor(() => formWordinator.instance.Visible && !formWordinator_Flash.instance.Visible, 20000);     // shown : the splash is gone
             return formWordinator.instance;
         }
 
