@@ -115,7 +115,7 @@ namespace Wordinator.Tests
         static string LookUp_Body(string strFolder)
         {
             UI.Start(strFolder);
-            panelEditor pnl = UI.Do(() => Editor("The cat sat by the zebu."));
+            panelEditor pnl = UI.Do(() => Editor("The cat sat by the zebu, not a dog."));
             string s = UI.Do(() =>
             {
                 pnl.rtx.Select(4, 3);
@@ -141,14 +141,21 @@ namespace Wordinator.Tests
             Search_Wait();
             var lstMessages = (System.Collections.IList)typeof(groupboxMessages).GetField("_lstMsg", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             s += " " + UI.Do(() => lstMessages.Cast<groupboxMessages.classMessage>().Last(m => m.Text.StartsWith("no results")).Forecolor.Name);
+            UI.Do(() =>     // right after the miss
+            {
+                pnl.rtx.Select(31, 3);
+                pnl.KeyCommand(Keys.E, true, false, true);
+            });
+            Search_Wait();
+            s += " " + UI.Do(() => Port(groupboxDefinitionPortsList.pnlDefPort_Top));
             UI.Close();
             return s;
         }
 
         [Fact]
-        public void LookUp_CtrlShiftLetter_ShowsBusy_ThenTheEntryAndItsHeadings_NoEntryGivesRedMessage()
+        public void LookUp_CtrlShiftLetter_ShowsBusy_ThenTheEntryAndItsHeadings_NoEntryGivesRedMessage_TheNextLookUpFindsItsEntry()
         {
-            Assert.Equal("True True cat, n. [cat] [cat,dog,pet] Red", App.Run(LookUp_Body, Folder_WithDictionaries()));
+            Assert.Equal("True True cat, n. [cat] [cat,dog,pet] Red dog, n.", App.Run(LookUp_Body, Folder_WithDictionaries()));
         }
 
         static string Click_Body(string strFolder)
