@@ -61,13 +61,12 @@ namespace Wordinator.Tests
         static void Tab_Show(enuTabPages eTabPage)
         {
             UI.Do(() => classTabPageManager.solbeZo.getByType(eTabPage).BringToFront());
-            UI.Wait(300);
+            UI.WaitFor(() => classTabPageManager.solbeZo.getByType(eTabPage).Visible, 10000);
         }
 
         static void Search_Wait()
         {
-            UI.WaitFor(() => !classDictionarySearchEngine.bckSearch.IsBusy);
-            UI.Wait(300);
+            UI.WaitFor(() => !classDictionarySearchEngine.bckSearch.IsBusy, 20000);     // its results are shown when it ends
         }
 
         /// <summary>
@@ -89,6 +88,14 @@ namespace Wordinator.Tests
                    + " sel=" + (grb.cSelected == null ? "" : grb.cSelected.strHeading) + " port=" + Port(grb.pnlDefPort);
         }
 
+        /// <summary>
+        /// the tracker follows the caret 850 ms after it rests : waits until it shows the word
+        /// </summary>
+        static void Tracker_WaitFor(string strHeading)
+        {
+            UI.WaitFor(() => Tracker_Words().EndsWith(" sel=" + strHeading + " port=" + strHeading + ", n."), 20000);
+        }
+
         static void Tracker_Choose(int intDictionary)
         {
             UI.Do(() =>
@@ -100,8 +107,7 @@ namespace Wordinator.Tests
                 lbx.SelectedIndex = intDictionary;
                 Raise(lbx, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
             });
-            UI.WaitFor(() => !classDefinitionTracker.bck_BuildDefinitionTracker.IsBusy);
-            UI.Wait(300);
+            UI.WaitFor(() => !classDefinitionTracker.bck_BuildDefinitionTracker.IsBusy, 20000);     // its list is shown when the build ends
         }
         #endregion
 
@@ -109,7 +115,7 @@ namespace Wordinator.Tests
         static string LookUp_Body(string strFolder)
         {
             UI.Start(strFolder);
-            panelEditor pnl = UI.Do(() => Editor("The cat sat by the zebu."));
+            panelEditor pnl = UI.Do(() => Editor("The cat sat by the zebu, not a dog."));
             string s = UI.Do(() =>
             {
                 pnl.rtx.Select(4, 3);
@@ -135,14 +141,21 @@ namespace Wordinator.Tests
             Search_Wait();
             var lstMessages = (System.Collections.IList)typeof(groupboxMessages).GetField("_lstMsg", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             s += " " + UI.Do(() => lstMessages.Cast<groupboxMessages.classMessage>().Last(m => m.Text.StartsWith("no results")).Forecolor.Name);
+            UI.Do(() =>     // right after the miss
+            {
+                pnl.rtx.Select(31, 3);
+                pnl.KeyCommand(Keys.E, true, false, true);
+            });
+            Search_Wait();
+            s += " " + UI.Do(() => Port(groupboxDefinitionPortsList.pnlDefPort_Top));
             UI.Close();
             return s;
         }
 
         [Fact]
-        public void LookUp_CtrlShiftLetter_ShowsBusy_ThenTheEntryAndItsHeadings_NoEntryGivesRedMessage()
+        public void LookUp_CtrlShiftLetter_ShowsBusy_ThenTheEntryAndItsHeadings_NoEntryGivesRedMessage_TheNextLookUpFindsItsEntry()
         {
-            Assert.Equal("True True cat, n. [cat] [cat,dog,pet] Red", App.Run(LookUp_Body, Folder_WithDictionaries()));
+            Assert.Equal("True True cat, n. [cat] [cat,dog,pet] Red dog, n.", App.Run(LookUp_Body, Folder_WithDictionaries()));
         }
 
         static string Click_Body(string strFolder)
@@ -180,7 +193,7 @@ namespace Wordinator.Tests
         static string Ports_Body(string strFolder)
         {
             UI.Start(strFolder);
-            UI.Wait(1500);      // the start-up's port preferences are applied after a second
+            UI.WaitFor(() => !Field<classEventController.classEventTicket>(groupboxDefinitionPortsList.instance, "cEventTicket_LoadInitDictionaries").Valid, 10000);     // the start-up's port preferences are applied after a second
             string s = UI.Do(() =>
             {
                 string str = groupboxDefinitionPortsList.lstDefPorts_Visible.Count.ToString();
@@ -213,8 +226,7 @@ namespace Wordinator.Tests
                 Raise(lbx, "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
                 grb.rtxSearch.Text = "Kept cat";
             });
-            UI.Wait(600);
-            Search_Wait();
+            UI.WaitFor(() => groupboxDefinitionContentSearch.lstSearchResults.Count > 0 && !classDictionarySearchEngine.bckSearch.IsBusy, 20000);     // searched 400 ms after the typing
             string s = UI.Do(() => grb.Text + " " + string.Join(",", groupboxDefinitionContentSearch.lstSearchResults.Select(r => r.Heading.Trim())));
             UI.Do(() => Raise(Field<PictureBox>(grb, "picSP"), "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 30, 5, 0)));
             s += " / " + UI.Do(() => Port(groupboxDefinitionContentSearch.pnlDefPort));
@@ -239,18 +251,18 @@ namespace Wordinator.Tests
             {
                 DateTime dtBuilt = File.GetLastWriteTime(strComplete);
                 UI.Do(() => pnl.rtx.Select(9, 0));
-                UI.Wait(1500);
+                Tracker_WaitFor("dog");
                 string str = UI.Do(() => groupboxDefinitionTracker.instance.Text + " " + Tracker_Words());
                 UI.Close();
                 return str + (File.GetLastWriteTime(strComplete) == dtBuilt ? "" : " built again");
             }
             Tracker_Choose(0);      // a second build in the same run (the start built the default one)
-            string s = UI.Do(() => Tracker_Words());
+            string s = UI.Do(() => groupboxDefinitionTracker.instance.Text + " " + Tracker_Words());
             UI.Do(() => Raise(Field<Button>(groupboxDefinitionTracker.instance, "btnOrderStyler"), "OnClick", EventArgs.Empty));
             s += " | " + UI.Do(() => Tracker_Words());
             UI.Do(() => Raise(Field<Button>(groupboxDefinitionTracker.instance, "btnOrderStyler"), "OnClick", EventArgs.Empty));
             UI.Do(() => pnl.rtx.Select(5, 0));
-            UI.Wait(1500);
+            Tracker_WaitFor("pet");
             s += " | " + UI.Do(() => Tracker_Words());
             UI.Close();
             return s;
@@ -261,7 +273,7 @@ namespace Wordinator.Tests
         {
             string strFolder = Folder_WithDictionaries();
             Entry(Path.Combine(strFolder, "dicts"), "Eng", "zte1aaaa", "zebra\\u8212?stripe\\par A heading with a dash the tracker leaves out.");
-            Assert.Equal("baby,bébé,cat,dog,pet sel= port= | bébé,dog,cat,pet,baby sel= port= | baby,bébé,cat,dog,pet sel=pet port=pet, n.", App.Run(Tracker_Body, strFolder));
+            Assert.Equal("Dictionary : Test English: (0 / 5) baby,bébé,cat,dog,pet sel= port= | bébé,dog,cat,pet,baby sel= port= | baby,bébé,cat,dog,pet sel=pet port=pet, n.", App.Run(Tracker_Body, strFolder));
             Assert.Equal("Dictionary : Test English baby,bébé,cat,dog,pet sel=dog port=dog, n.", App.Run(Tracker_Body, strFolder));
         }
 
