@@ -147,6 +147,7 @@ public class classDictionarySearchEngine
                 frmBusy.ContextMenu = CMsearch;
             }
             frmBusy.Show();
+            formWordinator.instance.ActiveControl?.Focus();     // Mono gives the focus to a form it shows : the keys stay where they were typed
             frmBusy.Start();
             bckSearch.RunWorkerAsync();
             return true;

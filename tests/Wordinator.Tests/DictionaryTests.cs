@@ -70,6 +70,15 @@ namespace Wordinator.Tests
         }
 
         /// <summary>
+        /// keys pressed as the window system hands them over : to the main window's control that has the focus, if any
+        /// </summary>
+        static void Keys_ToFocused(Keys keys)
+        {
+            Control ctl = formWordinator.instance.ActiveControl;
+            if (ctl != null && ctl.Focused) Raise(ctl, "OnKeyDown", new KeyEventArgs(keys));
+        }
+
+        /// <summary>
         /// the first line (heading line) of the entry a port shows
         /// </summary>
         static string Port(panelDefinitionPort pnlPort)
@@ -148,6 +157,24 @@ namespace Wordinator.Tests
             });
             Search_Wait();
             s += " " + UI.Do(() => Port(groupboxDefinitionPortsList.pnlDefPort_Top));
+            Tab_Show(enuTabPages.Content_Search);
+            Search_Wait();
+            panelEditor pnlPolish = UI.Do(() => groupboxPolishTable.pnlEditor);
+            UI.Do(() =>     // the caret in the Polish table, the content search's OK finds nothing : its red message too
+            {
+                pnlPolish.rtx.Text = "A pet.";
+                pnlPolish.rtx.Focus();
+                groupboxDefinitionContentSearch.instance.rtxSearch.Text = "zebu";
+                Raise(Field<Label>(groupboxDefinitionContentSearch.instance, "btnSearch_Ok"), "OnClick", EventArgs.Empty);
+            });
+            Search_Wait();
+            UI.Do(() =>     // right after that miss
+            {
+                pnlPolish.rtx.Select(2, 3);
+                Keys_ToFocused(Keys.Control | Keys.Shift | Keys.E);
+            });
+            Search_Wait();
+            s += " " + UI.Do(() => Port(groupboxDefinitionPortsList.pnlDefPort_Top));
             UI.Close();
             return s;
         }
@@ -155,7 +182,7 @@ namespace Wordinator.Tests
         [Fact]
         public void LookUp_CtrlShiftLetter_ShowsBusy_ThenTheEntryAndItsHeadings_NoEntryGivesRedMessage_TheNextLookUpFindsItsEntry()
         {
-            Assert.Equal("True True cat, n. [cat] [cat,dog,pet] Red dog, n.", App.Run(LookUp_Body, Folder_WithDictionaries()));
+            Assert.Equal("True True cat, n. [cat] [cat,dog,pet] Red dog, n. pet, n.", App.Run(LookUp_Body, Folder_WithDictionaries()));
         }
 
         static string Click_Body(string strFolder)
