@@ -447,9 +447,17 @@ namespace Wordinator
                 // the keep text shown is the table left's : Display shows the loaded table's own
                 int intKeepIndex = pnlPolishTableEditor.rtx.KeepTextIndex;
                 if (intKeepIndex > 0) pnlPolishTableEditor.rtx.Text = pnlPolishTableEditor.rtx.Text.Substring(0, intKeepIndex);
-                if (File.Exists(Filename))
+                bool bolRead = File.Exists(Filename);
+                try
                 {
-                    xDoc_Loaded.Load(Filename);
+                    if (bolRead) xDoc_Loaded.Load(Filename);
+                }
+                catch (XmlException)
+                {
+                    bolRead = false;    // a file XML cannot read : Load left no root, so the table starts empty as without a file
+                }
+                if (bolRead)
+                {
                     strDocLoaded = Filename;
                     // ******************************** load
                     XmlNode xRoot = xDoc_Loaded.FirstChild;

@@ -248,6 +248,8 @@ namespace Wordinator.Tests
         #region job 3: backups, the browser, Recall Entry and Recall File
         static string Backup_Recall(string strFolder)
         {
+            Directory.CreateDirectory(Path.Combine(strFolder, "PolishTable"));
+            File.WriteAllText(Path.Combine(strFolder, "PolishTable", "Chapter One.Expand"), "");     // the note's table file cannot be read
             UI.Start(strFolder);
             ChapterOne();
             PolishCaret("down,");
@@ -257,6 +259,7 @@ namespace Wordinator.Tests
             string strBackup = File.ReadAllText(Path.Combine(strFolder, "PolishTable", "Backup", "Backup_00_Chapter One(2).Expand"));
             Assert.Contains("<SourceText>The old man walked to the sea.</SourceText>", strBackup);
             Assert.Contains("<Line>  and the waves came in</Line>", strBackup.Substring(strBackup.IndexOf("<ArrLines_MostRecent>")));   // the lines as broken
+            Assert.Contains("<SourceText>The old man walked to the sea.</SourceText>", File.ReadAllText(Path.Combine(strFolder, "PolishTable", "Chapter One.Expand")));
 
             UI.Do(() =>
             {
