@@ -642,6 +642,7 @@ WrapUp:
             #region method tbMover_MoveEvent
             static ck_TabControl tbCtrl_Hold = null;
             static int intIndex_Hold = 0;
+            static int intColumn_Hold = 0;
 
             static void Hold(ref solbeZo tbPg_Hold)
             {
@@ -676,6 +677,7 @@ WrapUp:
                         {
                             if (gbColumn.MyPanelsAreEmpty())
                             {
+                                intColumn_Hold = lstColumns.IndexOf(gbColumn);
                                 lstColumns.Remove(gbColumn);
                                 groupboxColumn.refitColumns();
                                 formWordinator.instance.placeObjects();
@@ -786,6 +788,11 @@ WrapUp:
                             tbCtrl_Hold.TabPages.Insert(intIndex_Hold, TabPages[0]);     // the page goes back where it was
                             tbCtrl_Hold.SelectedIndex = intIndex_Hold;
                             tbCtrl_Hold.SelectedTab.Show(); // Mono leaves the page hidden in its new tab control
+                            if (!lstColumns.Contains(tbCtrl_Hold.Tag as groupboxColumn))
+                            {
+                                lstColumns.Insert(intColumn_Hold, (groupboxColumn)tbCtrl_Hold.Tag);     // the column the page had left empty comes back with it
+                                groupboxColumn.refitColumns();
+                            }
                             goto WrapUp;
                         }
 

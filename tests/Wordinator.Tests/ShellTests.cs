@@ -177,14 +177,30 @@ namespace Wordinator.Tests
                 Assert.Same(tbPg, tbCtrl.SelectedTab);
                 Assert.True(Shown(tbPg));
             });
+
+            // a column's only page : it comes back with its column
+            solbeZo tbPg_Only = solbeZo.tbPg_Words_Never_Searched;
+            UI.Do(() => { col0.Width = 100; groupboxColumn.refitColumns(); });
+            Drag(tbPg_Only, () => Screen(formWordinator.instance, 2, 300));
+            groupboxColumn colOnly = UI.Do(() => formWordinator.lstColumns[0]);
+            Drag(tbPg_Only, () => Screen(formWordinator.instance, 2, 300), true);
+            UI.Do(() =>
+            {
+                Assert.Equal(4, formWordinator.lstColumns.Count);
+                Assert.Same(colOnly, formWordinator.lstColumns[0]);
+                Assert.Same(tbPg_Only, colOnly.tbCtrl_Panel1.SelectedTab);
+                Assert.True(colOnly.Visible && Shown(tbPg_Only));
+            });
+            Drag(tbPg_Only, () => Screen(tbCtrl, 20, 8));      // dragging it still starts
+            UI.Do(() => Assert.Same(tbCtrl, tbPg_Only.Parent));
             UI.Close();
-            return null;
+            return File.ReadAllText(Path.Combine(strFolder, "tabLoadInfo.xml"));
         }
 
         [Fact]
         public void Workspace_ATabDroppedWhereThereIsNoRoomForANewColumn_StaysWhereItWas()
         {
-            App.Run(NoRoomBody, UI.NewFolder());
+            Assert.Contains("<Words_Never_Searched>", App.Run(NoRoomBody, UI.NewFolder()));
         }
 
         static string TrashBinBody(string strFolder)
