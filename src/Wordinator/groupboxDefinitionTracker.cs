@@ -884,11 +884,11 @@ namespace Wordinator
                         JumpTo(cButtonUnderMouse.Text);
                         break;
                     case enuMouseClickAction.InsertWord:
-                        pnlEditor.rtx.Word_Insert(mbpWordList.cButtonUnderMouse.Text.Trim());
+                        pnlEditor?.rtx.Word_Insert(mbpWordList.cButtonUnderMouse.Text.Trim());     // none before an editor has had the focus
                         classEditRecall_Capture.CaptureImage();
                         break;
                     case enuMouseClickAction.ReplaceWord:
-                        pnlEditor.rtx.Word_Replace(mbpWordList.cButtonUnderMouse.Text.Trim());
+                        pnlEditor?.rtx.Word_Replace(mbpWordList.cButtonUnderMouse.Text.Trim());
                         classEditRecall_Capture.CaptureImage();
                         break;
                     case enuMouseClickAction.SearchWordAnalyzer:
@@ -1007,6 +1007,15 @@ namespace Wordinator
                             string strFname_AlphaHeadingOrder = cDictionary.cDefinitionTrackerInfo.FilenameAlphaOrder;
                             string strFname_ReverseAlphaHeadingOrder = cDictionary.cDefinitionTrackerInfo.FilenameReverseAlphaOrder;
                             string strFname_AltSpellingsList = cDictionary.cDefinitionTrackerInfo.Filename_AltSpellingsList;
+                            if (fsRecords_AltSpellingsLists != null) fsRecords_AltSpellingsLists.Close();     // before the build starts : the build opens this file again, in its own thread
+                            if (File.Exists(strFname_AltSpellingsList))
+                            {
+                                fsRecords_AltSpellingsLists = new FileStream(strFname_AltSpellingsList, FileMode.Open);
+                            }
+                            else
+                            {
+                                fsRecords_AltSpellingsLists = new FileStream(strFname_AltSpellingsList, FileMode.Create);
+                            }
                             if (File.Exists(strFname_AlphaHeadingOrder) && File.Exists(strFname_ReverseAlphaHeadingOrder))
                             {
                                 fsRecords_AlphaOrder = new FileStream(strFname_AlphaHeadingOrder, FileMode.Open);
@@ -1023,15 +1032,6 @@ namespace Wordinator
                                 fsRecords_ReverseAlphaOrder = new FileStream(strFname_ReverseAlphaHeadingOrder, FileMode.Create);
                                 DefaultDictionaryIndex = classDictionary.lstDictionaries.IndexOf(pnlDefPort.cDictionary);
                                 classDefinitionTracker.instance.Build(ref cDictionary_Temp);
-                            }
-                            if (fsRecords_AltSpellingsLists != null) fsRecords_AltSpellingsLists.Close();
-                            if (File.Exists(strFname_AltSpellingsList))
-                            {
-                                fsRecords_AltSpellingsLists = new FileStream(strFname_AltSpellingsList, FileMode.Open);
-                            }
-                            else
-                            {
-                                fsRecords_AltSpellingsLists = new FileStream(strFname_AltSpellingsList, FileMode.Create);
                             }
                         }
                     }

@@ -270,9 +270,17 @@ namespace Wordinator.Tests
         static string Tracker_Body(string strFolder)
         {
             UI.Start(strFolder);
-            panelEditor pnl = UI.Do(() => Editor("The pet dog."));
             Tab_Show(enuTabPages.Definition_Tracker);
             UI.WaitFor(() => !classDefinitionTracker.bck_BuildDefinitionTracker.IsBusy);
+            UI.Do(() =>     // before any editor has had the focus : the mouse over a word's insert corner, and a click there
+            {
+                Control mbp = Field<Control>(groupboxDefinitionTracker.instance, "mbpWordList");
+                Rectangle rec = Field<List<ObdeRen.classMultiButtonPic.classButton>>(mbp, "lstButtons").First(b => b.Text.Length > 0).Area;
+                Raise(mbp, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, rec.X + 2, rec.Y + 2, 0));
+                Raise(mbp, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, rec.X + 2, rec.Y + 2, 0));
+            });
+            panelEditor pnl = UI.Do(() => Editor("The pet dog."));
+            Tab_Show(enuTabPages.Definition_Tracker);
             string strComplete = Path.Combine(strFolder, "dicts", "Eng", classDefinitionTracker.str_complete);
             if (File.Exists(strComplete))       // the second start : Eng is tracked again, without a new build
             {

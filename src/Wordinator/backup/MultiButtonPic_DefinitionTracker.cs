@@ -137,8 +137,8 @@ namespace Wordinator {
                         btnArrow.Visible = false;
                     }
                     panelEditor cPnl = formWordinator.pnlSelected;
-                    cPnl.eMouseClickAction = eMouseClickAction;
-                    if (ButtonUnderMouse != null) cPnl.MouseClickAction_Word = ButtonUnderMouse.Text;
+                    if (cPnl != null) cPnl.eMouseClickAction = eMouseClickAction;     // none before an editor has had the focus
+                    if (cPnl != null && ButtonUnderMouse != null) cPnl.MouseClickAction_Word = ButtonUnderMouse.Text;
 
                     Refresh();
                 }
