@@ -137,8 +137,10 @@ namespace Wordinator {
                         btnArrow.Visible = false;
                     }
                     panelEditor cPnl = formWordinator.pnlSelected;
-                    if (cPnl != null) cPnl.eMouseClickAction = eMouseClickAction;     // none before an editor has had the focus
-                    if (cPnl != null && ButtonUnderMouse != null) cPnl.MouseClickAction_Word = ButtonUnderMouse.Text;
+                    if (cPnl != null) {     // none before an editor has had the focus
+                        cPnl.eMouseClickAction = eMouseClickAction;
+                        if (ButtonUnderMouse != null) cPnl.MouseClickAction_Word = ButtonUnderMouse.Text;
+                    }
 
                     Refresh();
                 }
