@@ -1024,7 +1024,9 @@ namespace Wordinator
                                 DefaultDictionaryIndex = classDictionary.lstDictionaries.IndexOf(pnlDefPort.cDictionary);
                                 this.Text = cDictionary.Heading;
                                 VScrBar_SetToDictionary();
+                                strJumpTo_LastWord = "";     // the word jumped to last was looked up in the dictionary before
                                 instance.JumpTo(strWord);
+                                if (strWord.Trim().Length == 0) VScrBar_ValueChanged(this, EventArgs.Empty);     // no word selected : the list is read from this dictionary
                             }
                             else
                             {

@@ -299,6 +299,15 @@ namespace Wordinator.Tests
             UI.Do(() => pnl.rtx.Select(5, 0));
             Tracker_WaitFor("pet");
             s += " | " + UI.Do(() => Tracker_Words());
+            Func<string> Listed = () => UI.Do(() => Tracker_Words().Split(new[] { " port=" }, StringSplitOptions.None)[0]);     // the port keeps its entry on an empty row
+            Tracker_Choose(1);      // built at the start : "pet" selected before, not in it
+            s += " | " + Listed();
+            Tracker_Choose(0);      // built before : no word selected before
+            s += " | " + Listed();
+            UI.Do(() => groupboxDefinitionTracker.instance.Search("cat"));
+            Tracker_Choose(1);      // "cat" selected before, the word jumped to last
+            s += " | " + UI.Do(() => Tracker_Words());
+            Tracker_Choose(0);      // tracked at the next start
             UI.Close();
             return s;
         }
@@ -308,7 +317,7 @@ namespace Wordinator.Tests
         {
             string strFolder = Folder_WithDictionaries();
             Entry(Path.Combine(strFolder, "dicts"), "Eng", "zte1aaaa", "zebra\\u8212?stripe\\par A heading with a dash the tracker leaves out.");
-            Assert.Equal("Dictionary : Test English: (0 / 5) baby,bébé,cat,dog,pet sel= port= | bébé,dog,cat,pet,baby sel= port= | baby,bébé,cat,dog,pet sel=pet port=pet, n.", App.Run(Tracker_Body, strFolder));
+            Assert.Equal("Dictionary : Test English: (0 / 5) baby,bébé,cat,dog,pet sel= port= | bébé,dog,cat,pet,baby sel= port= | baby,bébé,cat,dog,pet sel=pet port=pet, n. | cat sel= | baby,bébé,cat,dog,pet sel= | cat sel=cat port=cat", App.Run(Tracker_Body, strFolder));
             Assert.Equal("Dictionary : Test English baby,bébé,cat,dog,pet sel=dog port=dog, n.", App.Run(Tracker_Body, strFolder));
         }
 
