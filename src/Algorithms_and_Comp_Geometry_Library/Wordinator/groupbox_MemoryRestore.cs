@@ -689,7 +689,12 @@ namespace Wordinator
 
             if (fd.ShowDialog() == DialogResult.OK)
             {
-                FileLoaded = fd.FileName;
+                string strRoot = cProject.RootDirectory;
+                if (fd.FileName.ToUpper().StartsWith(strRoot.ToUpper()))
+                {
+                    _strFileLoaded = fd.FileName;
+                    FileSave();
+                }
             }
         }
 
