@@ -120,6 +120,7 @@ namespace IxnoBex
                     }
                 }
             }
+            if (bFGImage != null) bFGImage.Dispose();
             if (BackTransSPContainer) bmpContol.MakeTransparent(BackColor);
 
             cEle.NeedsToBeRedrawn = false;
