@@ -85,7 +85,7 @@ namespace IxnoBex
         }
         public void Language_Set( int intLanguageIndex)
         {
-            if (TextOverride) return;
+            if (TextOverride || intLanguageIndex < 0) return;
             while (lstLanguages.Count <= intLanguageIndex) lstLanguages.Add(new classUILanguage_Element());
             classUILanguage_Element cLanguage= lstLanguages[intLanguageIndex];
             if ( cLanguage != null)
@@ -268,9 +268,11 @@ namespace IxnoBex
             SPContainer.lstElements.Remove(this);
             if (Parent != null)
             {
-                SPContainer.lstElements.Insert(Parent.Index, this);
+                SPContainer.lstElements.Insert(Parent.Index + 1, this);
             }
             else SPContainer.lstElements.Insert(0, this);
+            for (int iPos = lstEle.Count - 1; iPos >= 0; iPos--)
+                lstEle.lst[iPos].SendToBack();
 
         }
         public void BringToFront()
