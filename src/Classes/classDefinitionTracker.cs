@@ -530,6 +530,9 @@ namespace Wordinator
                 }
                 File.Delete(cBck_BuildDefinitionTracker_CurrentDictionary.cDefinitionTrackerInfo.Filename_AltSpellingsList);
             }
+
+            if (DefinitionTrackerCompleted_Read(ref cBck_BuildDefinitionTracker_CurrentDictionary))
+                File.Delete(DefinitionTrackerCompleted_Filename(ref cBck_BuildDefinitionTracker_CurrentDictionary));
             #endregion
             try
             {
@@ -675,8 +678,8 @@ namespace Wordinator
 
             try
             {
-                groupboxDefinitionTracker.instance.fsRecords_AlphaOrder = new FileStream(cDictionary.cDefinitionTrackerInfo.FilenameAlphaOrder, FileMode.Create);
-                groupboxDefinitionTracker.instance.fsRecords_ReverseAlphaOrder = new FileStream(cDictionary.cDefinitionTrackerInfo.FilenameReverseAlphaOrder, FileMode.Create);
+                groupboxDefinitionTracker.instance.fsRecords_AlphaOrder = new FileStream(cBck_BuildDefinitionTracker_CurrentDictionary.cDefinitionTrackerInfo.FilenameAlphaOrder, FileMode.Create);
+                groupboxDefinitionTracker.instance.fsRecords_ReverseAlphaOrder = new FileStream(cBck_BuildDefinitionTracker_CurrentDictionary.cDefinitionTrackerInfo.FilenameReverseAlphaOrder, FileMode.Create);
             }
             catch (Exception x)
             {

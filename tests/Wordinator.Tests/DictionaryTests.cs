@@ -319,6 +319,8 @@ namespace Wordinator.Tests
             Entry(Path.Combine(strFolder, "dicts"), "Eng", "zte1aaaa", "zebra\\u8212?stripe\\par A heading with a dash the tracker leaves out.");
             Assert.Equal("Dictionary : Test English: (0 / 5) baby,bébé,cat,dog,pet sel= port= | bébé,dog,cat,pet,baby sel= port= | baby,bébé,cat,dog,pet sel=pet port=pet, n. | cat sel= | baby,bébé,cat,dog,pet sel= | cat sel=cat port=cat", App.Run(Tracker_Body, strFolder));
             Assert.Equal("Dictionary : Test English baby,bébé,cat,dog,pet sel=dog port=dog, n.", App.Run(Tracker_Body, strFolder));
+            foreach (string strBin in Directory.GetFiles(Path.Combine(strFolder, "dicts", "Eng"), "*.bin")) File.Delete(strBin);     // its order files gone, its completion mark left : built again at the next start, in full
+            Assert.Equal("Dictionary : Test English: (0 / 5) baby,bébé,cat,dog,pet sel=dog port=dog, n.", App.Run(Tracker_Body, strFolder));
         }
 
         static string NeverSearched_Body(string strFolder)
