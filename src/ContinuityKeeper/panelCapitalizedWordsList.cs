@@ -84,7 +84,7 @@ namespace Wordinator {
         get { return _fnt; }
         set {
           _fnt = value;
-          _szFont = new Size();
+          TopIndexReset();
           RefreshImage();
         }
       }
@@ -94,7 +94,7 @@ namespace Wordinator {
         get {
           if(_szFont.Width == 0) {
             string strMeasure = "MxyQ#&*ygq";
-            _szFont = TextRenderer.MeasureText(strMeasure, this.Font);
+            _szFont = TextRenderer.MeasureText(strMeasure, fnt);
           }
           return _szFont;
         }
@@ -141,7 +141,7 @@ namespace Wordinator {
           gr.FillRectangle(Brushes.White, new RectangleF(0, 0, bmpList.Width, bmpList.Height));
           int Right = bmpList.Width;
 
-          bool bNeed = intNumVisible < lst.Count;
+          bool bNeed = NumVisible < lst.Count;
           int intVWidth = 15;
           if(bNeed) {
             cEleVBar.rec = new Rectangle(this.Width - intVWidth, 0, intVWidth, bmpList.Height);
@@ -175,8 +175,8 @@ namespace Wordinator {
 
               cEle.tag = strWord;
               cEle.rec = new Rectangle(0, szFont.Height * i, Right, szFont.Height);
-              if(cEle == cEleSelected || cEle == cEleUnderMouse) {
-                gr.FillRectangle(cEle == cEleSelected ? Brushes.Yellow : Brushes.LightGray, cEle.rec);
+              if(strWord == _strSelectedWord || cEle == cEleUnderMouse) {
+                gr.FillRectangle(strWord == _strSelectedWord ? Brushes.Yellow : Brushes.LightGray, cEle.rec);
               }
 
               gr.DrawString(strWord, fnt, Brushes.Black, cEle.rec.Location);
@@ -193,6 +193,7 @@ namespace Wordinator {
       Point _ptMouseOnList = new Point(0, 0);
       classSweepAndPrune.classElement _cEleUnderMouse = null;
       classSweepAndPrune.classElement _cEleSelected = null;
+      string _strSelectedWord = null;
 
       Point ptMouseOnList { get { return _ptMouseOnList; }
         set {
@@ -218,6 +219,7 @@ namespace Wordinator {
         get { return _cEleSelected; }
         set {
           _cEleSelected = value;
+          _strSelectedWord = value == null ? null : (string)value.tag;
         }
       }
 
@@ -304,7 +306,7 @@ namespace Wordinator {
 
       private void BtnDelete_Click(object sender, EventArgs e) {
         if(cEleSelected != null) {
-          string strWord = ((string)cEleSelected.tag).ToUpper();
+          string strWord = _strSelectedWord.ToUpper();
           lst.Remove(strWord);
 
           RefreshImage();

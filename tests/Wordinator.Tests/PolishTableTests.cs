@@ -445,10 +445,14 @@ namespace Wordinator.Tests
                 WordList_Add(grbCap, "Bob");
                 WordList_Add(panelCapitalizedWordsList.grbList_Titles, "mr");
                 Assert.Equal(new[] { "BOB", "MARY" }, grbCap.lst);
+                for (int i = 0; i < 60; i++) WordList_Add(grbCap, "Zed" + i);
                 PictureBox pic = (PictureBox)Field<object>(grbCap, "picList");
                 Call(grbCap, "PicList_MouseMove", pic, new MouseEventArgs(MouseButtons.None, 0, 5, 2, 0));
                 Call(grbCap, "PicList_MouseDown", pic, new MouseEventArgs(MouseButtons.Left, 1, 5, 2, 0));
+                Call(grbCap, "PicList_MouseWheel", pic, new MouseEventArgs(MouseButtons.None, 0, 5, 2, -120));     // the list scrolls: its top row now shows MARY
                 ((Button)Field<object>(grbCap, "btnDelete")).PerformClick();
+                Assert.Equal("MARY", grbCap.lst[0]);        // the word selected, not the one its row shows now, is deleted
+                grbCap.lst.RemoveAll(strWord => strWord.StartsWith("ZED"));
             });
             UI.Close();
             return null;
