@@ -110,7 +110,7 @@ namespace IxnoBex
                         return;
                     }
                 }
-                else if(!classSPMath.PointIsInsideARectangle (ptMouse,recScrollBar))
+                if(!classSPMath.PointIsInsideARectangle (ptMouse,recScrollBar))
                 {
                     // Select the item at the mouse point
                     int intValue = Index_TopVisible + (e.Y / ItemHeight);
@@ -211,6 +211,7 @@ namespace IxnoBex
                     intSelectedIndex = value;
                     // Raise Event
                     if (SelectedIndexChanged != null) { SelectedIndexChanged(this, new EventArgs()); }
+                    if (cEle != null) { cEle.NeedsToBeRedrawn = true; }
                     Draw();
                 }
             }
@@ -257,6 +258,7 @@ namespace IxnoBex
             if (Index_TopVisible + NumVisible < Items.Count)
             {
                 Index_TopVisible = Index_TopVisible + intStep;
+                if (Index_TopVisible > Items.Count - NumVisible) { Index_TopVisible = Items.Count - NumVisible; }
                 cEle.NeedsToBeRedrawn = true;
             }
         }
@@ -578,7 +580,7 @@ namespace IxnoBex
             }
             public void Insert(int index, ref Item itemInsert)
             {
-                if (index >= 0 && index < lst.Count)
+                if (index >= 0 && index <= lst.Count)
                 {
                     lst.Insert(index, itemInsert);
 
