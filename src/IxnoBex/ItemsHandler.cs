@@ -87,7 +87,7 @@ namespace IxnoBex
         /// Insert an item at a specified index
         public void Insert(int index, string strValue, ref object obj)
         {
-            if (index >= 0 && index < lstItems.Count)
+            if (index >= 0 && index <= lstItems.Count)
             {
                 classItem itemInsert = new classItem(ref obj, strValue);
                 lstItems.Insert(index, itemInsert);
