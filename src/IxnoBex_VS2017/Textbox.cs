@@ -1055,6 +1055,7 @@ namespace IxnoBex
             /// <returns>Returns a character rendered as a bitmap.</returns>
             public Bitmap get(char cIn, enuSelected eSelected)
                 {
+                if (cIn > 255) return null;
                 byte c = (byte)cIn;
                 if (bmp[(int)eSelected, c] == null)
                     {
@@ -1066,9 +1067,10 @@ namespace IxnoBex
                         {
                         string s = cIn.ToString();
                         Rectangle recRead = new Rectangle();
-                        while (!Read(fntStandard, cIn, eSelected, ref recRead))
+                        if (!Read(fntStandard, cIn, eSelected, ref recRead))
                             {
                             Font_Create(fntStandard);
+                            if (!Read(fntStandard, cIn, eSelected, ref recRead)) return null;
                             }
 
                         Rectangle recRect = new Rectangle(0, 0, recRead.Width, recRead.Height);
