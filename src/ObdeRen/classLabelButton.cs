@@ -221,9 +221,9 @@ namespace ObdeRen
         {
             if (img_Highlight != null && img_Idle != null)
             {
-                this.Image = img_Idle;
+                this.Image = Highlight ? img_Highlight : img_Idle;
                 if (FitToImage)
-                    this.Size = img_Idle.Size;
+                    this.Size = this.Image.Size;
             }
             else
                 setColors();
