@@ -354,7 +354,13 @@ namespace Wordinator
             xRoot.AppendChild(xDateTime);
             xRoot.AppendChild(XEntry);
             xRoot.AppendChild(xKeep);
-            xDoc_Save();
+            try
+            {
+                xDoc_Loaded.Save(Filename);
+            }
+            catch (Exception)
+            {
+            }
         }
         /// <summary>
         /// use this to get the version from xDoc
@@ -905,10 +911,8 @@ namespace Wordinator
             while (lstInfo.Count > intMaxFiles - 1)
             {
                 if (File.Exists(lstInfo[0].Path))
-                {
                     File.Delete(lstInfo[0].Path);
-                    lstInfo.RemoveAt(0);
-                }
+                lstInfo.RemoveAt(0);
             }
             intNumFiles = 0;
             if (lstInfo.Count > 0)
