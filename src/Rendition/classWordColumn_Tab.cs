@@ -305,7 +305,7 @@ namespace Wordinator
                     for (int index = lstLines.Count - 1; index >= 0; index--)
                     {
                         classLine cLine = lstLines[index];
-                        rtxSource.Select(cLine.intIndex_Capture, cLine.intNumSpaces_Start);
+                        rtxSource.Select(cLine.intIndex_Capture, cLine.Text_SOURCE.Length - cLine.Text.Length);
                         String strPatchText = "".PadLeft(cLine.NumSpaces, ' ') + cLine.DeletedText;
                         rtxSource.SelectedText = strPatchText;
                         rtxSource.SelectionLength = 0;
@@ -548,7 +548,7 @@ namespace Wordinator
         }
         public Boolean DrawGraphicsDelegate_WordColumnTab(ref Graphics g, ref Object obj)
         {
-            if (bmpVeneer == null) return false;
+            if (bmpVeneer == null || cLine_First == null || bmpTop == null || bmpText == null || bmpBottom == null) return false;
             switch (eFSM_WordColumnTab)
             {
                 case enuFSM_WordColumnTab.mseHold:
@@ -1335,6 +1335,7 @@ namespace Wordinator
         {
             if (!Toggle) return;
             semRTX_MouseMove.WaitOne();
+            ptMouseRtx = new Point(e.X, e.Y);
             switch (eFSM_WordColumnTab)
             {
                 case enuFSM_WordColumnTab.Idle:
