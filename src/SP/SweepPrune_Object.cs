@@ -199,7 +199,7 @@ namespace IxnoBex
 			{
 				if (ForeColor != value)
 				{
-					sbrForeColor_Dull = new SolidBrush(value);
+					ForeColor_Dull = value;
 
 					if (eSP_ObjectType == enuSweepPrune_ObjectType.UserDefined)
 						cEle.ForeColor = value;
@@ -865,7 +865,7 @@ namespace IxnoBex
 		{
 			if (this.SPContainer.BuildingInProgress)
 				return;
-			if (!cEle.NeedsToBeRedrawn && MyImage != null)
+			if (!cEle.NeedsToBeRedrawn && _MyImage != null)
 				return;
 			if (cEle.rec.Width < 10 || cEle.rec.Height < 1)
 				return;
