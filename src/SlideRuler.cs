@@ -311,7 +311,7 @@ namespace IxnoBex
                 {
                     Tab tabCur = lstTabs[intIndex];
 
-                    Pen pToDo = tabCur.HighLight ? pActive : pHighlight;
+                    Pen pToDo = tabCur.HighLight ? pHighlight : pActive;
                     Rectangle rectCurTab = new Rectangle(tabCur.X - intHalfTabWidth, intStartingY, TabWidth, Height - 2 * intStartingY);
                     g.DrawRectangle(pToDo, rectCurTab);
                 }
@@ -323,6 +323,8 @@ namespace IxnoBex
 
             cEle.NeedsToBeRedrawn = false;
 
+            if (_MyImage != null && _MyImage != BackgroundImage)
+                _MyImage.Dispose();
             MyImage = bmpNew;
         }
 
