@@ -28,7 +28,7 @@ namespace Wordinator
       var formWords = formWordinator.instance;
 
       int offset = 10;
-      var pos2 = pos;
+      var pos2 = formWords.PointToClient(pos);
       var rect = new System.Drawing.Rectangle(pos2.X + offset, pos2.Y + offset, Width, Height);
 
       if (rect.Right > formWords.Width)
