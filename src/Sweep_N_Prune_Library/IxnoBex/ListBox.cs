@@ -83,7 +83,8 @@ namespace IxnoBex
             if (e.Button == MouseButtons.Left)
             {
                 ptMouse = new Point(e.X, e.Y);
-                SelectedIndex = IndexUnderMouse;
+                if (TotalHeight <= Height || !classSPMath.PointIsInsideARectangle(ptMouse, recScrollBar))
+                    SelectedIndex = IndexUnderMouse;
                 if (TotalHeight > Height)
                     if (classSPMath.PointIsInsideARectangle(ptMouse, recScrollBar))
                         if (ptMouse.Y > recSlider.Top && ptMouse.Y < recSlider.Bottom)
@@ -137,7 +138,7 @@ namespace IxnoBex
                         return;
                     }
                 int si = Index_TopVisible + e.Y / ItemHeight;
-                if (MultiSelect && !Multiselecting)
+                if (MultiSelect && !Multiselecting && si < Items.Count)
                     SelectedIndex = si;
 
                 Multiselecting = false;
