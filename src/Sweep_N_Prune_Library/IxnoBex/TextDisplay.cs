@@ -204,7 +204,7 @@ namespace IxnoBex
                             intLastSpace = index - 1;
                         int len = intLastSpace - indexLastLine;
 
-                        if (indexLastLine + intLastSpace > str.Length)
+                        if (intLastSpace > str.Length)
                             len = str.Length - indexLastLine;
 
                         strTest = str.Substring(indexLastLine, len);
@@ -301,7 +301,7 @@ namespace IxnoBex
             ptMouse = new Point(e.X, e.Y);
             if (cScrollBar.Grabbed)
             {
-                cScrollBar.Value = cScrollBar.Max * (ptMouse.Y - cScrollBar.ptGrab.Y) / ((Height - cScrollBar.recSliderDraw.Height));
+                cScrollBar.Value = cScrollBar.Max * (ptMouse.Y + cScrollBar.ptGrab.Y) / ((Height - cScrollBar.recSliderDraw.Height));
             }
         }
 
@@ -346,7 +346,7 @@ namespace IxnoBex
                     if (!char.IsLetterOrDigit(x))
                     {
                         if (TextRenderer.MeasureText(strLine.Substring(0, strI), Font).Width > ptMouse.X)
-                            return lettersSoFar;
+                            return lettersSoFar.Substring(0, lettersSoFar.Length - 1);
                         lettersSoFar = "";
                     }
                     strI++;
