@@ -937,7 +937,7 @@ namespace Wordinator
         {
             classNotesInfo cNote = cNoteLoaded;
             loadNote(ref cNote);
-            vBar.Value = vBar.Maximum;
+            if (vBar.Maximum > 0) vBar.Value = vBar.Maximum - 1;
         }
         public void ReplayNuds_ResetMaxMin()
         {
