@@ -1133,7 +1133,7 @@ namespace Wordinator
                     strExt = System.IO.Path.GetExtension(strFileName);
                     strFileNameNoExt = System.IO.Path.GetFileName(strFileName);
                     strFileNameNoExt = strFileNameNoExt.Replace(strExt, "");
-                    strFilePath = System.IO.Path.GetFullPath(strFileName).Replace(strFileNameNoExt, "").Replace(strExt, "").ToUpper();
+                    strFilePath = (System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(strFileName)) + System.IO.Path.DirectorySeparatorChar).ToUpper();
 
                     List<string> lstFiles = new List<string>();
                     if (strFilePath.IndexOf(cProject.RootDirectory.ToUpper()) != 0)
@@ -1152,7 +1152,7 @@ namespace Wordinator
                                 strExt = System.IO.Path.GetExtension(strFileName);
                                 strFileNameNoExt = System.IO.Path.GetFileName(strFileName);
                                 strFileNameNoExt = strFileNameNoExt.Replace(strExt, "");
-                                strFilePath = System.IO.Path.GetFullPath(strFileName).Replace(strFileNameNoExt, "").Replace(strExt, "").ToUpper();
+                                strFilePath = (System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(strFileName)) + System.IO.Path.DirectorySeparatorChar).ToUpper();
                                 string s0 = strFileName;
                                 string s1 = System.IO.Path.Combine(cProject.RootDirectory, System.IO.Path.GetFileName(strFileName));
                                 if (System.IO.File.Exists(s1)) System.IO.File.Delete(s1);
@@ -1495,8 +1495,11 @@ namespace Wordinator
                 btnHome_TextSet();
 
                 this.BringToFront();
-                rtxSearch.SelectAll();
-                rtxSearch.Focus();
+                if (ContainsFocus)
+                {
+                    rtxSearch.SelectAll();
+                    rtxSearch.Focus();
+                }
                 btnSearch.Size = new Size(15, 12);
                 btnHome.Location = new Point(iSpace, 12);
                 btnHome.BorderStyle = BorderStyle.Fixed3D;
