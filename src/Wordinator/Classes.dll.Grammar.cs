@@ -1459,6 +1459,7 @@ namespace Wordinator
             {
                 if (Index == 0) Start = 0;
                 int intIndex = Index;
+                if (intIndex >= rtx.Text.Length) intIndex = rtx.Text.Length - 1;
                 char chrTemp = rtx.Text[intIndex];
                 if (char.IsLetter(chrTemp))
                 {
@@ -1479,7 +1480,7 @@ namespace Wordinator
                 if (Index == 0) Start = 0;
                 int intIndex = Index;
                 string strReplace = ".,!?:\"\n\r";
-                int intMax = 0;
+                int intMax = -1;
                 for (int intIndexOfChr = 0; intIndexOfChr < strReplace.Length; intIndexOfChr++)
                 {
                     char chrTemp = strReplace[intIndexOfChr];
@@ -1731,6 +1732,7 @@ namespace Wordinator
                 char[] chrsAlpha         = strGrammarCutter_SubclauseSplitter_Right.ToArray();
 
                 int    intSelectionStart = rtx.Text.IndexOfAny(chrsAlpha, intIndex);
+                if (intSelectionStart < 0) return rtx.Text.Length - 1;
 
                 intSelectionStart++;
                 if (intSelectionStart >= rtx.Text.Length)
@@ -1911,7 +1913,7 @@ namespace Wordinator
                             {
                                 const string strNL = "\n";
                                 int intStartReturnNL     = rtx.Text.IndexOf(strNL, intIndex);
-                                int intStartReturnQuote  = rtx.Text.IndexOf(strQuote, Start + intLeftQuote_Last + 1);
+                                int intStartReturnQuote  = rtx.Text.IndexOf(strQuote, intLeftQuote_Last + 1);
 
                                 if (intStartReturnNL > 0 && intStartReturnQuote < 0)
                                 intSelectionStart = intStartReturnNL;
