@@ -37,7 +37,12 @@ namespace IxnoBex
         }
         public void Insert(int index, ref classSweepAndPrune_Element cEle)
         {
-            if ( index >= 0 && index < lst.Count) lst.Insert(index, cEle);
+            if ( index >= 0 && index <= lst.Count && !lst.Contains(cEle))
+            {
+                lst.Insert(index, cEle);
+                cEle.Parent = Parent;
+                cEle.Visible = Parent.Visible;
+            }
         }
         public bool Contains(ref classSweepAndPrune_Element cEle)
         {
