@@ -59,6 +59,7 @@ namespace Wordinator
 			timer.Interval = 25;
 			timer.Tick += timer_Tick;
 			timer.Disposed += Timer_Disposed;
+			timer.Enabled = lstTickets.Count > 0;
 		}
 
 		private void Timer_Disposed(object sender, EventArgs e)
