@@ -719,7 +719,8 @@ namespace Wordinator
 
                 if (pnlEditor_Focused != null)
                 {
-                    char cChar = pnlPolishTableEditor.rtx.SelectionStart >= 0 ? pnlPolishTableEditor.rtx.Text[pnlPolishTableEditor.rtx.SelectionStart] : ' ';
+                    panelEditor pnlTarget = groupboxPolishTable.PolishTable_RetainsFocus ? pnlPolishTableEditor : pnlEditor_Focused;
+                    char cChar = (pnlTarget != null && pnlTarget.rtx.SelectionStart >= 0 && pnlTarget.rtx.SelectionStart < pnlTarget.rtx.Text.Length) ? pnlTarget.rtx.Text[pnlTarget.rtx.SelectionStart] : ' ';
                     string strLeft_EnsureSpace = cChar == '\n' ? " " : "";
                     if (groupboxPolishTable.PolishTable_RetainsFocus)
                     {
