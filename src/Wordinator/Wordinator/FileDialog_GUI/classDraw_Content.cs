@@ -182,7 +182,7 @@ namespace FileDialog_GUI
                                     button.recText.Size = TextRenderer.MeasureText(button.Text, cRegContent.font);
                                     break;
                             }
-                            if (lstBtnColumn.Count > 0 && (c % intRows == 0))
+                            if (lstBtnColumn.Count > 0 && ((cRegContent.cSweepAndPrune.lstElements.Count + 1) % intRows == 0))
                             {
                                 System.Collections.Generic.IEnumerable<classButton> tmpQuery =
                                     from button5 in lstBtnColumn
@@ -203,7 +203,7 @@ namespace FileDialog_GUI
                         }
                     }
               
-                    if (cRegContent.cSweepAndPrune.lstElements.Count > 0)
+                    if (cRegContent.cSweepAndPrune.lstElements.Count % intRows != 0)
                     {
                         int intIndexOfLastColumn = cRegContent.cSweepAndPrune.lstElements.Count - (cRegContent.cSweepAndPrune.lstElements.Count % intRows);
                         if (intIndexOfLastColumn == cRegContent.cSweepAndPrune.lstElements.Count)
