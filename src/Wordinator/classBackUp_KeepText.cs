@@ -156,7 +156,7 @@ namespace Wordinator
                 string name = strBackupDirectory + strBackupFileName;
                 string[] strFile;
 
-                strFile = Directory.GetFiles(strBackupDirectory, strBackupFileName + "*.rtf");
+                strFile = Directory.Exists(strBackupDirectory) ? Directory.GetFiles(strBackupDirectory, strBackupFileName + "*.rtf") : new string[0];
 
                 int i = strFile.Length;
                 int total = formWordinator.grbOptions.Integer_Backup_Files_Total_Number;
@@ -168,11 +168,11 @@ namespace Wordinator
                 var sorted = listOFiles.OrderBy(fileInfo => fileInfo.dt);
                 listOFiles = sorted.ToList();
                 while (listOFiles.Count > total-1)
+                {
                     if (File.Exists(listOFiles[0].Path))
-                    {
                         File.Delete(listOFiles[0].Path);
-                        listOFiles.RemoveAt(0);
-                    }
+                    listOFiles.RemoveAt(0);
+                }
                 i = 0;
                 if (listOFiles.Count > 0)
                 {
