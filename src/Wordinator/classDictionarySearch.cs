@@ -494,11 +494,10 @@ public class classDictionarySearchEngine
                         int rand = Math3.classRND.Get_Int(0, useList.Count - 1);
                         classDictionary_LL_Record item = useList[rand];
                         useList.Remove(item);
-                        if (!lstFilesAdded.Contains(item.FileName))
+                        if (!lstFilesAdded.Contains(item.FileName) && aTr[iLst].Search(item.FileName) == null)
                         {
                             object objItem = item;
                             aTr[iLst].Insert(ref objItem, item.FileName);
-                            lstFilesAdded.Add(item.FileName);
                         }
                     }
 
@@ -531,6 +530,7 @@ public class classDictionarySearchEngine
                             classSearchResult searchResult = new classSearchResult(ref cDictionary, ref dictFile, classBT_Dictionaries.Prefix, classBT_Dictionaries.Suffix);
                             searchResult.WordSearched = strCurTopWrdCln;
                             lstSearchResults.Add(searchResult);
+                            lstFilesAdded.Add(dictFile.FileName);
                         }
                     }
 
