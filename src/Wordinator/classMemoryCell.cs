@@ -152,6 +152,7 @@ namespace Wordinator
             if (SubIndex >= 0 && SubIndex < lst.Count)
             {
                 lst.RemoveAt(SubIndex);
+                if (SubIndex >= lst.Count && lst.Count > 0) SubIndex = lst.Count - 1;
                 groupboxMemoryRestore.instance.Write();
             }
         }
