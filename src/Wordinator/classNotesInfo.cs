@@ -223,6 +223,12 @@ namespace Wordinator
                 string strOldFilename = Filename;
                 _strTitle = value;
                 if (classProject.Loading) return;
+                if (File_Toggle && !IAmA_BackUpNote && Filename_Explicit == null && File.Exists(strOldFilename)
+                    && File.Exists(Filename) && string.Compare(strOldFilename, Filename, true) != 0)
+                {
+                    _strTitle = strOldTitle;     // another file already has that name : the note keeps its title and file
+                    return;
+                }
 
                 File_Move(strOldFilename);
 

@@ -273,6 +273,12 @@ namespace Wordinator.Tests
                 EditCell(cNote, enuNotesButtons.Title, "First Chapter");
                 Assert.Equal("First Chapter", cNote.pnlEditor.tbPage.Text);
                 Assert.False(File.Exists(Path.Combine(strFolder, "Chapter.rtf")));
+                // a title whose file exists already is refused : Project > Save does not write over that file
+                File.WriteAllText(Path.Combine(strFolder, "Other.rtf"), "kept");
+                EditCell(cNote, enuNotesButtons.Title, "Other");
+                Assert.Equal("First Chapter", cNote.Title);
+                Menu("Project", "Save");
+                Assert.Equal("kept", File.ReadAllText(Path.Combine(strFolder, "Other.rtf")));
                 Click(lstBtn[4]);
                 Assert.Null(cNote.pnlEditor);
                 Click(lstBtn[4]);
