@@ -990,6 +990,7 @@ namespace Wordinator
                 {
                     if (value != null)
                     {
+                        classDictionary cDictionary_Start = value;
                         while (value != null && !value.bolCompleted)
                         {
                             int intList_Idx = classDictionary.lstDictionaries.IndexOf(value);
@@ -998,6 +999,8 @@ namespace Wordinator
                                 intList_Idx = (intList_Idx + 1) % classDictionary.lstDictionaries.Count;
                                 value = classDictionary.lstDictionaries[intList_Idx];
                             }
+                            else break;
+                            if (value == cDictionary_Start) break;
                         }
                         if (value.bolCompleted)
                         {
