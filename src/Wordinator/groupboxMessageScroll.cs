@@ -291,6 +291,7 @@ namespace Wordinator
                 lbx_Next.Items.Add(cMsg.dt.ToLongTimeString() + ":" + cMsg.Text);
             }
             NextLbx();
+            lbx.BringToFront();
             lbx.Refresh();
         }
 
