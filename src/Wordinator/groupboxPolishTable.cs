@@ -134,7 +134,7 @@ namespace Wordinator
                 {
                     if (_lblDeleteWord != null)
                     {
-                        _lblDeleteWord.Dispose();
+                        _lblDeleteWord.Hide();
                         _lblDeleteWord = null;
                     }
                 }
@@ -634,8 +634,9 @@ namespace Wordinator
         }
         public static void tmrFindSelStart(object sender, EventArgs e)
         {
-            if (Toggled || pnlEditor.ToolBar.btnPolishTable_Toggled.Toggled)
-                FindSelStart_Expand(pnlFocused.SelectionStart);
+            panelEditor cPanel = pnlFocused;
+            if ((Toggled || pnlEditor.ToolBar.btnPolishTable_Toggled.Toggled) && cPanel != null)
+                FindSelStart_Expand(cPanel.SelectionStart);
         }
         public static bool DisplayLoadColorNeedsRefreshing
         {
