@@ -440,8 +440,16 @@ namespace Wordinator {
 
 			if (MessageBox.Show("This will overwrite all your current PolishTable Engries.\r\tAre you sure?", "Are you sure", MessageBoxButtons.YesNo) == DialogResult.Yes) {
 				if (File.Exists(fBackupToRecall)) {
-					if (File.Exists(fBackupMain)) File.Delete(fBackupMain);
-					File.Copy(fBackupToRecall, fBackupMain);
+					string fTemp = fBackupMain + ".tmp";
+					try {
+						File.Copy(fBackupToRecall, fTemp, true);
+						if (File.Exists(fBackupMain)) File.Delete(fBackupMain);
+						File.Move(fTemp, fBackupMain);
+					}
+					catch (Exception ex) {
+						MessageBox.Show("Recall File failed:\r\n" + ex.Message);
+						return;
+					}
 					classPolishTable.xDoc_Load(true);
 					this.Hide();
 				}
