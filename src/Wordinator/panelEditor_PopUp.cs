@@ -277,18 +277,13 @@ namespace Wordinator
                 }
                 string str_Original = rtx.Text.ToUpper();
 
-                string[] strs = new string[] { strHighlight };
-
-                string[] strsToHighlight = str_Original.Split(strs, StringSplitOptions.RemoveEmptyEntries);
                 n_All = 0;
                 char chrPrev = ' ';
                 char chrAfter = ' ';
-                string strPrev = "    ";
-                for (int i = 0; i < strsToHighlight.Length; i++)
+                for (int i = strHighlight.Length > 0 ? str_Original.IndexOf(strHighlight) : -1; i >= 0; i = str_Original.IndexOf(strHighlight, i + 1))
                 {
-                    chrPrev = strPrev.Length > 0 ? strPrev[strPrev.Length - 1] : ' ';
-                    string strToHighlight = strsToHighlight[i];
-                    chrAfter = strToHighlight.Length > 0 ? strToHighlight[0] : ' ';
+                    chrPrev = i > 0 ? str_Original[i - 1] : ' ';
+                    chrAfter = i + strHighlight.Length < str_Original.Length ? str_Original[i + strHighlight.Length] : ' ';
 
                     if (!(char.IsLetter(chrAfter) || char.IsLetter(chrPrev)))
                     {
