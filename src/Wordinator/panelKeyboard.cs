@@ -501,11 +501,14 @@ namespace Wordinator
             else
             {
                 using (Graphics g = Graphics.FromImage(bmp))
+                using (Pen pen = new Pen(Color.Yellow, 2))
                 {
-                    g.DrawRectangle(new Pen(Color.Yellow, 2), cKey.rec);
+                    g.DrawRectangle(pen, cKey.rec);
                 }
             }
+            Image imgOld = pic.Image;
             pic.Image = bmp;
+            if (imgOld != null && imgOld != bmpMyImage) imgOld.Dispose();
         }
         public static panelEditor pnlSelected => formWordinator.pnlSelected;
 
@@ -985,7 +988,7 @@ namespace Wordinator
 
         private void Display(List<classKey_Meaning> lstKeyMeanings)
         {
-            Bitmap bmp = new Bitmap(Resources.Keyboard_Main);
+            Bitmap bmp = Resources.Keyboard_Main;
             using (Graphics g = Graphics.FromImage(bmp))
             {
                 Font fntKeyboard = new Font("Courier", 8);
@@ -1056,6 +1059,7 @@ namespace Wordinator
                             g.DrawString(s, fntKeyboard, Brushes.Yellow, cKey.rec.Location);
                             g.DrawString(s, fntKeyboard, Brushes.Black, new Point(cKey.rec.Location.X + 2, cKey.rec.Location.Y + 2));
 
+                            if (cKey.bmpDull != null) cKey.bmpDull.Dispose();
                             cKey.bmpDull = new Bitmap(cKey.rec.Width, cKey.rec.Height);
                             using (Graphics gKeyDull = Graphics.FromImage(cKey.bmpDull))
                             {
@@ -1064,13 +1068,18 @@ namespace Wordinator
                         }
                     }
                 }
+                fntKeyboard.Dispose();
             }
             Heading_Set();
             Heading_Default = lblHeading.Text;
 
             semDraw.WaitOne();
+            Bitmap bmpOld = bmpMyImage;
+            Image imgOld = pic.Image;
             bmpMyImage = bmp;
             pic.Image = bmp;
+            if (imgOld != null && imgOld != bmpOld) imgOld.Dispose();
+            if (bmpOld != null) bmpOld.Dispose();
             pic.BackColor = Color.Orange;
             pic.Refresh();
             semDraw.Release();
