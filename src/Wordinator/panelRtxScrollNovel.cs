@@ -65,7 +65,7 @@ namespace Wordinator
 
         classNotesInfo _cNovelParent = null;
 
-        private int _intIndexRtx_Current = -1;
+        private int _intIndexRtx_Current = 0;
         private panelEditor _pnlEditor = null;
 
         public panelRtxScrollNovel(ref panelEditor pnlEditor)
