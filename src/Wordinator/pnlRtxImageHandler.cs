@@ -64,7 +64,7 @@ namespace Wordinator
             cEventTicket_Refresh = formWordinator.cEventController.Ticket("panelRtxImageHandler_Refresh", 100, tmrDrawGraphics_Tick);
             this.VisibleChanged += PanelRtxImageHandler_VisibleChanged;
 
-            this.SizeChanged += PanelRtxImageHandler_SizeChanged1;
+            this.SizeChanged += PanelRtxImageHandler_SizeChanged;
 
         }
 
@@ -113,7 +113,14 @@ namespace Wordinator
 
         public void File_Load(string strFilename)
         {
-            rtx.LoadFile(strFilename);
+            try
+            {
+                rtx.LoadFile(strFilename);
+            }
+            catch (ArgumentException)
+            {
+                rtx.LoadFile(strFilename, RichTextBoxStreamType.PlainText);
+            }
 
             if (ZoomFactor == 1)
                 rtx_Resize();
@@ -457,6 +464,7 @@ namespace Wordinator
             {
                 if (bmpWorking.Width != recWorking.Width || bmpWorking.Height != recWorking.Height)
                 {
+                    picVeneer.Image = null;
                     bmpWorking.Dispose();
                     bmpWorking = null;
                 }
@@ -484,6 +492,8 @@ namespace Wordinator
             {
             } // End try-catchs on drawing graphics.
             gWorking.Dispose();
+            picVeneer.Image = bmpWorking;
+            picVeneer.Invalidate();
         }
 
         void DrawGraphics(ref Graphics g, List<panelEditor.classDrawGraphicsInfo> lstGraphicInfo)
