@@ -168,7 +168,7 @@ namespace Wordinator
                     int intScrollMinimum, intScrollValue, intScrollMaximum;
                     panelEditor._RichTextBox.GetVerticalScrollBarInfo(pnlEditor.rtx, out intScrollMinimum, out intScrollValue, out intScrollMaximum);
                     int intNewValue = (int)((float)fltGrabPosition * (ptLastChar.Y - ptFirstChar.Y));
-                    if (intNewValue < intScrollValue) intNewValue = intScrollValue;
+                    if (intNewValue < intScrollMinimum) intNewValue = intScrollMinimum;
                     panelEditor._RichTextBox.SetVerticalScrollBarValue(pnlEditor.rtx, intNewValue);
                     pnlEditor.rtx.Focus();
 
@@ -464,8 +464,8 @@ namespace Wordinator
                 int intReference = pnlEditor.rtx.Height;
                 if (intFocus_Height < intReference) intFocus_Height = intReference;
                 if (intFocus_Height > recDrawMapAbsolute_RTX.Height) intFocus_Height = recDrawMapAbsolute_RTX.Height;
-                if ((Focus_Scroll_VerticalCenter - intFocus_Height) < 0) Focus_Scroll_VerticalCenter = Focus_Height;
-                if ((Focus_Scroll_VerticalCenter + Focus_Height) > recDrawMapAbsolute_RTX.Height) Focus_Scroll_VerticalCenter = recDrawMapAbsolute_RTX.Height - Focus_Height;
+                if ((Focus_Scroll_VerticalCenter - intFocus_Height / 2) < 0) Focus_Scroll_VerticalCenter = Focus_Height / 2;
+                if ((Focus_Scroll_VerticalCenter + Focus_Height / 2) > recDrawMapAbsolute_RTX.Height) Focus_Scroll_VerticalCenter = recDrawMapAbsolute_RTX.Height - Focus_Height / 2;
                 focusAbsolute_SetToUI();
             }
         }
@@ -826,7 +826,7 @@ namespace Wordinator
             int IndexNext = intDrawMap_FindListPoints_IndexFind;
             Point pt = ptDrawMap_TopChar;
             pt.X = 0;
-            lstDrawMap_Points.Add(pt);
+            if (lstDrawMap_Points.Count == 0) lstDrawMap_Points.Add(pt);
             while (first || (intDrawMap_FindListPoints_IndexFind >= Focus_IndexStart && intDrawMap_FindListPoints_IndexFind < Focus_IndexEnd && ((lstDrawMap_Points.Count % 16 != 0) || lstDrawMap_Points.Count == 0)))
             {
 
@@ -852,9 +852,9 @@ namespace Wordinator
             // add the endpoint
             Point ptEnd = ptDrawMap_LastChar;
             ptEnd.X = 0;
-            lstDrawMap_Points.Add(ptEnd);
             if (intDrawMap_FindListPoints_IndexFind <= 0 || intDrawMap_FindListPoints_IndexFind < IndexNext)
             {
+                lstDrawMap_Points.Add(ptEnd);
                 lstDrawMap_Divisions.Clear();
                 recVisible_Source = recVisible_SOURCE_Calculate();
                 intDrawMap_CreateDivision_Counter = 0;
