@@ -68,10 +68,13 @@ namespace Wordinator
 			{
 				// Task 1.  Get list of results corresponding to length of search words.
 				List<List<int>> lstResultsBySearchWordLength = new List<List<int>>();
-				for (int i = 0; i < ls.Count; i++)
+				lock (fsLock)
 				{
-					List<int> lst = _Search(ls[i]);
-					lstResultsBySearchWordLength.Add(lst);
+					for (int i = 0; i < ls.Count; i++)
+					{
+						List<int> lst = _Search(ls[i]);
+						lstResultsBySearchWordLength.Add(lst);
+					}
 				}
 
 
@@ -113,6 +116,7 @@ namespace Wordinator
 			get => _cNoteLoaded;
 			set
 			{
+				lock (fsLock)
 				if (_cNoteLoaded != value)
 				{
 					if (fs != null) fs.Close();
@@ -192,20 +196,23 @@ namespace Wordinator
 		{
 			if (!formWordinator.bolInit) return;
 			if (formWordinator.bolClosing) return;
-			if (cNoteLoaded != null)
+			lock (fsLock)
+			{
+				if (cNoteLoaded == null || fs == null) return;
 				if (!cNoteLoaded.IAmInProjectNoteRecallList) return;
 
-			int intEditRecall_Notes_NumNotesAppended = NumEntriesInserted;
-			int intEditRecall_NumFiles = classEditRecall_FileSystem.NumEntries;
+				int intEditRecall_Notes_NumNotesAppended = NumEntriesInserted;
+				int intEditRecall_NumFiles = classEditRecall_FileSystem.NumEntries;
 
-			if (intEditRecall_Notes_NumNotesAppended < intEditRecall_NumFiles)
-			{
-				AppendEntry(intEditRecall_Notes_NumNotesAppended);
+				if (intEditRecall_Notes_NumNotesAppended < intEditRecall_NumFiles)
+				{
+					AppendEntry(intEditRecall_Notes_NumNotesAppended);
 
-				if (intEditRecall_Notes_NumNotesAppended % 5 == 0)
-					Message.Send("Edit Recall : building tree " + cNoteLoaded.Title + "(" + intEditRecall_Notes_NumNotesAppended + "/" + intEditRecall_NumFiles + ")");
+					if (intEditRecall_Notes_NumNotesAppended % 5 == 0)
+						Message.Send("Edit Recall : building tree " + cNoteLoaded.Title + "(" + intEditRecall_Notes_NumNotesAppended + "/" + intEditRecall_NumFiles + ")");
 
-				NumEntriesInserted = NumEntriesInserted + 1; ;
+					NumEntriesInserted = NumEntriesInserted + 1; ;
+				}
 			}
 		}
 
@@ -636,6 +643,7 @@ namespace Wordinator
 
 		private static classNotesInfo _cNoteLoaded = null;
 		private static FileStream _fs = null;
+		private static readonly object fsLock = new object();
 
 		private static classEventController.classEventTicket cEventTicket_AppendLatestFiles = null;
 
