@@ -13,19 +13,19 @@ namespace Wordinator
     {
         static string strBaseFilename = "tabLoadInfo.xml";
         static string strDefaultLayout => string.Format("<Root><ColumnsList>"
-            + "<Column_0><Row_Height>0.5</Row_Height><Column_Width>{0}</Column_Width><Row_List>"
+            + "<Column_0><Row_Height>{1}</Row_Height><Column_Width>{0}</Column_Width><Row_List>"
             + "<Row><TbPg_List><File_Explorer>8</File_Explorer><Memory_Restore>12</Memory_Restore><Words_Never_Searched>17</Words_Never_Searched></TbPg_List><tbSelected>File_Explorer</tbSelected></Row>"
             + "<Row><TbPg_List><DefPorts>5</DefPorts><Content_Search>2</Content_Search><Definition_Tracker>4</Definition_Tracker></TbPg_List><tbSelected>DefPorts</tbSelected></Row>"
             + "</Row_List></Column_0>"
-            + "<Column_1><Row_Height>0.5</Row_Height><Column_Width>{0}</Column_Width><Row_List>"
+            + "<Column_1><Row_Height>{1}</Row_Height><Column_Width>{0}</Column_Width><Row_List>"
             + "<Row><TbPg_List><PolishTable>15</PolishTable><EditRecall>6</EditRecall><NovelFormatter>14</NovelFormatter><CapitalizedWords>1</CapitalizedWords></TbPg_List><tbSelected>PolishTable</tbSelected></Row>"
             + "<Row><TbPg_List><Keyboard>10</Keyboard><FindReplace>9</FindReplace><Word_Analyzer>18</Word_Analyzer><Map>11</Map></TbPg_List><tbSelected>Keyboard</tbSelected></Row>"
             + "</Row_List></Column_1>"
-            + "<Column_2><Row_Height>0.5</Row_Height><Column_Width>{0}</Column_Width><Row_List>"
+            + "<Column_2><Row_Height>{1}</Row_Height><Column_Width>{0}</Column_Width><Row_List>"
             + "<Row><TbPg_List><AnimationEditor>0</AnimationEditor><Debugger>3</Debugger><Encryption>7</Encryption><rhymish>16</rhymish></TbPg_List><tbSelected>AnimationEditor</tbSelected></Row>"
             + "<Row><TbPg_List><MessageScroll>13</MessageScroll></TbPg_List><tbSelected>MessageScroll</tbSelected></Row>"
             + "</Row_List></Column_2>"
-            + "</ColumnsList></Root>", Screen.PrimaryScreen.WorkingArea.Width / 3);
+            + "</ColumnsList></Root>", Screen.PrimaryScreen.WorkingArea.Width / 3, 0.5f);
 
 		#region public prperties
         public static enuUserType eUserType
@@ -116,6 +116,8 @@ namespace Wordinator
                 }
                 catch (Exception) 
                 {
+                    if (lstColumns.Count <= intColumn_Zero) new groupboxColumn(0.5f);
+                    gbColumn = lstColumns[intColumn_Zero];
                 }
 
                 for (int intTbPage_Zero = 0; intTbPage_Zero < nodeRowList.ChildNodes.Count; intTbPage_Zero++)
