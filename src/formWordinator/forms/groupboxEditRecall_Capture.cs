@@ -230,8 +230,8 @@ namespace Wordinator
             }
             // Now I select all up to the indicated position.
             rtxPolishTable_Copy.Select(0, intIdx_Reject);
-            string strRtf = rtxPolishTable_Copy.Rtf;
-            string strText = rtxPolishTable_Copy.Text.clean_nonAlpha_Ends();
+            string strRtf = rtxPolishTable_Copy.SelectedRtf;
+            string strText = rtxPolishTable_Copy.SelectedText.clean_nonAlpha_Ends();
 
             if (strText.Length > 0)
             {
@@ -316,19 +316,22 @@ namespace Wordinator
                                 rtxCopy.Rtf = RtfLastCopy;
 
                                 rtxCopy.Select(cbCharIndex, 0);
+                                rtxCopy.ScrollToCaret();
                                 intSelectionStart_MostRecent = intSelStartTemp;
                                 RichTextBox rtxPrevious = rtxCopy;
                                 classEditRecall_Capture._CaptureImage_Helper(ref rtxPrevious);
 
                                 // Now, I go back to capturing the last entry.
-                                rtxCopy.Select(intIdx, 0);
                                 rtxCopy.Rtf = strUnsaved;
+                                rtxCopy.Select(intIdx, 0);
+                                rtxCopy.ScrollToCaret();
 
                             }
                         }
                     }
 
 
+                    intSelectionStart_MostRecent = intSelStartTemp;
                     RtfLastCopy = rtxCopy.Rtf;
 
 
