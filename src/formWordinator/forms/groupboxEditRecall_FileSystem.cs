@@ -60,7 +60,7 @@ namespace Wordinator
                 xDoc_Save();
                 string strOldName = Filename_Base(strOldTitle);
 
-                string strSearchPattern = strOldTitle + "*" + ".EditRecall";
+                string strSearchPattern = strOldTitle.Trim() + "_??????" + ".EditRecall";
                 string[] astrFilenames_Local =
                     System.IO.Directory.GetFiles(DirectoryEditRecallFiles, strSearchPattern);
 
@@ -237,6 +237,8 @@ namespace Wordinator
                     xDoc_Load(strDocumentLastLoaded);
                     NumEntriesInLastFile = xDocLoaded_NumEntries;
                 }
+                else
+                    NumEntriesInLastFile = 0;
                 bolNoteLoaded = true;
             }
         }
@@ -493,6 +495,7 @@ namespace Wordinator
 
                 xDoc_local.AppendChild(cXmlRootNode);
                 xDoc_local.Save(filenameNew);
+                if (bolXDocNotSaved) xDoc_Save();
                 strDocLoaded = filenameNew;
                 lstFilenames.Add(strDocLoaded);
                 xDoc_Loaded.Load(strDocLoaded);
@@ -528,6 +531,8 @@ namespace Wordinator
                 }
                 catch (Exception)
                 {
+                    Message.Send("Edit Recall could not save " + strDocLoaded);
+                    return;
                 }
             }
             bolXDocNotSaved = false;
