@@ -405,7 +405,7 @@ namespace Wordinator
             {
                 DictionaryHeading = File.ReadAllText(LoadDateFilename);
                 cDictionary = classDictionary.get(DictionaryHeading);
-                lbxDictionaryHeadings.SelectedIndex = classDictionary.lstDictionaries.IndexOf(cDictionary);
+                lbxDictionaryHeadings.SelectedIndex = lbxDictionaryHeadings.Items.IndexOf(DictionaryHeading.Trim());
             }
 
             szHeadings_Collapsed = lblDictionaryHeadings.Size;
@@ -1085,8 +1085,10 @@ namespace Wordinator
                     }
                 }
             }
+            Bitmap bmpOld = _bmpSP;
             bmpSP = new Bitmap(bmpTemp);
             picSP.Image = bmpSP;
+            if (bmpOld != null) bmpOld.Dispose();
         }
         #endregion  //  picSP_Draw()
 
