@@ -148,7 +148,7 @@ namespace Wordinator
                     }
                     else
                     {
-                        if (last_index < (lstSentence_Addresses.Count - 2))
+                        if (last_index < (lstSentence_Addresses.Count - 1))
                         {
                             classSentenceAddresses addresses_Next = lstSentence_Addresses[last_index + 1];
                             if (intIndex_Clicked < addresses_Next.Start_Formatted)
@@ -511,6 +511,7 @@ namespace Wordinator
                 if (sfd.ShowDialog() == DialogResult.OK)
                 {
                     classNotesInfo cNote = formWordinator.cParent;
+                    if (cNote == null) return;
                     Size szFormWindow = this.Size;
                     float zoomfactorParent = pnlFocused != null ? pnlFocused.rtxZoomFactor : 1.0f;
                     string strZoomfactor_Description = (pnlFocused == null) ? "1.0" : "\"" + pnlFocused.cNoteLoaded.Title + "\" rtx's ZoomFactor of " + pnlFocused.rtxZoomFactor.ToString();
@@ -802,10 +803,10 @@ namespace Wordinator
                     if (idxQuote2 > idxQuote)
                     {
                         ii_FromL = 0;
-                        char c_l = strClause_Packaged[ii_FromL + 1];
-                        while (c_l == ' ' && (ii_FromL < (strClause_Packaged.Length - 2)))
+                        char c_l = strClause_Packaged[idxQuote + ii_FromL + 1];
+                        while (c_l == ' ' && ((idxQuote + ii_FromL) < (strClause_Packaged.Length - 2)))
                         {
-                            c_l = strClause_Packaged[++ii_FromL + 1];
+                            c_l = strClause_Packaged[idxQuote + ++ii_FromL + 1];
                         }
 
                         ii_FromR = 0;
@@ -825,8 +826,8 @@ namespace Wordinator
                         strClause_Packaged = strClause_Packaged.Trim() + (char)Apostrophe[0];
                     }
 
-                    strRet_Left = strClause_Packaged.Substring(0, idxQuote >= 0 ? idxQuote : 0);
-                    int checkIdx_ofLetter = idxQuote + ii_FromL;
+                    strRet_Left = strClause_Packaged.Substring(0, idxQuote >= 0 ? idxQuote + 1 : 0);
+                    int checkIdx_ofLetter = idxQuote + 1 + ii_FromL;
                     if (checkIdx_ofLetter < 0) checkIdx_ofLetter = 0;
                     if (checkIdx_ofLetter > (strClause_Packaged.Length - 1)) checkIdx_ofLetter = (strClause_Packaged.Length - 1);
                     strRet_Right = strClause_Packaged.Substring(checkIdx_ofLetter);

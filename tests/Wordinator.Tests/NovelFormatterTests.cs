@@ -176,8 +176,9 @@ namespace Wordinator.Tests
                 "the cat sat.\n On the mat;\n and slept,",              // an inner period becomes a comma, the last comma a period
                 "--the  cat\n sat",                                      // leading dashes and double spaces go
                 "\"come here\n now,\n\"",                                // a lone quote line joins the line above; ," at the end becomes ."
+                "he said \" come here.\"",                              // the space after an opening quote goes, the quote stays
             };
-            Assert.Equal("The cat sat on the mat and slept.|The cat sat, on the mat; and slept.|The cat sat.|\"Come here now.\"",
+            Assert.Equal("The cat sat on the mat and slept.|The cat sat, on the mat; and slept.|The cat sat.|\"Come here now.\"|He said \"come here.\"",
                 App.Run(Collapse_Body, string.Join("|", strCases)));
         }
     }
