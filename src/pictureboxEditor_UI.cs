@@ -509,7 +509,7 @@ namespace Wordinator
                      ++intI)
             {
                 enuSPButtons eSPButton = (enuSPButtons)intI;
-                enuPicUI_DockingStates eDockingState = (enuPicUI_DockingStates)(intI - (int)enuSPButtons.ClauseSelector_Docking0_Home);
+                enuPicUI_DockingStates eDockingState = (enuPicUI_DockingStates)(intI - (int)enuSPButtons.ClauseSelector_Docking0_Home + (int)enuPicUI_DockingStates.Home);
                 classSweepAndPrune.classElement cEleDockingButton = cSP_EleByName(eSPButton);
                 switch (eDockingState)
                 {
