@@ -132,7 +132,7 @@ namespace Wordinator
                 rtxWorker.Height = Screen.PrimaryScreen.WorkingArea.Height;
                 rtxWorker.ScrollBars = RichTextBoxScrollBars.None;
                 int intExtraWidth = (int)(1.2F * szRtx.Width);
-                Bitmap bmp = new Bitmap(intExtraWidth, szRtx.Height);
+                Size bmp = new Size(intExtraWidth, szRtx.Height);
 
                 if (intPdfWrite_FileIndex >= lstNotesInfo.Count)
                 {
@@ -361,8 +361,11 @@ namespace Wordinator
                 }
                 cEventTicket_MakePdf.Reschedule();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                proBar.Hide();
+                cEventTicket_MakePdf.quit();
+                groupboxMessages.Message("Pdf creation stopped: " + ex.Message);
             }
         }
         public static bool Color_Compare(Color clr1, Color clr2)
