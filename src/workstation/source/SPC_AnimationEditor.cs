@@ -266,7 +266,7 @@ namespace Wordinator
 
                 if (newVal < panelMap.Animation_Index)
                 {
-                    if (panelMap.cPolishTableItem.MapDetails_Index < panelMap.cPolishTableItem.lstMapDetails.Count)
+                    if (panelMap.cPolishTableItem.MapDetails_Index < panelMap.cPolishTableItem.lstMapDetails.Count - 1)
                     {
                         panelMap.cPolishTableItem.MapDetails_Index++;
 
@@ -443,7 +443,8 @@ namespace Wordinator
             {
                 panelMap.Animation_Stop();
                 cPolishTableItem_Loaded.lstMapDetails.Add(new classPolishTableItem.classMapAnimation_Item());
-                Animation_Index = cPolishTableItem_Loaded.lstMapDetails.Count - 1;
+                cPolishTableItem_Loaded.MapDetails_Index = cPolishTableItem_Loaded.lstMapDetails.Count - 1;
+                Animation_Index = 0;
                 NeedsToBeRedrawn = true;
                 Buttons_Rebuild();
             }
