@@ -134,7 +134,7 @@ namespace Wordinator
                         int intEnum = Convert.ToInt32(nodeTbPg_Type.InnerText);
                         enuTabPages eTabPage_Type = (enuTabPages)intEnum;
 
-                        solbeZo tbPg = solbeZo.getByType(eTabPage_Type);
+                        ck_TabPage tbPg = ck_TabPage.getByType(eTabPage_Type);
                         if(tbPg != null)
                         {
                             cTbCtrl.Controls.Add(tbPg);
@@ -222,7 +222,7 @@ WrapUp:
                     {
                         for (int intPage_Zero = 0; intPage_Zero < cTbCtrl.TabCount; intPage_Zero++)
                         {
-                            solbeZo tbPg = cTbCtrl.TabPages[intPage_Zero] as solbeZo;
+                            ck_TabPage tbPg = cTbCtrl.TabPages[intPage_Zero] as ck_TabPage;
 
                             //well.. gotta look extra - no more editors opening on load..
                             if (tbPg.pnlEditor != null) continue;
@@ -265,7 +265,7 @@ WrapUp:
                 {
                     try
                     {
-                        solbeZo tbPg = cTbCtrl.Controls[intPage_Zero] as solbeZo;
+                        ck_TabPage tbPg = cTbCtrl.Controls[intPage_Zero] as ck_TabPage;
                         if (tbPg.Text == cTbCtrl.Load_TbPage_Selected)
                         {
                             tbPg.BringToFront();
@@ -296,8 +296,8 @@ WrapUp:
             {
                 groupboxColumn gbColumn = lstColumns[intColumn_Zero];
 
-                List<solbeZo> lstRemove = new List<solbeZo>();
-                solbeZo tbPgRemove = null;
+                List<ck_TabPage> lstRemove = new List<ck_TabPage>();
+                ck_TabPage tbPgRemove = null;
 
                 for (int intPanel = 0; intPanel < 2; intPanel++)
                 {
@@ -310,7 +310,7 @@ WrapUp:
                             bool blKeep = true;
                             try
                             {
-                                tbPgRemove = cTbCtrl.Controls[intPg] as solbeZo;
+                                tbPgRemove = cTbCtrl.Controls[intPg] as ck_TabPage;
 
                                 if (tbPgRemove.pnlEditor != null
                                     && !tbPgRemove.pnlEditor.IsDisposed
@@ -491,7 +491,7 @@ WrapUp:
             #endregion project_architecture
             
             #region tbPage_Zoom
-            public static solbeZo tbPage_Zoom
+            public static ck_TabPage tbPage_Zoom
             {
                 get { return _tbPage_Zoom; }
                 set
@@ -521,7 +521,7 @@ WrapUp:
                         tbZoom.BringToFront();
                     }
                 }
-            } static solbeZo _tbPage_Zoom = null;
+            } static ck_TabPage _tbPage_Zoom = null;
             #endregion
 
             #region tbZoom
@@ -552,7 +552,7 @@ WrapUp:
                 }
                 else
                 {
-                    tbPage_Zoom = (solbeZo)SelectedTab;
+                    tbPage_Zoom = (ck_TabPage)SelectedTab;
                 }
             }
 
@@ -646,7 +646,7 @@ WrapUp:
             static int intIndex_Hold = 0;
             static int intColumn_Hold = 0;
 
-            static void Hold(ref solbeZo tbPg_Hold)
+            static void Hold(ref ck_TabPage tbPg_Hold)
             {
                 Point pt = System.Windows.Forms.Control.MousePosition;
                 ck_TabControl tbCtrl = tbPg_Hold.Parent as ck_TabControl;
@@ -716,10 +716,10 @@ WrapUp:
                     {
                         while(Controls.Count > 0)
                         {
-                            solbeZo tbPg = Controls[0] as solbeZo;
+                            ck_TabPage tbPg = Controls[0] as ck_TabPage;
                             Controls.Remove(tbPg);
 
-                            int intIndex = solbeZo.lstPages.IndexOf(tbPg);
+                            int intIndex = ck_TabPage.lstPages.IndexOf(tbPg);
                             if (intIndex >= 0 && intIndex < chxTbPg.Items.Count)
                             {
                                 chxTbPg.SetItemChecked(intIndex, false);
@@ -805,7 +805,7 @@ WrapUp:
                         ck_TabControl tbCtrl_Out = colPopOut.tbCtrl_Panel1;
                         if(TabPages.Count > 0)
                         {
-                            solbeZo tbPgMove = (solbeZo)TabPages[0];
+                            ck_TabPage tbPgMove = (ck_TabPage)TabPages[0];
                             tbCtrl_Out.Controls.Add(tbPgMove);
                             tbPgMove.Show(); // Mono leaves the page hidden in its new tab control
 
@@ -836,8 +836,8 @@ WrapUp:
 
                             if (TabPages.Count > 0)
                             {
-                                solbeZo[] lstTbPgs = tbCtrl_New.TabPages.Cast<solbeZo>().ToArray();
-                                solbeZo tbPgMove = (solbeZo)TabPages[0];
+                                ck_TabPage[] lstTbPgs = tbCtrl_New.TabPages.Cast<ck_TabPage>().ToArray();
+                                ck_TabPage tbPgMove = (ck_TabPage)TabPages[0];
 
                                 for (int intTbPage_Zero = 0; intTbPage_Zero < lstTbPgs.Length; intTbPage_Zero++)
                                 {
@@ -918,7 +918,7 @@ WrapUp:
 
                                 ptGrab = ptMouse;
 
-                                solbeZo tbPg_AnchorHold = (solbeZo)SelectedTab;
+                                ck_TabPage tbPg_AnchorHold = (ck_TabPage)SelectedTab;
                                 if (tbPg_AnchorHold != null) Hold(ref tbPg_AnchorHold);
                             }
                         }
@@ -957,7 +957,7 @@ WrapUp:
         }
         #endregion xml_notesInfo
     
-        public class solbeZo: TabPage
+        public class ck_TabPage: TabPage
         {
             ck_TabControl cTabControl
             {
@@ -1019,10 +1019,10 @@ WrapUp:
             
             panelEditor _pnlEditor = null;
 
-            public solbeZo()
+            public ck_TabPage()
             {
                 //not sure about this parametrized setting of the address' creator..
-                solbeZo tbPg = this;
+                ck_TabPage tbPg = this;
                 cAddr = new classTabPage_Address(ref tbPg);
             }
 
@@ -1049,7 +1049,7 @@ WrapUp:
             #endregion eType
 
             #region getByType
-            public static solbeZo getByType(enuTabPages eTabPage_Requested)
+            public static ck_TabPage getByType(enuTabPages eTabPage_Requested)
             {
                 int intType = (int)eTabPage_Requested;
                 if (intType >= 0 && intType < lstPages.Count) return lstPages[intType];
@@ -1059,20 +1059,20 @@ WrapUp:
             #endregion getByType
 
             #region lstPages
-            public static List<solbeZo> lstPages
+            public static List<ck_TabPage> lstPages
             {
                 get
                 {
                     if (_lstPages == null)
                     {
-                        _lstPages = new List<solbeZo>();
+                        _lstPages = new List<ck_TabPage>();
 
                         int intCount_TabPage = Enum.GetNames(typeof(enuTabPages)).Length;
                         _lstPages.Clear();
                         for (int intType = 0; intType < intCount_TabPage; intType++)
                         {
                             enuTabPages eTabPage_Type = (enuTabPages)intType;
-                            solbeZo tb = new solbeZo();
+                            ck_TabPage tb = new ck_TabPage();
                             tb.Text = tb.Name = eTabPage_Type.ToString();
 
                             _lstPages.Add(tb);
@@ -1081,11 +1081,11 @@ WrapUp:
                     return _lstPages;
                 }
             }
-            static List<solbeZo> _lstPages;
+            static List<ck_TabPage> _lstPages;
             #endregion lstPages
 
             #region tbPg_File_Explorer
-            public static solbeZo tbPg_File_Explorer
+            public static ck_TabPage tbPg_File_Explorer
             {
                 get
                 {
@@ -1098,7 +1098,7 @@ WrapUp:
             }
             #endregion tbPg_File_Explorer
             #region tbPg_Word_Analyzer
-            public static solbeZo tbPg_Word_Analyzer
+            public static ck_TabPage tbPg_Word_Analyzer
             {
                 get
                 {
@@ -1111,7 +1111,7 @@ WrapUp:
             }
             #endregion tbPg_Word_Analyzer
             #region tbPg_Definition_Tracker
-            public static solbeZo tbPg_Definition_Tracker
+            public static ck_TabPage tbPg_Definition_Tracker
             {
                 get
                 {
@@ -1124,7 +1124,7 @@ WrapUp:
             }
             #endregion tbPg_Definition_Tracker
             #region tbPg_Memory_Restore
-            public static solbeZo tbPg_Memory_Restore
+            public static ck_TabPage tbPg_Memory_Restore
             {
                 get
                 {
@@ -1137,7 +1137,7 @@ WrapUp:
             }
             #endregion tbPg_Memory_Restore
             #region tbPg_Search_Results
-            public static solbeZo tbPg_Search_Results
+            public static ck_TabPage tbPg_Search_Results
             {
                 get
                 {
@@ -1150,7 +1150,7 @@ WrapUp:
             }
             #endregion tbPg_Search_Results
             #region tbPg_Words_Never_Searched
-            public static solbeZo tbPg_Words_Never_Searched
+            public static ck_TabPage tbPg_Words_Never_Searched
             {
                 get
                 {
@@ -1163,7 +1163,7 @@ WrapUp:
             }
             #endregion tbPg_Words_Never_Searched
             #region tbPg_AnimationEditor
-            public static solbeZo tbPg_AnimationEditor
+            public static ck_TabPage tbPg_AnimationEditor
             {
                 get
                 {
@@ -1176,7 +1176,7 @@ WrapUp:
             }
             #endregion tbPg_AnimationEditor
             #region tbPg_Content_Search
-            public static solbeZo tbPg_Content_Search
+            public static ck_TabPage tbPg_Content_Search
             {
                 get
                 {
@@ -1189,7 +1189,7 @@ WrapUp:
             }
             #endregion tbPg_Content_Search
             #region tbPgKeyboard
-            public static solbeZo tbPgKeyboard
+            public static ck_TabPage tbPgKeyboard
             {
                 get
                 {
@@ -1202,7 +1202,7 @@ WrapUp:
             }
             #endregion tbPgKeyboard
             #region tbPg_Encryption
-            public static solbeZo tbPg_Encryption
+            public static ck_TabPage tbPg_Encryption
             {
                 get
                 {
@@ -1215,7 +1215,7 @@ WrapUp:
             }
             #endregion tbPg_Encryption
             #region tbPg_FindReplace
-            public static solbeZo tbPg_FindReplace
+            public static ck_TabPage tbPg_FindReplace
             {
                 get
                 {
@@ -1228,7 +1228,7 @@ WrapUp:
             }
             #endregion tbPg_FindReplace
             #region tbPg_MessageScroll
-            public static solbeZo tbPg_MessageScroll
+            public static ck_TabPage tbPg_MessageScroll
             {
                 get
                 {
@@ -1241,7 +1241,7 @@ WrapUp:
             }
             #endregion tbPg_MessageScroll
             #region tbPg_Rhymish
-            public static solbeZo tbPg_Rhymish
+            public static ck_TabPage tbPg_Rhymish
             {
                 get
                 {
@@ -1254,7 +1254,7 @@ WrapUp:
             }
             #endregion tbPg_Rhymish
             #region tbPg_EditRecall
-            public static solbeZo tbPg_EditRecall
+            public static ck_TabPage tbPg_EditRecall
             {
                 get
                 {
@@ -1267,7 +1267,7 @@ WrapUp:
             }
             #endregion tbPg_EditRecall
             #region tbPg_PolishTable
-            public static solbeZo tbPg_PolishTable
+            public static ck_TabPage tbPg_PolishTable
             {
                 get
                 {
@@ -1280,7 +1280,7 @@ WrapUp:
             }
             #endregion tbPg_PolishTable
             #region tbPg_CapitalizedWords
-            public static solbeZo tbPg_CapitalizedWords
+            public static ck_TabPage tbPg_CapitalizedWords
             {
                 get
                 {
@@ -1293,7 +1293,7 @@ WrapUp:
             }
             #endregion tbPg_CapitalizedWords
             #region tbPg_NovelFormatter
-            public static solbeZo tbPg_NovelFormatter
+            public static ck_TabPage tbPg_NovelFormatter
             {
                 get
                 {
@@ -1306,7 +1306,7 @@ WrapUp:
             }
             #endregion tbPg_NovelFormatter
             #region tbPg_Debugger
-            public static solbeZo tbPg_Debugger
+            public static ck_TabPage tbPg_Debugger
             {
                 get
                 {
@@ -1319,7 +1319,7 @@ WrapUp:
             }
             #endregion tbPg_Debugger
             #region tbPg_Map
-            public static solbeZo tbPg_Map
+            public static ck_TabPage tbPg_Map
             {
                 get
                 {

@@ -314,7 +314,7 @@ namespace Wordinator
         public groupboxDefinitionContentSearch()
         {
             instance = this;
-            classTabPageManager.solbeZo tbPg = classTabPageManager.solbeZo.tbPg_Content_Search;
+            classTabPageManager.ck_TabPage tbPg = classTabPageManager.ck_TabPage.tbPg_Content_Search;
             tbPg.Controls.Add(this);
 
             this.Dock = DockStyle.Fill;

@@ -28,7 +28,7 @@ namespace Wordinator
 
         #region setget
 
-        public static classTabPageManager.solbeZo tbpg { get { return classTabPageManager.solbeZo.tbPg_NovelFormatter; } }
+        public static classTabPageManager.ck_TabPage tbpg { get { return classTabPageManager.ck_TabPage.tbPg_NovelFormatter; } }
 
         private static classLabelButton btnWrite_Rtf_Novel = new classLabelButton();
         private static classLabelButton btnWrite_Pdf_Novel = new classLabelButton();
@@ -586,7 +586,7 @@ namespace Wordinator
             if (Valid) Load();
         }
 
-        public static bool Valid { get { return classTabPageManager.solbeZo.tbPg_NovelFormatter.Parent != null; } }
+        public static bool Valid { get { return classTabPageManager.ck_TabPage.tbPg_NovelFormatter.Parent != null; } }
 
         public static classGrammar_Wrapper cGrammar
         {

@@ -10,14 +10,14 @@ using System.Windows.Forms;
 namespace Wordinator {
   public class panelCapitalizedWordsList : Panel {
     public static panelCapitalizedWordsList instance = null;
-    public static classTabPageManager.solbeZo tbPage = null;
+    public static classTabPageManager.ck_TabPage tbPage = null;
     public panelEditor pnlEditorProject { get { return panelEditor.pnlEd_ProjectRecall; } }
     public static classNotesInfo cNoteFocused { get { return formWordinator.cNoteFocused; } }
     SplitContainer spl = new SplitContainer();
 
     public panelCapitalizedWordsList()    {
       instance = this;
-      tbPage = classTabPageManager.solbeZo.tbPg_CapitalizedWords;
+      tbPage = classTabPageManager.ck_TabPage.tbPg_CapitalizedWords;
       tbPage.Controls.Add(this);
 
       Dock = DockStyle.Fill;

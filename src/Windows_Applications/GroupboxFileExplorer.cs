@@ -83,7 +83,7 @@ namespace Wordinator
             this.Controls.Add(pnlFileExplorer_Controls);
 
 
-            classTabPageManager.solbeZo tb = classTabPageManager.solbeZo.tbPg_File_Explorer;
+            classTabPageManager.ck_TabPage tb = classTabPageManager.ck_TabPage.tbPg_File_Explorer;
             tb.Controls.Add(this);
             Dock = DockStyle.Fill;
 
@@ -667,7 +667,7 @@ namespace Wordinator
                     classNotesInfo.Search(rtxSearch.Text);
                 }
                     
-                    classTabPageManager.solbeZo tbpg = classTabPageManager.solbeZo.tbPg_File_Explorer;
+                    classTabPageManager.ck_TabPage tbpg = classTabPageManager.ck_TabPage.tbPg_File_Explorer;
                 if (tbpg != null) tbpg.BringToFront();
             }
 
@@ -1228,7 +1228,7 @@ namespace Wordinator
                     pnlFileExplorer.Buttons_Rebuild();
                     NoteEdit = cNew;
                     pnlFileExplorer.ScrollToCaret();
-                    classTabPageManager.solbeZo.tbPg_File_Explorer.BringToFront();
+                    classTabPageManager.ck_TabPage.tbPg_File_Explorer.BringToFront();
                     Collapsed = false;
                     groupboxFileExplorer.btnNoteDateTree_Edited = cNew.lstButtons[(int)enuNotesButtons.Title];
                     groupboxFileExplorer.eBtnEdited = enuNotesButtons.Title;

@@ -46,7 +46,7 @@ namespace Wordinator
             }
         }
 
-        public static List<classTabPageManager.solbeZo> lstTbPages = new List<classTabPageManager.solbeZo>();
+        public static List<classTabPageManager.ck_TabPage> lstTbPages = new List<classTabPageManager.ck_TabPage>();
 
         /// <summary>
         /// every note of the tree below the root, pseudo-folders (backups, search results) left out
@@ -578,7 +578,7 @@ namespace Wordinator
 
         #region Editor
         panelEditor _pnlEditor = null;
-        classTabPageManager.solbeZo _tbPage = null;
+        classTabPageManager.ck_TabPage _tbPage = null;
         public panelEditor pnlEditor
         {
             get { return _pnlEditor; }
@@ -596,7 +596,7 @@ namespace Wordinator
             }
 
             classNotesInfo cMe = this;
-            classTabPageManager.solbeZo tbPg = new classTabPageManager.solbeZo();
+            classTabPageManager.ck_TabPage tbPg = new classTabPageManager.ck_TabPage();
             tbPg.Text = tbPg.Name = Title;
             panelEditor pnlNew = new panelEditor(ref cMe);
             tbPg.Controls.Add(pnlNew);
@@ -629,7 +629,7 @@ namespace Wordinator
             _intWords_Count = -1;
             _strWords_Count_Key = null;
 
-            classTabPageManager.solbeZo tbPg = _tbPage;
+            classTabPageManager.ck_TabPage tbPg = _tbPage;
             if (formWordinator.pnlEditor_Focused == _pnlEditor) formWordinator.pnlEditor_Focused = null;
             _pnlEditor = null;
             _tbPage = null;
@@ -652,7 +652,7 @@ namespace Wordinator
                 if (pnlFocused != null && pnlFocused.tbPage != null && pnlFocused.tbPage.Parent is classTabPageManager.ck_TabControl)
                     return (classTabPageManager.ck_TabControl)pnlFocused.tbPage.Parent;
 
-                classTabPageManager.solbeZo tbExplorer = classTabPageManager.solbeZo.tbPg_File_Explorer;
+                classTabPageManager.ck_TabPage tbExplorer = classTabPageManager.ck_TabPage.tbPg_File_Explorer;
                 classTabPageManager.ck_TabControl tbCtrlExplorer = tbExplorer != null ? tbExplorer.Parent as classTabPageManager.ck_TabControl : null;
                 classTabPageManager.ck_TabControl tbCtrlFirst = null;
                 for (int i = 0; i < groupboxColumn.lstColumns.Count; i++)

@@ -80,16 +80,16 @@ namespace Wordinator
 		#endregion
 
 		#region prop: tbPg
-		public classTabPageManager.solbeZo tbPg
+		public classTabPageManager.ck_TabPage tbPg
 		{
 			get { return _tbPg; }
 		}
-		private classTabPageManager.solbeZo _tbPg = null;
+		private classTabPageManager.ck_TabPage _tbPg = null;
 		#endregion
 
 		#region ctor
 
-		public classTabPage_Address(ref classTabPageManager.solbeZo tbPg)
+		public classTabPage_Address(ref classTabPageManager.ck_TabPage tbPg)
 		{
 			_tbPg = tbPg;
 		}

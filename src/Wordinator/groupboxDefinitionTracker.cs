@@ -113,7 +113,7 @@ namespace Wordinator
             this.LocationChanged += GroupboxDefinitionTracker_LocationChanged;
             this.VisibleChanged += GroupboxDefinitionTracker_VisibleChanged;
 
-            classTabPageManager.solbeZo tbPg = classTabPageManager.solbeZo.tbPg_Definition_Tracker;
+            classTabPageManager.ck_TabPage tbPg = classTabPageManager.ck_TabPage.tbPg_Definition_Tracker;
             tbPg.Controls.Add(this);
             this.Dock = DockStyle.Fill;
         }
@@ -266,9 +266,9 @@ namespace Wordinator
 
         public static void tabBringToFront()
         {
-            if (classTabPageManager.solbeZo.tbPg_Definition_Tracker != null)
+            if (classTabPageManager.ck_TabPage.tbPg_Definition_Tracker != null)
             {
-                classTabPageManager.solbeZo.tbPg_Definition_Tracker.BringToFront();
+                classTabPageManager.ck_TabPage.tbPg_Definition_Tracker.BringToFront();
             }
         }
 

@@ -34,7 +34,7 @@ namespace Wordinator
         {
             instance = this;
 
-            classTabPageManager.solbeZo tbPg = classTabPageManager.solbeZo.tbPg_MessageScroll;
+            classTabPageManager.ck_TabPage tbPg = classTabPageManager.ck_TabPage.tbPg_MessageScroll;
             tbPg.Controls.Add(this);
 
             // properties

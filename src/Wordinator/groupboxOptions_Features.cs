@@ -38,7 +38,7 @@ namespace Wordinator
         static void ChxTbPg_ItemCheck(object sender, ItemCheckEventArgs e)
         {
             if (e.NewValue != CheckState.Checked) return;
-            classTabPageManager.solbeZo tbPg = classTabPageManager.solbeZo.getByType((enuTabPages)e.Index);
+            classTabPageManager.ck_TabPage tbPg = classTabPageManager.ck_TabPage.getByType((enuTabPages)e.Index);
             if (tbPg == null || tbPg.Parent != null || groupboxColumn.lstColumns.Count == 0) return;
 
             classTabPageManager.ck_TabControl tbCtrl = tbPg.cTbCtrl_Default;

@@ -39,7 +39,7 @@ namespace Wordinator
         }
         private static bool _bolDisplay_IgnoreCalls = false;
         private static bool _bolPolishTable_RetainsFocus = false;
-        public static classTabPageManager.solbeZo tbPg { get { return classTabPageManager.solbeZo.tbPg_PolishTable; } }
+        public static classTabPageManager.ck_TabPage tbPg { get { return classTabPageManager.ck_TabPage.tbPg_PolishTable; } }
         public static panelEditor.enuRtxMouseActionButton_Format eRtxButtons_Format
         {
             get

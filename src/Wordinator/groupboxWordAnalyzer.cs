@@ -12,7 +12,7 @@ namespace Wordinator
     public class groupboxWordAnalyzer : GroupBox
     {
         public static groupboxWordAnalyzer instance = null;
-        public static classTabPageManager.solbeZo tbPage { get { return classTabPageManager.solbeZo.tbPg_Word_Analyzer; } }
+        public static classTabPageManager.ck_TabPage tbPage { get { return classTabPageManager.ck_TabPage.tbPg_Word_Analyzer; } }
         public static panelEditor pnlFocused { get { return formWordinator.pnlEditor_Focused; } }
 
         #region DATA MEMBERS

@@ -50,7 +50,7 @@ namespace Wordinator
             mbpDevNav_ButtonList.MouseWheel += mbpDevNav_ButtonList_MouseWheel;
             Controls.Add(mbpDevNav_ButtonList);
 
-            classTabPageManager.solbeZo tbPg = classTabPageManager.solbeZo.tbPg_Words_Never_Searched;
+            classTabPageManager.ck_TabPage tbPg = classTabPageManager.ck_TabPage.tbPg_Words_Never_Searched;
             tbPg.Controls.Add(this);
             Dock = DockStyle.Fill;
         }

@@ -411,9 +411,9 @@ namespace Wordinator
             {
                 for (Control ctl = Parent; ctl != null; ctl = ctl.Parent)
                 {
-                    if (ctl is classTabPageManager.solbeZo)
+                    if (ctl is classTabPageManager.ck_TabPage)
                     {
-                        ((classTabPageManager.solbeZo)ctl).BringToFront();
+                        ((classTabPageManager.ck_TabPage)ctl).BringToFront();
                         break;
                     }
                 }

@@ -356,7 +356,7 @@ namespace Wordinator
         /// <summary>
         /// the tab page holding this editor
         /// </summary>
-        public classTabPageManager.solbeZo tbPage = null;
+        public classTabPageManager.ck_TabPage tbPage = null;
         #endregion
 
         #region what am I
@@ -582,8 +582,8 @@ namespace Wordinator
                     Graphics_Refresh();
                     break;
                 case classToolBar.enuToolBar_Buttons.WordsNeverSearchedList:
-                    if (ToolBar.bolClicking && bolToggled && classTabPageManager.solbeZo.tbPg_Words_Never_Searched != null)
-                        classTabPageManager.solbeZo.tbPg_Words_Never_Searched.BringToFront();
+                    if (ToolBar.bolClicking && bolToggled && classTabPageManager.ck_TabPage.tbPg_Words_Never_Searched != null)
+                        classTabPageManager.ck_TabPage.tbPg_Words_Never_Searched.BringToFront();
                     break;
                 case classToolBar.enuToolBar_Buttons.PolishTable_Toggled:
                     if (IAmNoteEditor && groupboxPolishTable.Toggled != bolToggled) groupboxPolishTable.Toggled = bolToggled;
@@ -1889,7 +1889,7 @@ namespace Wordinator
                     // defined words : the definition tracker shows the word at the caret
                     if (groupboxDefinitionTracker.instance != null)
                     {
-                        if (classTabPageManager.solbeZo.tbPg_Definition_Tracker != null) classTabPageManager.solbeZo.tbPg_Definition_Tracker.BringToFront();
+                        if (classTabPageManager.ck_TabPage.tbPg_Definition_Tracker != null) classTabPageManager.ck_TabPage.tbPg_Definition_Tracker.BringToFront();
                         string strWord = WordUnderCursor();
                         if (strWord.Length > 0) groupboxDefinitionTracker.instance.JumpTo(strWord);
                         rtx.Focus();

@@ -402,7 +402,7 @@ namespace Wordinator
             rtx.Graphics_Refresh();
             if (groupboxFileExplorer.MouseIsOverMe())
             {
-                if (classTabPageManager.ck_TabControl.tbPage_Zoom == classTabPageManager.solbeZo.tbPg_File_Explorer)
+                if (classTabPageManager.ck_TabControl.tbPage_Zoom == classTabPageManager.ck_TabPage.tbPg_File_Explorer)
                 {
                     this.Size = new Size(groupboxFileExplorer.instance.Size.Width / 2, groupboxFileExplorer.instance.Size.Height);
                     this.Location = new Point(groupboxFileExplorer.instance.Right - this.Width, groupboxFileExplorer.instance.Top + panelFileExplorer.instance.Top);

@@ -16,11 +16,11 @@ namespace Wordinator
         Label lblReplace = new Label();
         RichTextBox rtxReplace = new RichTextBox();
         CheckBox chxReplace = new CheckBox();
-        static public classTabPageManager.solbeZo tbPgFindReplace
+        static public classTabPageManager.ck_TabPage tbPgFindReplace
         {
             get
             {
-                return classTabPageManager.solbeZo.tbPg_FindReplace;
+                return classTabPageManager.ck_TabPage.tbPg_FindReplace;
             }
         }
         static public Font fnt = new Font("ms sans serif", 10);

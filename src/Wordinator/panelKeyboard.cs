@@ -1319,7 +1319,7 @@ namespace Wordinator
                 Display(true);
         }
         private classEventController.classEventTicket cEventTicket_Display = null;
-        public static classTabPageManager.solbeZo tbPgKeyboard => classTabPageManager.solbeZo.tbPgKeyboard;
+        public static classTabPageManager.ck_TabPage tbPgKeyboard => classTabPageManager.ck_TabPage.tbPgKeyboard;
 
         public void Display_Reset()
         {

@@ -60,8 +60,8 @@ namespace Wordinator.Tests
 
         static void Tab_Show(enuTabPages eTabPage)
         {
-            UI.Do(() => classTabPageManager.solbeZo.getByType(eTabPage).BringToFront());
-            UI.WaitFor(() => classTabPageManager.solbeZo.getByType(eTabPage).Visible, 10000);
+            UI.Do(() => classTabPageManager.ck_TabPage.getByType(eTabPage).BringToFront());
+            UI.WaitFor(() => classTabPageManager.ck_TabPage.getByType(eTabPage).Visible, 10000);
         }
 
         static void Search_Wait()
@@ -132,7 +132,7 @@ namespace Wordinator.Tests
                 return Application.OpenForms.OfType<form_Busy>().Any(f => f.Visible) + " ";
             });
             Search_Wait();
-            s += UI.Do(() => classTabPageManager.solbeZo.tbPg_Search_Results.Visible + " " + Port(groupboxDefinitionPortsList.pnlDefPort_Top) + " ["
+            s += UI.Do(() => classTabPageManager.ck_TabPage.tbPg_Search_Results.Visible + " " + Port(groupboxDefinitionPortsList.pnlDefPort_Top) + " ["
                              + string.Join(",", groupboxDefinitionPortsList.pnlDefPort_Top.cmbHeadings.Items.Cast<object>()) + "]");
             UI.Do(() =>
             {

@@ -32,7 +32,7 @@ namespace Wordinator.Tests
         {
             formWordinator.eUserType = enuUserType.developer;
             Note("Novel").Project_SetParent();
-            classTabPageManager.solbeZo.tbPg_NovelFormatter.BringToFront();
+            classTabPageManager.ck_TabPage.tbPg_NovelFormatter.BringToFront();
         }
 
         const string conPreview = "The cat sat on the mat, and slept.";
@@ -42,7 +42,7 @@ namespace Wordinator.Tests
             UI.Start(strFolder);
             UI.Do(() =>
             {
-                classTabPageManager.solbeZo.tbPg_NovelFormatter.BringToFront();
+                classTabPageManager.ck_TabPage.tbPg_NovelFormatter.BringToFront();
                 panelEditor pnl = Note_Edit("Chapter 1");
                 pnl.KeyCommand(Keys.Up, true, true, true);      // clause type : Sentence -> Paragraph -> Verse
                 pnl.KeyCommand(Keys.Up, true, true, true);

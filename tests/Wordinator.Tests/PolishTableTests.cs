@@ -436,7 +436,7 @@ namespace Wordinator.Tests
         static string CapWords(string strFolder)
         {
             UI.Start(strFolder);
-            UI.Do(() => classTabPageManager.solbeZo.tbPg_CapitalizedWords.BringToFront());
+            UI.Do(() => classTabPageManager.ck_TabPage.tbPg_CapitalizedWords.BringToFront());
             UI.WaitFor(() => panelCapitalizedWordsList.grbList_CapWords.Visible, 15000);
             UI.Do(() =>
             {
@@ -485,7 +485,7 @@ namespace Wordinator.Tests
         {
             UI.Start(strFolder);
             Note_Edit("Chapter One", "The old man walked to the sea. The sea was grey.", 3, "The old man walked to the sea.");
-            UI.Do(() => classTabPageManager.solbeZo.tbPg_Word_Analyzer.BringToFront());
+            UI.Do(() => classTabPageManager.ck_TabPage.tbPg_Word_Analyzer.BringToFront());
             groupboxWordAnalyzer grb = UI.Do(() => groupboxWordAnalyzer.instance);
             Assert.True(UI.WaitFor(() => grb.lstWords.Count > 0, 15000));
             UI.Do(() =>

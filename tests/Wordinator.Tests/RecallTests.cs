@@ -57,7 +57,7 @@ namespace Wordinator.Tests
         /// </summary>
         static PictureBox Cell3_Select()
         {
-            classTabPageManager.solbeZo.tbPg_Memory_Restore.BringToFront();
+            classTabPageManager.ck_TabPage.tbPg_Memory_Restore.BringToFront();
             PictureBox picCells = Field<PictureBox>(grbMem, "picSelector");
             Raise(picCells, "OnMouseMove", Mouse(MouseButtons.None, 5, 2 * 22 + 5));
             Raise(picCells, "OnMouseClick", Mouse(MouseButtons.Left, 5, 2 * 22 + 5));
@@ -203,7 +203,7 @@ namespace Wordinator.Tests
         /// </summary>
         static panelEditor Recording_Start(string strTitle)
         {
-            classTabPageManager.solbeZo.tbPg_EditRecall.BringToFront();
+            classTabPageManager.ck_TabPage.tbPg_EditRecall.BringToFront();
             panelEditor pnl = Note_Edit(strTitle);
             Assert.Equal("Recording", Field<CheckBox>(grbER, "chxToggle").Text);
             return pnl;

@@ -56,7 +56,7 @@ namespace Wordinator.Tests
         /// drags a tab page by its header and lets go at a point on the screen; gives the box that carried it.
         /// bolReleaseOnTheBox : X11 hands the release to the box under the mouse (as it does once the column the drag started in has gone)
         /// </summary>
-        static ck_TabControl Drag(solbeZo tbPg, Func<Point> fnScreenTo, bool bolReleaseOnTheBox = false)
+        static ck_TabControl Drag(ck_TabPage tbPg, Func<Point> fnScreenTo, bool bolReleaseOnTheBox = false)
         {
             ck_TabControl tbMover = null;
             UI.Do(() =>
@@ -106,7 +106,7 @@ namespace Wordinator.Tests
         static string DragBody(string strFolder)
         {
             UI.Start(strFolder);
-            solbeZo tbPg = solbeZo.tbPg_Memory_Restore;
+            ck_TabPage tbPg = ck_TabPage.tbPg_Memory_Restore;
             ck_TabControl tbCtrl_Source = UI.Do(() => (ck_TabControl)tbPg.Parent);
             ck_TabControl tbCtrl_Target = UI.Do(() => formWordinator.lstColumns[1].tbCtrl_Panel2);
 
@@ -142,7 +142,7 @@ namespace Wordinator.Tests
                 Assert.Equal(3, formWordinator.lstColumns.Count);
                 Assert.False(tbMover.Visible);
             });
-            Drag(solbeZo.tbPgKeyboard, () => Screen(tbCtrl_Source, 20, 8));      // dragging still starts
+            Drag(ck_TabPage.tbPgKeyboard, () => Screen(tbCtrl_Source, 20, 8));      // dragging still starts
             UI.Close();
             return null;
         }
@@ -156,7 +156,7 @@ namespace Wordinator.Tests
         static string NoRoomBody(string strFolder)
         {
             UI.Start(strFolder);
-            solbeZo tbPg = solbeZo.tbPg_Debugger;
+            ck_TabPage tbPg = ck_TabPage.tbPg_Debugger;
             ck_TabControl tbCtrl = UI.Do(() => (ck_TabControl)tbPg.Parent);
             int intIndex = UI.Do(() => tbCtrl.TabPages.IndexOf(tbPg));
             groupboxColumn col0 = UI.Do(() => formWordinator.lstColumns[0]);
@@ -179,7 +179,7 @@ namespace Wordinator.Tests
             });
 
             // a column's only page : it comes back with its column
-            solbeZo tbPg_Only = solbeZo.tbPg_Words_Never_Searched;
+            ck_TabPage tbPg_Only = ck_TabPage.tbPg_Words_Never_Searched;
             UI.Do(() => { col0.Width = 100; groupboxColumn.refitColumns(); });
             Drag(tbPg_Only, () => Screen(formWordinator.instance, 2, 300));
             groupboxColumn colOnly = UI.Do(() => formWordinator.lstColumns[0]);
@@ -206,7 +206,7 @@ namespace Wordinator.Tests
         static string TrashBinBody(string strFolder)
         {
             UI.Start(strFolder);
-            solbeZo tbPg = solbeZo.tbPg_Rhymish;
+            ck_TabPage tbPg = ck_TabPage.tbPg_Rhymish;
             ck_TabControl tbCtrl = UI.Do(() => (ck_TabControl)tbPg.Parent);
 
             Drag(tbPg, () => Screen(picturebox_TrashBin.instance, 5, 5));
@@ -238,7 +238,7 @@ namespace Wordinator.Tests
         static string ZoomBody(string strFolder)
         {
             UI.Start(strFolder);
-            solbeZo tbPg = solbeZo.tbPgKeyboard;
+            ck_TabPage tbPg = ck_TabPage.tbPgKeyboard;
             UI.Do(() =>
             {
                 ck_TabControl tbCtrl = (ck_TabControl)tbPg.Parent;
@@ -257,7 +257,7 @@ namespace Wordinator.Tests
             });
 
             // after a zoom, a page let go where no tab control is goes to the first one, not into the hidden zoom
-            solbeZo tbPg_Map = solbeZo.tbPg_Map;
+            ck_TabPage tbPg_Map = ck_TabPage.tbPg_Map;
             Drag(tbPg_Map, () => Screen(formWordinator.lstColumns[1].spl, 100, (int)(formWordinator.lstColumns[1].spl.Height * 0.5f)));
             UI.Do(() => Assert.Same(ck_TabControl.lstControls[0], tbPg_Map.Parent));
             UI.Close();

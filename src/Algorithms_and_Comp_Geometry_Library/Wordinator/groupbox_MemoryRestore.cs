@@ -82,7 +82,7 @@ namespace Wordinator
             instance = this;
             Text = "Memory";
 
-            classTabPageManager.solbeZo ce = classTabPageManager.solbeZo.tbPg_Memory_Restore;
+            classTabPageManager.ck_TabPage ce = classTabPageManager.ck_TabPage.tbPg_Memory_Restore;
             ce.Controls.Add(this);
 
             Dock = DockStyle.Fill;

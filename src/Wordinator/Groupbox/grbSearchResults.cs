@@ -302,7 +302,7 @@ namespace Wordinator
             Text = "groupboxSearchResults";
             ForeColor = Color.White;
             BackColor = Color.Blue;
-            classTabPageManager.solbeZo tbPg = classTabPageManager.solbeZo.tbPg_Search_Results;
+            classTabPageManager.ck_TabPage tbPg = classTabPageManager.ck_TabPage.tbPg_Search_Results;
             tbPg.Controls.Add(this);
 
             Dock = DockStyle.Fill;
@@ -504,7 +504,7 @@ namespace Wordinator
 
             panelDefinitionPort.pnlDefPort_UnderMouse = pnlDefPortOld;
 
-            classTabPageManager.solbeZo tbPage = classTabPageManager.solbeZo.getByType(enuTabPages.DefPorts);
+            classTabPageManager.ck_TabPage tbPage = classTabPageManager.ck_TabPage.getByType(enuTabPages.DefPorts);
             if (tbPage != null)
                 tbPage.BringToFront();
 

@@ -14,7 +14,7 @@ namespace Wordinator {
         }
         #endregion
         #region Public Properties
-        public static classTabPageManager.solbeZo tbPage { get { return classTabPageManager.solbeZo.tbPg_Debugger; } }
+        public static classTabPageManager.ck_TabPage tbPage { get { return classTabPageManager.ck_TabPage.tbPg_Debugger; } }
 
         private static enuDebuggerModes _Mode = enuDebuggerModes.idle;
         public static enuDebuggerModes Mode { get { return _Mode; }

@@ -865,7 +865,7 @@ namespace Wordinator
                         if (groupboxFileExplorer.instance != null) groupboxFileExplorer.instance.Parent_Text_Draw();
                     }
 
-                    classTabPageManager.solbeZo.tbPg_File_Explorer.BringToFront();
+                    classTabPageManager.ck_TabPage.tbPg_File_Explorer.BringToFront();
                 }
             }
             #region Delay Timer

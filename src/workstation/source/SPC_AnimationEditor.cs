@@ -12,11 +12,11 @@ namespace Wordinator
 {
     public class SPC_AnimationEditor : SPContainer
     {
-        static public classTabPageManager.solbeZo tbAnimationEditor
+        static public classTabPageManager.ck_TabPage tbAnimationEditor
         {
             get
             {
-                return classTabPageManager.solbeZo.tbPg_AnimationEditor;
+                return classTabPageManager.ck_TabPage.tbPg_AnimationEditor;
             }
         }
         new static public SPC_AnimationEditor instance = null;

@@ -13,7 +13,7 @@ namespace Wordinator
     public class panelMap : Panel
     {
         public static panelMap instance = null;
-        public static classTabPageManager.solbeZo tbPage { get { return classTabPageManager.solbeZo.tbPg_Map; } }
+        public static classTabPageManager.ck_TabPage tbPage { get { return classTabPageManager.ck_TabPage.tbPg_Map; } }
 
         #region classMapEntry
         /// <summary>

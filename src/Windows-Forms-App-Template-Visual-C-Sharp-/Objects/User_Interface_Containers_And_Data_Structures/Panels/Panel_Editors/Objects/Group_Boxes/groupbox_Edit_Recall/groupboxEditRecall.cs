@@ -627,7 +627,7 @@ namespace Wordinator
         #endregion
 
         #region page 1
-        private classTabPageManager.solbeZo tb { get { return classTabPageManager.solbeZo.tbPg_EditRecall; } }
+        private classTabPageManager.ck_TabPage tb { get { return classTabPageManager.ck_TabPage.tbPg_EditRecall; } }
         public static classNotesInfo cNoteLoaded
         {
             get { return classEditRecall_FileSystem.cNoteLoaded; }
