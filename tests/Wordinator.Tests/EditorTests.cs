@@ -136,7 +136,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job1_TextTypedInANote_IsWrittenByCtrlS_AndIsBackAfterCloseAndReopen()
+        public void TextTypedInANote_IsWrittenByCtrlS_AndIsBackAfterCloseAndReopen()
         {
             string strFolder = UI.NewFolder();
             Assert.Equal(strDiary + "|False", App.Run(Body_SaveAndReopen, strFolder));
@@ -187,7 +187,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job2_FormatUndoRedoAndZoomKeys_ChangeTheText_AndTheUIStripsWheelZooms()
+        public void FormatUndoRedoAndZoomKeys_ChangeTheText_AndTheUIStripsWheelZooms()
         {
             App.Run(Body_FormatAndZoom, UI.NewFolder());
         }
@@ -221,7 +221,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job3_UIStrip_ShowsEachMode_AndItsDoubleClickPutsTheWordAtTheCaretInTheTrashBin()
+        public void UIStrip_ShowsEachMode_AndItsDoubleClickPutsTheWordAtTheCaretInTheTrashBin()
         {
             string[] arr = App.Run(Body_UIStrip, UI.NewFolder()).Split('|');
             string[] arrModes = arr[0].Trim().Split(' ');
@@ -267,7 +267,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job4_WordMap_MarksEachHitOfTheWordAtTheCaret_AndItsArrowsScrollTheTextByALine()
+        public void WordMap_MarksEachHitOfTheWordAtTheCaret_AndItsArrowsScrollTheTextByALine()
         {
             Assert.Equal("DRAGON 8 3 4 3 UPON 1", App.Run(Body_WordMap, UI.NewFolder()));
         }
@@ -293,7 +293,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job5_PopUp_ShowsTheNoteAtThePlacePointedInTheWordMap_WithTheSearchWord()
+        public void PopUp_ShowsTheNoteAtThePlacePointedInTheWordMap_WithTheSearchWord()
         {
             Assert.Equal("True True DRAGON True False", App.Run(Body_PopUp, UI.NewFolder()));
         }
@@ -316,7 +316,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job6_Grammar_TracksTheSentenceAtTheCaret_AndPutsItInThePolishTable()
+        public void Grammar_TracksTheSentenceAtTheCaret_AndPutsItInThePolishTable()
         {
             string[] arr = App.Run(Body_Grammar, UI.NewFolder()).Split('|');
             Assert.StartsWith("The dog ran far away", arr[0]);
@@ -379,7 +379,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job7_WordColumnF3_EncapsulationF4_CopyCutterF6_AndImagesShownInTheText()
+        public void WordColumnF3_EncapsulationF4_CopyCutterF6_AndImagesShownInTheText()
         {
             Assert.Equal("title/    one/    two/end|True|FalseTrue|end/-a clipping|True {Width=40, Height=30}", App.Run(Body_Tools, UI.NewFolder()));
         }

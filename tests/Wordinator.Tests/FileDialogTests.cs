@@ -65,7 +65,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 1: the Path label's folder picker
+        #region the Path label's folder picker
         static string PickSubFolder(string strFolder)
         {
             UI.Start(strFolder);
@@ -134,7 +134,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 2: SaveFileDialog_GUI
+        #region SaveFileDialog_GUI
         static string Save(string strFolder, string strKeys)
         {
             using (FD.SaveFileDialog_GUI fd = new FD.SaveFileDialog_GUI())
@@ -165,7 +165,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 3: the ObdeRen input dialogs
+        #region the ObdeRen input dialogs
         static string InputDialogs(string strFolder)
         {
             UI.Start(strFolder);

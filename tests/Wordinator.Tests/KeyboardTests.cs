@@ -8,7 +8,7 @@ using static Wordinator.Tests.UI;
 namespace Wordinator.Tests
 {
     /// <summary>
-    /// issue 7: the on-screen keyboard (Keyboard tab) and the find/replace panel, on the editor the program starts with (the Polish table's)
+    /// the on-screen keyboard (Keyboard tab) and the find/replace panel, on the editor the program starts with (the Polish table's)
     /// </summary>
     public class KeyboardTests
     {
@@ -49,7 +49,7 @@ namespace Wordinator.Tests
             });
         }
 
-        #region job 1: the keyboard tab
+        #region the keyboard tab
         static string KeyboardBody(string strFolder)
         {
             panelEditor pnl = StartWithEditor(strFolder, "");
@@ -124,7 +124,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 2: find / replace
+        #region find / replace
         static panelFindReplace pnlFR => panelFindReplace.instance;
 
         static void Type(string strBox, string strText)

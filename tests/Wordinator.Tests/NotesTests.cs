@@ -135,7 +135,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region jobs 1-6 : the notes table
+        #region the notes table
         static string NewNoteAndTable(string strFolder)
         {
             UI.Start(strFolder);
@@ -508,7 +508,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 7 : the IxnoBex control library
+        #region the IxnoBex control library
         /// <summary>
         /// the README's example : an SPContainer subclass holding IxnoBex controls
         /// </summary>

@@ -10,7 +10,7 @@ using static Wordinator.Tests.UI;
 namespace Wordinator.Tests
 {
     /// <summary>
-    /// issue 11 : the novel formatter (prose preview, RTF export with chapter headers, formatting grid) and the PDF of pages
+    /// the novel formatter (prose preview, RTF export with chapter headers, formatting grid) and the PDF of pages
     /// </summary>
     public class NovelFormatterTests
     {

@@ -9,7 +9,7 @@ using static Wordinator.Tests.UI;
 namespace Wordinator.Tests
 {
     /// <summary>
-    /// the Polish Table (issue 9): the per-sentence workbench, its backups, forced capitals, map animation,
+    /// the Polish Table: the per-sentence workbench, its backups, forced capitals, map animation,
     /// capitalised words, word analyzer and debugger, each used from the program's start
     /// </summary>
     public class PolishTableTests
@@ -104,7 +104,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 1: the entry of the caret's sentence; F9 collapses, F10 reloads
+        #region the entry of the caret's sentence; F9 collapses, F10 reloads
         static string Entry_Collapse_Reload(string strFolder)
         {
             UI.Start(strFolder);
@@ -144,7 +144,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job1_CaretInASentence_ShowsItsEntry_F9CollapsesTheVerseIntoTheManuscript_F10Reloads()
+        public void CaretInASentence_ShowsItsEntry_F9CollapsesTheVerseIntoTheManuscript_F10Reloads()
         {
             App.Run(Entry_Collapse_Reload, UI.NewFolder());
         }
@@ -175,7 +175,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 2: the table and KeepText are saved per note and back after a restart
+        #region the table and KeepText are saved per note and back after a restart
         static string TwoNotes(string strFolder)
         {
             UI.Start(strFolder);
@@ -228,7 +228,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job2_EachNoteKeepsItsOwnTableAndKeepText_InItsExpandFile_AfterARestart()
+        public void EachNoteKeepsItsOwnTableAndKeepText_InItsExpandFile_AfterARestart()
         {
             string strFolder = UI.NewFolder();
             App.Run(TwoNotes, strFolder);
@@ -245,7 +245,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 3: backups, the browser, Recall Entry and Recall File
+        #region backups, the browser, Recall Entry and Recall File
         static string Backup_Recall(string strFolder)
         {
             Directory.CreateDirectory(Path.Combine(strFolder, "PolishTable"));
@@ -292,13 +292,13 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job3_TheBackupPeriodWritesABackup_TheBrowserListsIt_RecallEntryAndRecallFileRestoreFromIt()
+        public void TheBackupPeriodWritesABackup_TheBrowserListsIt_RecallEntryAndRecallFileRestoreFromIt()
         {
             App.Run(Backup_Recall, UI.NewFolder());
         }
         #endregion
 
-        #region job 4: forced capitals
+        #region forced capitals
         static string ForcedCaps(string strFolder)
         {
             UI.Start(strFolder);
@@ -337,13 +337,13 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job4_ForcedCapitals_ThePopupListsTheWord_ItsCheckboxDecidesTheCollapse_DeleteRemovesIt()
+        public void ForcedCapitals_ThePopupListsTheWord_ItsCheckboxDecidesTheCollapse_DeleteRemovesIt()
         {
             App.Run(ForcedCaps, UI.NewFolder());
         }
         #endregion
 
-        #region job 5: map and animation editor
+        #region map and animation editor
         static IxnoBex.Button SPCButton(string strName)
         {
             return (IxnoBex.Button)typeof(SPC_AnimationEditor).GetField(strName, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -418,7 +418,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job5_MapStoryboard_CapturesStartAndEnd_SetsFrames_PlaysAndPauses_AndIsSavedWithTheEntry()
+        public void MapStoryboard_CapturesStartAndEnd_SetsFrames_PlaysAndPauses_AndIsSavedWithTheEntry()
         {
             string strFolder = UI.NewFolder();
             App.Run(Storyboard, strFolder);
@@ -426,7 +426,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 6: capitalised words lists
+        #region capitalised words lists
         static void WordList_Add(panelCapitalizedWordsList.groupboxWordListManager grb, string strWord)
         {
             grb.rtxInput.Text = strWord;
@@ -468,7 +468,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job6_CapitalisedWords_AddedToBothLists_OneDeleted_AreBackAfterARestart()
+        public void CapitalisedWords_AddedToBothLists_OneDeleted_AreBackAfterARestart()
         {
             string strFolder = UI.NewFolder();
             App.Run(CapWords, strFolder);
@@ -480,7 +480,7 @@ namespace Wordinator.Tests
         }
         #endregion
 
-        #region job 7: word analyzer
+        #region word analyzer
         static string WordAnalyzer(string strFolder)
         {
             UI.Start(strFolder);
@@ -504,13 +504,13 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job7_WordAnalyzer_ListsTheFocusedNotesWordsWithCounts_AndHighlightsTheOneChosen()
+        public void WordAnalyzer_ListsTheFocusedNotesWordsWithCounts_AndHighlightsTheOneChosen()
         {
             App.Run(WordAnalyzer, UI.NewFolder());
         }
         #endregion
 
-        #region job 8: debugger
+        #region debugger
         static string Debugger(string strFolder)
         {
             UI.Start(strFolder);
@@ -533,7 +533,7 @@ namespace Wordinator.Tests
         }
 
         [Fact]
-        public void Job8_Debugger_ShowPutsTheRtfOfTheSelection_TrackFollowsTheSelection()
+        public void Debugger_ShowPutsTheRtfOfTheSelection_TrackFollowsTheSelection()
         {
             App.Run(Debugger, UI.NewFolder());
         }

@@ -8,7 +8,7 @@ using static Wordinator.Tests.UI;
 namespace Wordinator.Tests
 {
     /// <summary>
-    /// issue 10 : Memory Restore (the 10-cell rich-text clipboard) and Edit Recall (snapshots, replay, date jump, word search, recall)
+    /// Memory Restore (the 10-cell rich-text clipboard) and Edit Recall (snapshots, replay, date jump, word search, recall)
     /// </summary>
     public class RecallTests
     {
