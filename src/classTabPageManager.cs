@@ -1089,7 +1089,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 8;
+                    int intPage_Main = (int)enuTabPages.File_Explorer;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1102,7 +1102,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 18;
+                    int intPage_Main = (int)enuTabPages.Word_Analyzer;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1115,7 +1115,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 4;
+                    int intPage_Main = (int)enuTabPages.Definition_Tracker;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1128,7 +1128,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 12;
+                    int intPage_Main = (int)enuTabPages.Memory_Restore;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1141,7 +1141,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 5;
+                    int intPage_Main = (int)enuTabPages.DefPorts;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1154,7 +1154,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 17;
+                    int intPage_Main = (int)enuTabPages.Words_Never_Searched;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1167,7 +1167,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 0;
+                    int intPage_Main = (int)enuTabPages.AnimationEditor;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1180,7 +1180,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 2;
+                    int intPage_Main = (int)enuTabPages.Content_Search;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1193,7 +1193,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 10;
+                    int intPage_Main = (int)enuTabPages.Keyboard;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1206,7 +1206,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 7;
+                    int intPage_Main = (int)enuTabPages.Encryption;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1219,7 +1219,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 9;
+                    int intPage_Main = (int)enuTabPages.FindReplace;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1232,7 +1232,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 13;
+                    int intPage_Main = (int)enuTabPages.MessageScroll;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1245,7 +1245,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 16;
+                    int intPage_Main = (int)enuTabPages.rhymish;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1258,7 +1258,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 6;
+                    int intPage_Main = (int)enuTabPages.EditRecall;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1271,7 +1271,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 15;
+                    int intPage_Main = (int)enuTabPages.PolishTable;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1284,7 +1284,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 1;
+                    int intPage_Main = (int)enuTabPages.CapitalizedWords;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1297,7 +1297,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 14;
+                    int intPage_Main = (int)enuTabPages.NovelFormatter;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1310,7 +1310,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 3;
+                    int intPage_Main = (int)enuTabPages.Debugger;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
@@ -1323,7 +1323,7 @@ WrapUp:
             {
                 get
                 {
-                    int intPage_Main = 11;
+                    int intPage_Main = (int)enuTabPages.Map;
 
                     if (intPage_Main >= 0 && intPage_Main < lstPages.Count) return lstPages[intPage_Main];
 
