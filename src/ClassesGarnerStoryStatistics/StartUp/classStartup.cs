@@ -233,8 +233,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "NotePilotCollapsed.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "NotePilotCollapsed.txt";
             }
         }
         /// <summary>
@@ -266,8 +265,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "PathAndFilename.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "PathAndFilename.txt";
             }
         }
         /// <summary>
@@ -299,8 +297,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "CopyCutter.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "CopyCutter.txt";
             }
         }
         /// <summary>
@@ -334,8 +331,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "FileExplorer.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "FileExplorer.txt";
             }
         }
         /// <summary>
@@ -392,8 +388,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "panelEditorHighlighterColors.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "panelEditorHighlighterColors.txt";
             }
         }
         /// <summary>
@@ -482,8 +477,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "DefaultDictionary.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "DefaultDictionary.txt";
             }
         }
         /// <summary>
@@ -540,8 +534,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "DefPorts.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "DefPorts.txt";
             }
         }
         /// <summary>
@@ -615,8 +608,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "WordMapToggleCollapsed.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "WordMapToggleCollapsed.txt";
             }
         }
         /// <summary>
@@ -648,8 +640,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "MotivationalQuoteToggle.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "MotivationalQuoteToggle.txt";
             }
         }
         void FormsSave_MotivationalQuoteToggle()
@@ -675,8 +666,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "DictionaryZoomFactors.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "DictionaryZoomFactors.txt";
             }
         }
         /// <summary>
@@ -735,8 +725,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "FontSizess.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "FontSizess.txt";
             }
         }
         /// <summary>
@@ -796,8 +785,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "pnlEditor_PopUp.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "pnlEditor_PopUp.txt";
             }
         }
         void FormsSave_pnlEditor_PopUp()
@@ -830,8 +818,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "BackupTabWidths.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "BackupTabWidths.txt";
             }
         }
 
@@ -889,8 +876,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "SearchTabWidths.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "SearchTabWidths.txt";
             }
         }
 
@@ -949,8 +935,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "MemoryRestore.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "MemoryRestore.txt";
             }
         }
 
@@ -994,14 +979,13 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "NovelFormatter.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "NovelFormatter.txt";
             }
         }
 
         string FormsSave_NovelFormatter_Helper(Font fnt)
         {
-            string strReturnValue =
+            return
                 fnt.Name + strFD_Letter1
                 + fnt.Size.ToString() + strFD_Letter1
                 + fnt.Italic.ToString() + strFD_Letter1
@@ -1009,7 +993,6 @@ namespace Wordinator
                 + fnt.Underline.ToString() + strFD_Letter1
                 + fnt.Strikeout.ToString() + strFD_Letter1
                 + strFD_Letter2;
-            return strReturnValue;
         }
         Font FormsLoad_NovelFormatter_Helper(string strContent)
         {
@@ -1030,16 +1013,14 @@ namespace Wordinator
                                 (bolFntBold ? FontStyle.Bold : 0) |
                                 (bolFntItal ? FontStyle.Italic : 0) |
                                 (bolFntUndr ? FontStyle.Underline : 0);
-                    Font fntReturnValue = new Font(strFntName, fltFntSize, fntStyle);
-                    return fntReturnValue;
+                    return new Font(strFntName, fltFntSize, fntStyle);
                 }
                 catch (Exception)
                 {
                     //failed to set value, set to default below
                 }
             }
-            Font fntReturnValueReturnValue = new Font("ms sans-serif", 10);
-            return fntReturnValueReturnValue;
+            return new Font("ms sans-serif", 10);
         }
 
         void FormsSave_NovelFormatter()
@@ -1103,8 +1084,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "Map.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "Map.txt";
             }
         }
         void FormsSave_Map()
@@ -1144,8 +1124,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "CapitalizedWords.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "CapitalizedWords.txt";
             }
         }
         string FormsSave_CapitalizedWords_ListToSTring(List<string> lst)
@@ -1153,7 +1132,7 @@ namespace Wordinator
             string strReturnValue = "";
             for (int i = 0; i < lst.Count; i++)
             {
-                strReturnValue += lst[i].ToString() + strFD_Numeral1;
+                strReturnValue += lst[i] + strFD_Numeral1;
             }
             return strReturnValue;
         }
@@ -1199,8 +1178,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "PanelEd_Toggles.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "PanelEd_Toggles.txt";
             }
         }
         void FormsSave_PanelEd_Toggles()
@@ -1316,8 +1294,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "EditRecallViewer.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "EditRecallViewer.txt";
             }
         }
         /// <summary>
@@ -1370,8 +1347,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "PolishTable.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "PolishTable.txt";
             }
         }
         static panelEditor pnlPolishTableEditor => groupboxPolishTable.pnlEditor;
@@ -1423,8 +1399,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "RtxTrashBin.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "RtxTrashBin.txt";
             }
         }
         void FormsSave_RtxTrashBin()
@@ -1470,8 +1445,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = FormSaveFilename_Dir + "PolishTable_Backup.txt";
-                return returnValue;
+                return FormSaveFilename_Dir + "PolishTable_Backup.txt";
             }
         }
         void FormsSave_PolishTable_Backup()
@@ -1510,8 +1484,7 @@ namespace Wordinator
         {
             get
             {
-                string returnValue = classBT_Dictionaries.strDictionaries_SourceDirectory + "WordsNeverSearched.txt";
-                return returnValue;
+                return classBT_Dictionaries.strDictionaries_SourceDirectory + "WordsNeverSearched.txt";
             }
         }
         string strFD_WordsNeverSearched_Line = "[LineBreak]";
