@@ -1306,7 +1306,7 @@ namespace Wordinator
                 string strHeading = lstHeadingEntries[0].Trim();
                 lstHeadingEntries.RemoveAt(0);
 
-                if (strHeading.ToString().Contains('.'))
+                if (strHeading.Contains('.'))
                 {
                     string[] hchch = strHeading.Split(',');
                     if (hchch.Length >= 1)

@@ -1828,7 +1828,7 @@ namespace Wordinator
                         strNickname = (i + 1).ToString();
                         if (strNickname.Length > 6) strNickname = strNickname.Substring(0, 6);
                     }
-                    lst.Add(new classKey_Meaning("Mem\r\n" + strNickname.ToString() + "\r\nDel/Sve", key));
+                    lst.Add(new classKey_Meaning("Mem\r\n" + strNickname + "\r\nDel/Sve", key));
                 }
             }
             #endregion

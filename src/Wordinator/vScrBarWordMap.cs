@@ -167,7 +167,7 @@ namespace Wordinator
                     Point pt = new Point(0, topChar);
                     int intScrollMinimum, intScrollValue, intScrollMaximum;
                     panelEditor._RichTextBox.GetVerticalScrollBarInfo(pnlEditor.rtx, out intScrollMinimum, out intScrollValue, out intScrollMaximum);
-                    int intNewValue = (int)((float)fltGrabPosition * (ptLastChar.Y - ptFirstChar.Y));
+                    int intNewValue = (int)(fltGrabPosition * (ptLastChar.Y - ptFirstChar.Y));
                     if (intNewValue < intScrollMinimum) intNewValue = intScrollMinimum;
                     panelEditor._RichTextBox.SetVerticalScrollBarValue(pnlEditor.rtx, intNewValue);
                     pnlEditor.rtx.Focus();
@@ -760,7 +760,7 @@ namespace Wordinator
             string strLastChar = pnlEditor.rtx.Text[Focus_IndexEnd].ToString();
             szDrawMap_LastChar = TextRenderer.MeasureText(strLastChar, pnlEditor.rtx.Font);
             recDrawMap_Source = new Rectangle(0, 0, pnlEditor.rtx.Width, recDrawMap_RTX.Height + szDrawMap_LastChar.Height);
-            dblDrawMap_FactorDraw = (double)((int)(szPic.Height - 2 * szArrowEnds.Height)) / (double)recDrawMap_Source.Height;
+            dblDrawMap_FactorDraw = (double)(szPic.Height - 2 * szArrowEnds.Height) / recDrawMap_Source.Height;
 
 
             Size szWord = TextRenderer.MeasureText(strWord, pnlEditor.rtx.Font);
@@ -922,7 +922,7 @@ namespace Wordinator
                             {
                                 Point ptDrawMap_PositionAt = pnlEditor.rtx.GetPositionFromCharIndex(intPositionAt);
                                 Point DrawAt = new Point((int)(flt * ptDrawMap_PositionAt.X),
-                                                   (int)((double)dblDrawMap_FactorDraw * (ptDrawMap_PositionAt.Y - ptDrawMap_TopChar.Y)));
+                                                   (int)(dblDrawMap_FactorDraw * (ptDrawMap_PositionAt.Y - ptDrawMap_TopChar.Y)));
                                 g.FillRectangle(groupboxWordAnalyzer.SearchResult_Valid ? Brushes.Blue : Brushes.Red, new Rectangle(DrawAt, szDrawMap_Word));
                                 intDrawMap_NumDrawn++;
                             }
