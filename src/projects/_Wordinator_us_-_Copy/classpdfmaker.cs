@@ -132,7 +132,7 @@ namespace Wordinator
                 rtxWorker.Height = Screen.PrimaryScreen.WorkingArea.Height;
                 rtxWorker.ScrollBars = RichTextBoxScrollBars.None;
                 int intExtraWidth = (int)(1.2F * szRtx.Width);
-                Size bmp = new Size(intExtraWidth, szRtx.Height);
+                Size szBmp = new Size(intExtraWidth, szRtx.Height);
 
                 if (intPdfWrite_FileIndex >= lstNotesInfo.Count)
                 {
@@ -142,7 +142,7 @@ namespace Wordinator
 
                 if (document.PageCount == 0)
                 {
-                    using (Bitmap bmp2 = new Bitmap(bmp.Width + 40, bmp.Height + 40))
+                    using (Bitmap bmp2 = new Bitmap(szBmp.Width + 40, szBmp.Height + 40))
                     {
                         using (Graphics g = Graphics.FromImage(bmp2))
                         {
