@@ -206,13 +206,6 @@ namespace FileDialog_GUI
                     if (cRegContent.cSweepAndPrune.lstElements.Count % intRows != 0)
                     {
                         int intIndexOfLastColumn = cRegContent.cSweepAndPrune.lstElements.Count - (cRegContent.cSweepAndPrune.lstElements.Count % intRows);
-                        if (intIndexOfLastColumn == cRegContent.cSweepAndPrune.lstElements.Count)
-                        {
-                            if (cRegContent.cSweepAndPrune.lstElements.Count > intRows)
-                                intIndexOfLastColumn = cRegContent.cSweepAndPrune.lstElements.Count - intRows;
-                            else
-                                intIndexOfLastColumn = 0;
-                        }
 
                         List<classButton> lstBtnLastCol = new List<classButton>();
                         for (int c = intIndexOfLastColumn; c < cRegContent.cSweepAndPrune.lstElements.Count; c++)
