@@ -719,18 +719,10 @@ namespace Wordinator
 
                 if (pnlEditor_Focused != null)
                 {
-                    panelEditor pnlTarget = groupboxPolishTable.PolishTable_RetainsFocus ? pnlPolishTableEditor : pnlEditor_Focused;
+                    panelEditor pnlTarget = formWordinator.pnlSelected;
                     char cChar = (pnlTarget != null && pnlTarget.rtx.SelectionStart >= 0 && pnlTarget.rtx.SelectionStart < pnlTarget.rtx.Text.Length) ? pnlTarget.rtx.Text[pnlTarget.rtx.SelectionStart] : ' ';
                     string strLeft_EnsureSpace = cChar == '\n' ? " " : "";
-                    if (groupboxPolishTable.PolishTable_RetainsFocus)
-                    {
-                        pnlPolishTableEditor.rtx.Word_Insert(strWord, strLeft_EnsureSpace);
-                    }
-                    else
-                    {
-                        pnlEditor_Focused.rtx.Word_Insert(strWord, strLeft_EnsureSpace);
-
-                    }
+                    pnlTarget.rtx.Word_Insert(strWord, strLeft_EnsureSpace);
                 }
             }
         }
