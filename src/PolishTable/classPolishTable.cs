@@ -840,6 +840,8 @@ namespace Wordinator
                     }
                     catch (Exception)
                     {
+                        Message.Send("Polish Table could not save " + Filename);
+                        return;
                     }
                 }
             }

@@ -1446,7 +1446,7 @@ namespace Wordinator
             switch (eFSM_WordColumnTab)
             {
                 case enuFSM_WordColumnTab.Idle:
-                    ptMouse_Select_Start = ptMouseRtx;
+                    ptMouse_Select_Start = ptMouseRtx = new Point(e.X, e.Y);
                     eFSM_WordColumnTab = enuFSM_WordColumnTab.mseSelect;
                     break;
                 case enuFSM_WordColumnTab.mseAdjustWidth:

@@ -1125,6 +1125,8 @@ namespace Wordinator
                                     {
                                         intWord_Index         = intMatch;
                                         intWord_Length        = intWord_Index + strWord.Length;
+                                        _intStart             = intWord_Index;
+                                        _intEnd               = intWord_Length;
 
                                         this.Rank             = intNewForecolor;
 

@@ -311,8 +311,25 @@ namespace Wordinator.Tests
                 return strSentence.StartsWith("The dog") && groupboxPolishTable.pnlEditor.rtx.Text.Contains("The dog ran far away");
             }, 8000);
             string strPolish = UI.Do(() => groupboxPolishTable.pnlEditor.rtx.Text);
+
+            // Ctrl+Shift+Alt+B with words selected : each word steps on from its own colour (cat red, sat blue)
+            UI.Do(() =>
+            {
+                formWordinator.eUserType = enuUserType.developer;
+                pnl.rtx.Select(4, 3);
+                pnl.rtx.SelectionColor = Color.Red;
+                pnl.rtx.Select(8, 3);
+                pnl.rtx.SelectionColor = Color.Blue;
+                pnl.rtx.Select(4, 7);
+            });
+            UI.WaitFor(() => pnl.cGrammar.cGrammar_SelectedText.Valid);
+            string strColours = UI.Do(() =>
+            {
+                Key(pnl, Keys.Control | Keys.Shift | Keys.Alt | Keys.B);
+                return string.Join(" ", new[] { 4, 8 }.Select(i => { pnl.rtx.Select(i, 1); return panelEditor.HighLighterItem_Get(pnl.rtx.SelectionBackColor, pnl.rtx.SelectionColor).Text; }));
+            });
             UI.Close();
-            return strSentence + "|" + strPolish;
+            return strSentence + "|" + strPolish + "|" + strColours;
         }
 
         [Fact]
@@ -321,6 +338,7 @@ namespace Wordinator.Tests
             string[] arr = App.Run(Body_Grammar, UI.NewFolder()).Split('|');
             Assert.StartsWith("The dog ran far away", arr[0]);
             Assert.Contains("The dog ran far away", arr[1]);
+            Assert.Equal("blue green", arr[2]);
         }
 
         static string Body_Tools(string strFolder)
@@ -340,6 +358,14 @@ namespace Wordinator.Tests
                 Key(pnl, Keys.Escape);
                 Key(pnl, Keys.F3);
                 str += pnl.cWordTab.Toggle + "|";
+
+                // the mouse moves onto the spaces before "two" while F3 is off, then F3 : a press there starts a line selection
+                Key(pnl, Keys.F3);
+                Point pt = pnl.rtx.GetPositionFromCharIndex(pnl.rtx.Text.IndexOf("    two") + 1);
+                Raise(pnl.rtx, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, pt.X + 1, pt.Y + 2, 0));
+                Key(pnl, Keys.F3);
+                Raise(pnl.rtx, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, pt.X + 1, pt.Y + 2, 0));
+                str += pnl.cWordTab.eFSM_WordColumnTab + "|";
                 Key(pnl, Keys.F3);
 
                 // F4 : the outline of the selection comes and goes
@@ -381,7 +407,7 @@ namespace Wordinator.Tests
         [Fact]
         public void WordColumnF3_EncapsulationF4_CopyCutterF6_AndImagesShownInTheText()
         {
-            Assert.Equal("title/    one/    two/end|True|FalseTrue|end/-a clipping|True {Width=40, Height=30}", App.Run(Body_Tools, UI.NewFolder()));
+            Assert.Equal("title/    one/    two/end|True|mseSelect|FalseTrue|end/-a clipping|True {Width=40, Height=30}", App.Run(Body_Tools, UI.NewFolder()));
         }
         #endregion
 

@@ -213,6 +213,15 @@ namespace Wordinator.Tests
             Assert.Equal(2, UI.Do(() => classPolishTable.NumEntries));
             Assert.Contains("\n- remember the boat", Polish);
             Assert.Equal(arrBrokenLines, Entry.lstPolishTable_Lines_MostRecent);
+
+            // the table file cannot be written : leaving the note says so in the message scroll
+            string strExpand = Path.Combine(strFolder, "PolishTable", "Chapter One.Expand");
+            File.Move(strExpand, strExpand + ".keep");
+            Directory.CreateDirectory(strExpand);
+            Note_Edit("Chapter Two", null, 5, "Rain fell on the town.");
+            Assert.True(UI.WaitFor(() => groupboxMessages.instance.Controls.OfType<ListBox>().Any(lbx => lbx.Items.Cast<object>().Any(o => o.ToString().EndsWith("Polish Table could not save " + classPolishTable.DirectoryPolishTableFiles + "Chapter One.Expand")))));
+            Directory.Delete(strExpand);
+            File.Move(strExpand + ".keep", strExpand);
             UI.Close();
             return null;
         }
