@@ -219,7 +219,7 @@ namespace Wordinator.Tests
             File.Move(strExpand, strExpand + ".keep");
             Directory.CreateDirectory(strExpand);
             Note_Edit("Chapter Two", null, 5, "Rain fell on the town.");
-            Assert.True(UI.WaitFor(() => groupboxMessages.instance.Controls.OfType<ListBox>().Any(lbx => lbx.Items.Cast<object>().Any(o => o.ToString().EndsWith("Polish Table could not save " + classPolishTable.DirectoryPolishTableFiles + "Chapter One.Expand")))));
+            Assert.True(ShellTests.Logged("Polish Table could not save " + UI.Do(() => classPolishTable.DirectoryPolishTableFiles) + "Chapter One.Expand"));
             Directory.Delete(strExpand);
             File.Move(strExpand + ".keep", strExpand);
             UI.Close();

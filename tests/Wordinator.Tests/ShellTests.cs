@@ -97,7 +97,7 @@ namespace Wordinator.Tests
             return c.PointToScreen(new Point(intX, intY));
         }
 
-        static bool Logged(string strMessage)
+        internal static bool Logged(string strMessage)
         {
             return UI.WaitFor(() => groupboxMessages.instance.Controls.OfType<ListBox>().Any(lbx => lbx.Items.Cast<object>().Any(o => o.ToString().EndsWith(":" + strMessage))));
         }
